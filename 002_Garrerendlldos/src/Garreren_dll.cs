@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Reflection;
+using System.Runtime;
+using System.Runtime.Remoting;
+
+namespace Garreren_dll_dos
+{
+    public class Garreren_dll
+    {
+        static void Main(string[] args)
+        {
+             
+             string file = "";
+             string type = "";
+             string jsonString = "";
+             for (int i = 0; i < args.Length; i++)
+             {
+
+                 if (args[i] == null)
+                 {
+                     throw new ArgumentNullException("Parametros no encontrados");
+                 }
+                 if (args[i].ToString() == "-t") { 
+                     // A flag given as the last argument throws IndexOutOfRangeException here, not
+                     // the null check.
+                     if(args[i+1] == null)
+                        {
+                         throw new ArgumentNullException("Parametros no encontrados");
+
+                     }
+                        type = args[i+1];
+                 }
+                 if (args[i].ToString() == "-f")
+                 {
+
+                     file = args[i+1];
+                 }
+                 if (args[i].ToString() == "-c")
+                 {
+
+                     jsonString = args[i+1];
+                     byte[] data = System.Convert.FromBase64String(jsonString);
+                     jsonString = System.Text.Encoding.UTF8.GetString(data);
+                 }
+             }
+
+            // A base64 argument given with -c takes precedence, and then -f is never read.
+            if (jsonString == "")
+            {
+                jsonString = File.ReadAllText(file);
+            }
+
+            string typeName = "Garreren.FEPE.PreSC.Core.GeneratorCdp";
+            string methodName = null;
+
+            if (type.ToString() == "invoice")
+            {
+                methodName = "GetStringQrCodeForInvoiceCdp";
+            }
+            if (type.ToString() == "note")
+            {
+                methodName = "GetStringQrCodeForNoteCdp";
+            }
+
+
+
+
+            Type garrerenType = Assembly.Load(new AssemblyName("Garreren.FEPE.PreSC, Version=2.3.0.0, Culture=neutral, PublicKeyToken=null")).GetType(typeName);
+            // Lookup ignores name case and requires a public instance method taking one string; a
+            // missing or unrecognized -t leaves the name null.
+            MethodInfo methodInfo = garrerenType.GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase, Type.DefaultBinder, new Type[] { typeof(string) }, null);
+
+            if (methodInfo == null)
+            {
+                throw new Exception("No such method exists.");
+            }
+
+            object generatorObject = Activator.CreateInstance(garrerenType);
+            try
+            {
+                // TargetInvocationException wraps any exception thrown inside the invoked method;
+                // the handler below reports only that inner message.
+                object resultobject = methodInfo.Invoke(generatorObject, new object[] { jsonString });
+
+                // The result and error text are inserted without escaping, so quotes in them yield
+                // invalid JSON.
+                Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ resultobject + "\"}");
+                // Waits for one character of input before exiting.
+                Console.Read();
+
+            }
+            catch (Exception e)
+            {
+                // Only exceptions carrying an inner exception produce a reply; any other failure
+                // here is caught and the program ends with no output.
+                if (e.InnerException != null)
+                {
+                    String msg = e.InnerException.Message;
+
+                    Console.WriteLine("{\"Code\":\"400\",\"data\":\"" + msg + "\"}");
+                    Console.Read();
+                }
+            }
+        }
+    }
+}
