@@ -2,10 +2,10 @@ using System;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 using Common.Support;
-using System.Collections.Generic;
 
 namespace Common.Entities
 {
+    using System.Collections.Generic;
     #region CDP
     /// <summary>
     /// One electronic receipt: issuer, receiver, series and number, status fields and referenced

@@ -1,9 +1,9 @@
 using Common.Entities.Base;
 using System;
-using System.Collections.Generic;
 
 namespace Common.Entities
 {
+    using System.Collections.Generic;
     [Serializable]
     public class ReferenceDocumentList: List<ReferenceDocument>, IEntityCollection
     {

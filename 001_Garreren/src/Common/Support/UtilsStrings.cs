@@ -27,11 +27,11 @@ namespace Common.Support
         /// Left-pads with zeros to largo characters, so Fill0(7, 3) gives "007". A number already
         /// longer than largo is returned whole and never truncated.
         /// </summary>
-        public static string Fill0(int numero, int largo)
+        public static string Fill0(this int numero, int largo)
         {
             return UtilsStrings.replicate("0", largo - numero.ToString().Length) + numero.ToString();
         }
-        public static string Fill0(Int64 numero, int largo)
+        public static string Fill0(this Int64 numero, int largo)
         {
             return UtilsStrings.replicate("0", largo - numero.ToString().Length) + numero.ToString();
         }
@@ -59,7 +59,7 @@ namespace Common.Support
         /// por lo que "      15      " ==> 15, "      -15      " ==> -15
         /// </summary>
         /// <param name="entero">Cadena a convertir a entero</param>
-        public static int ToInt(string entero)
+        public static int ToInt(this string entero)
         {
             int retVal;
             // Trim needs a non-null string. TryParse uses the current culture, so a leading sign
@@ -119,7 +119,7 @@ namespace Common.Support
             return strTemp;
         }
 
-        public static decimal ToDecimal(string strDecimal)
+        public static decimal ToDecimal(this string strDecimal)
         {
             // Blank or null returns zero before FixDecimalPoint, which needs a non-null string.
             if (string.IsNullOrWhiteSpace(strDecimal))
@@ -138,7 +138,7 @@ namespace Common.Support
         /// example, "12.5" with decimales 3 has one place, so the factor is 1.00 and the result
         /// prints as 12.500.
         /// </summary>
-        public static decimal ToDecimal(string strDecimal, short decimales)
+        public static decimal ToDecimal(this string strDecimal, short decimales)
         {
             int decPlaces = 0;
             strDecimal = UtilsStrings.FixDecimalPoint(strDecimal, out decPlaces);
@@ -224,7 +224,7 @@ namespace Common.Support
         /// </summary>
         /// <param name="fechaUBL">String con la fecha de UBL</param>
         /// <returns></returns>
-        public static DateTime SUNATDateToDateTime(string fechaUBL)
+        public static DateTime SUNATDateToDateTime(this string fechaUBL)
         {
             DateTime fecha;
             string errMsgSd = "No se puedo convertir la fecha UBL recibida (" + fechaUBL + ") en una fecha correcta";
@@ -584,7 +584,7 @@ namespace Common.Support
             return new string(chars);
         }
 
-        public static bool IsNullOrEmpty(string str)
+        public static bool IsNullOrEmpty(this string str)
         {
             if (string.IsNullOrEmpty(str))
                 return true;

@@ -2,6 +2,7 @@ using System;
 namespace FEPE.Core
 {
     using Common.Entities;
+    using Common.Entities.UBL;
     using Common.Enumeradores;
     using Commons.Interface;
     using System.Linq;

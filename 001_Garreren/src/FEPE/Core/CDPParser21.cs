@@ -1,4 +1,5 @@
 using Common.Entities;
+using Common.Entities.UBL;
 using Common.Support;
 using FEPE.Core.Commons.Interface;
 using System;
@@ -8,6 +9,7 @@ using UBL20;
 using UBL21;
 
 using Constantes = Common.Constantes;
+using TipodeComprobante = Common.Enumeradores.Comprobantes;
 
 namespace FEPE.Core
 {

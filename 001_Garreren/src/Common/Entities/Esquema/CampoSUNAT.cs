@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Common.Entities.Base;
 using Common.Entities.Mapeo;
@@ -8,6 +7,7 @@ using Common.Support;
 
 namespace Common.Entities.Esquema
 {
+    using System.Collections.Generic;
         /// <summary>
         /// One field of the invoice schema, serialized to XML with most members as attributes;
         /// Validacion and UBL stay out of the XML and start empty rather than null.

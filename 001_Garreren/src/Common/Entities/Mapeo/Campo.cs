@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 
 namespace Common.Entities.Mapeo
 {
+    using System.Collections.Generic;
     /// <summary>
     /// A field of a record, keyed by Nombre within its record. Valor holds one value per matching
     /// sample line, in file order.

@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 
 namespace Common.Entities.Mapeo
 {
+    using System.Collections.Generic;
     /// <summary>
     /// Campos compares names without regard to case. Only AddCampo enforces uniqueness; Add and
     /// AddEntity do not.

@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 
 namespace Common.Entities.Mapeo
 {
+    using System.Collections.Generic;
     /// <summary>
     /// Combines one or more input fields into a single output field. A mapping with no input fields
     /// is removed by Mapeos.RemoveFromInFields.

@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 
 
 namespace Common.Entities.Mapeo
 {
+    using System.Collections.Generic;
     [Serializable]
     public class Mapeos : List<Mapeo>, IEntityCollection
     {

@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Common.Entities.Base;
 
 namespace Common.Entities.Mapeo
 {
+    using System.Collections.Generic;
     [Serializable]
     public class Registros : List<Registro>, IEntityCollection
     {

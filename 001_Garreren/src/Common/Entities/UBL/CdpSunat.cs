@@ -95,7 +95,7 @@ namespace Common.Entities.UBL
             this.Errores = new CampoSUNATErrores();
             this.Hash = new HashSUNAT();
             this.CDP = new CDPBase();
-            this.CDPTotales = new UBL.CDPTotales();
+            this.CDPTotales = new CDPTotales();
             // Holds the first enum member until CODIGO_MONEDA is filled.
             this.TipoMoneda = default(CurrencyCodeContentType);
         }
@@ -740,7 +740,7 @@ namespace Common.Entities.UBL
         /// <summary>
         /// Genera y retorna el objeto Total TaxTotalType para la sección AdditionalMonetaryTotal del CDP.
         /// </summary>
-        protected List<AdditionalMonetaryTotalType> FillRegistroAdditionalMonetaryTotal(Constantes.SECCIONES_SUNAT seccion, bool isInvoice = false)
+        protected List<AdditionalMonetaryTotalType> FillRegistroAdditionalMonetaryTotal(Constantes.SECCIONES_SUNAT seccion, bool esERPComun = false)
         {
             List<AdditionalMonetaryTotalType> listaGenerada = new List<AdditionalMonetaryTotalType>();
             this.FiltrarListas(seccion.ToString(), out this.mapeosSeccion, out this.camposSUNATSeccion);
@@ -831,7 +831,7 @@ namespace Common.Entities.UBL
                                  1. En caso el código es 2003, “Detracciones”, no se validará el tamaño nmáximo de caracteres.
                                  2. Para los demás códigos, el importe debe cumpli el formato n(12,2)
                                  */
-                                if (isInvoice && seccion == Constantes.SECCIONES_SUNAT.OTROS_CONCEPTOS_TRIBUTARIOS)
+                                if (esERPComun && seccion == Constantes.SECCIONES_SUNAT.OTROS_CONCEPTOS_TRIBUTARIOS)
                                 {
                                     // The limit is on the decimal's text length: "123456789012.34"
                                     // (15 characters) passes, and "1234567890123.45" (16

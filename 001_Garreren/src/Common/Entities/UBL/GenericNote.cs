@@ -2,7 +2,6 @@ using Common.Entities.Esquema;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Common.Entities.UBL.Constantes;
 
 namespace Common.Entities.UBL
 {

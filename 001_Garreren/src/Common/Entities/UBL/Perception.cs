@@ -8,8 +8,6 @@ using UBL20;
 using Common.Entities.UBL;
 using System.Globalization;
 using Common.Entities.Parser;
-using Common.Entities.Utilitarios;
-using Common.Entities.Mapping;
 using Common.Entities.Esquema;
 
 namespace Common.Entities.UBL

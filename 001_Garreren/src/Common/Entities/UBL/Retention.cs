@@ -3,7 +3,6 @@ namespace Common.Entities.UBL
     using Common.Entities.Esquema;
     using Common.Entities.Parser;
     using Common.Support;
-    using Common.Support.Log;
     using log4net;
     using System;
     using System.Collections.Generic;
@@ -12,7 +11,6 @@ namespace Common.Entities.UBL
     using System.Globalization;
     using System.Linq;
 
-    using Constantes = Common.Batch.Constantes;
 
     /// <summary>
     /// Builds the retention receipt in the UBL 2.0 format from one parsed ERP file. It keeps field
@@ -46,7 +44,7 @@ namespace Common.Entities.UBL
         public Retention()
         {
             SvcCampoSUNAT campoSUNATService = new SvcCampoSUNAT();
-            this.Campos = campoSUNATService.GetEsquemaFromDB(Batch.Constantes.ESQUEMAS.COMPROBANTE_RETENCION);          
+            this.Campos = campoSUNATService.GetEsquemaFromDB(Constantes.ESQUEMAS.COMPROBANTE_RETENCION);          
         }
         /// <summary>
         /// Builds the full document, then works out which sections to validate from the related

@@ -2,9 +2,6 @@ using System;
 using UBL20;
 using System.Xml.XPath;
 using System.Xml.Schema;
-using Common.Data.Contabilidad;
-using Common.Data;
-using Common.Data.General;
 
 namespace Common.Entities.UBL
 {

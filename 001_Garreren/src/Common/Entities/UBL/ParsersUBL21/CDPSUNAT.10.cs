@@ -1,4 +1,3 @@
-using Common.Entities.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

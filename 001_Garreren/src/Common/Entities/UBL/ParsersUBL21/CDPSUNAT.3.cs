@@ -8,7 +8,6 @@ using Common.Entities.Esquema;
 using Common.Entities.UBL;
 using System.Xml.Serialization;
 using Common.Support;
-using Common.Entities.Validadores;
 
 namespace Common.Entities.UBL.ParsersUBL21
 {

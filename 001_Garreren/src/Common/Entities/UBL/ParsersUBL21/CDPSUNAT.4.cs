@@ -25,7 +25,6 @@ using PRICING_REFERENCE_UBL = UBL21.PricingReferenceType;
 using PRICING_REFERENCE_UBL_IN = UBL21.PriceType;
 using FORMAT_UBL = UBL21.FormatType;
 using CODE_UBL = UBL21.CodeType;
-using DatosCabecera = Common.Entities.Esquema.DatosCabecera;
 
 namespace Common.Entities.UBL.ParsersUBL21
 {

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UBL21;
 using System.Linq;
 using Common.Support;
-using Constantes;
-using Common.Entities.Abstract;
+using static Common.Constantes;
 using Common.Entities.Esquema;
 using Common.Entities.Mapeo;
 

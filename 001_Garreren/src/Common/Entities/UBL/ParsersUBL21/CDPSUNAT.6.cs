@@ -1,7 +1,6 @@
 using Common.Entities.Esquema;
 using Common.Entities.Mapeo;
 using Common.Entities.Parser;
-using Common.Entities.UBL.ParserUBL;
 using Common.Support;
 using System;
 using System.Collections.Generic;

@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UBL21;
-using Ubl21Implementation;
-using Common.Entities.UBL.ExtensionUBL21;
 
 namespace Common.Entities.UBL.ParsersUBL21
 {

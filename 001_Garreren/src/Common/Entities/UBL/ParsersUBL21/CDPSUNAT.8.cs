@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UBL21;
-using Constantes = Common.Support.Constants;
 
 namespace Common.Entities.UBL.ParsersUBL21
 {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UBL21;
 using Common.Entities.Parser;
 using Common.Support;
-using Constantes;
+using static Common.Constantes;
 
 namespace Common.Entities.UBL.ParsersUBL21
 {

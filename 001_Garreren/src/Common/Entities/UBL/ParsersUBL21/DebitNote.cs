@@ -8,11 +8,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Common.Entities.Esquema;
 using Common.Entities.Parser;
-using Common.Resources;
 using Common.Support;
 using System.Linq.Expressions;
 using System.ComponentModel.Design;
-using Common.Properties;
 #endregion
 
 namespace Common.Entities.UBL.ParsersUBL21
@@ -129,7 +127,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             }
 
             var addInfAux = new UBL21.AdditionalInformationType1();
-            var garrerenAdditionalDocumentInformation = new Serie.UBL.EstandarMethods.AdditionalDocumentInformation();
+            var garrerenAdditionalDocumentInformation = new AdditionalDocumentInformation();
             FillAddInfoForGarrerenUblExtension(garrerenAdditionalDocumentInformation, Constantes.SECCIONES_SUNAT.HEADER);
             FillNotesForGarrerenUblExtensionCreditAndDebitNote(garrerenAdditionalDocumentInformation, Constantes.SECCIONES_SUNAT.NOTAS);
 
@@ -229,7 +227,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// </summary>
         protected IEnumerable<UBL21.DebitNoteLineType> FillRegistrosItemsNew(
             Constantes.SECCIONES_SUNAT seccion,
-            Serie.UBL.EstandarMethods.AdditionalDocumentInformation garrerenAdditionalDocumentInformation)
+            AdditionalDocumentInformation garrerenAdditionalDocumentInformation)
         {
             var listItems = new List<UBL21.DebitNoteLineType>();
             var listPricingReferencesItems = new List<UBL21.PricingReferenceType>();
@@ -512,14 +510,14 @@ namespace Common.Entities.UBL.ParsersUBL21
                 int index = 0;
 
                 //Añadir Segmento de Información Adicional
-                List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem>();
+                List<AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<AdditionalDocumentInformationItem>();
 
                 foreach (var item in campsoSUNATItems)
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
-                    List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItemDiscountCharge>();
+                    List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
                     List<UBL21.AllowanceChargeType> itemDiscountCharges_OLD = new List<UBL21.AllowanceChargeType>();
-                    Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem();
+                    AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 
                     if (item.Subregistros.Count > 0)
@@ -584,7 +582,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// read with 10 decimals, and empty item codes still create their nodes.
         /// </summary>
         protected IEnumerable<UBL21.DebitNoteLineType> FillRegistrosItems(Constantes.SECCIONES_SUNAT seccion,
-            Serie.UBL.EstandarMethods.AdditionalDocumentInformation garrerenAdditionalDocumentInformation)
+            AdditionalDocumentInformation garrerenAdditionalDocumentInformation)
         {
             var listItems = new List<UBL21.DebitNoteLineType>();
             var listPricingReferencesItems = new List<UBL21.PricingReferenceType>();
@@ -829,14 +827,14 @@ namespace Common.Entities.UBL.ParsersUBL21
                 int tagItemNum = 0;
 
                 //Añadir Segmento de Información Adicional
-                List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem>();
+                List<AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<AdditionalDocumentInformationItem>();
 
                 foreach (var item in campsoSUNATItems)
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
-                    List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<Serie.UBL.EstandarMethods.AdditionalDocumentInformationItemDiscountCharge>();
+                    List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
                     List<UBL21.AllowanceChargeType> itemDiscountCharges_OLD = new List<UBL21.AllowanceChargeType>();
-                    Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new Serie.UBL.EstandarMethods.AdditionalDocumentInformationItem();
+                    AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 
                     if (item.Subregistros.Count > 0)

@@ -1,6 +1,5 @@
 using Common.Entities.Esquema;
 using Common.Entities.Parser;
-using Common.Entities.Utils;
 using Common.Support;
 using log4net;
 using System;

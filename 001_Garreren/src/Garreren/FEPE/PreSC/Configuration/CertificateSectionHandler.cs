@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Garreren.FEPE.PreSC.Common.Constantes;
+using Common;
 
 namespace Garreren.FEPE.PreSC.Configuration
 {

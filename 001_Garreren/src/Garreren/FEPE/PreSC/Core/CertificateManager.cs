@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using Garreren.FEPE.PreSC.Exceptions;
-using Garreren.FEPE.PreSC.Common.Support;
+using Common.Support;
 
 namespace Garreren.FEPE.PreSC.Core
 {

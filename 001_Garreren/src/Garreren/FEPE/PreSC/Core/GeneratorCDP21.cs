@@ -12,12 +12,9 @@ using System.Drawing;
 using Garreren.FEPE.PreSC.Configuration;
 using Gma.QrCodeNet.Encoding;
 using System.Collections.Generic;
-using Common.Support.Cache;
-using Common.Support.File;
 using System.Security.Cryptography.X509Certificates;
 using Common.Entities;
 using Common.Entities.Esquema;
-using Garreren.FEPE.PreSC.Otros;
 using UBL20;
 using UBL21;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21;
@@ -26,7 +23,6 @@ using Exception = System.Exception;
 using Garreren.FEPE.PreSC.Exceptions;
 using Garreren.FEPE.PreSC.Interface;
 using Common.Entities.UBL;
-using Common.Util;
 using static Common.Constantes;
 
 namespace Garreren.FEPE.PreSC.Core

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Garreren.FEPE.PreSC.Common.Constantes;
-using Garreren.FEPE.PreSC.Common.Support;
+using static Common.Constantes;
+using Common.Support;
 using Garreren.FEPE.PreSC.Exceptions;
 using Garreren.FEPE.PreSC.Interface;
 

@@ -25,9 +25,10 @@ using System.Data;
 using System.Linq.Expressions;
 using Common.Entities.Mapeo;
 using Microsoft.JScript;
-using Garreren.FEPE.PreSC.Entities.Mapeo;
 using Microsoft.JScript.Vsa;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21;
+using FEPE_Factura = Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents.FEPE_Factura;
+using FEPE_Nota = Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents.FEPE_Nota;
 
 namespace Garreren.FEPE.PreSC.Core {
     /// <summary>

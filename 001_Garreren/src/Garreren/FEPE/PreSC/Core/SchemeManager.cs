@@ -1,9 +1,10 @@
 using System;
 using System.Configuration;
 using System.IO;
-using Garreren.FEPE.PreSC.Common.Constantes;
-using Garreren.FEPE.PreSC.Common.Entities.Esquema;
-using Garreren.FEPE.PreSC.Common.Support;
+using Common;
+using static Common.Constantes;
+using Common.Entities.Esquema;
+using Common.Support;
 using Garreren.FEPE.PreSC.Exceptions;
 using Garreren.FEPE.PreSC.Interface;
 

@@ -1,5 +1,7 @@
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21;
+using FEPE_Factura = Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents.FEPE_Factura;
+using FEPE_Nota = Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents.FEPE_Nota;
 using System;
 using System.Xml;
 

@@ -1,4 +1,4 @@
-using Garreren.FEPE.PreSC.Common;
+using Common;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments;
 using Common.Entities;

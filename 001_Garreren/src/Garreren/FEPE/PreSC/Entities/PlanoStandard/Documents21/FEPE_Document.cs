@@ -2,8 +2,6 @@ using Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments21;
 using Common.Entities;
 using CAB = Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments21.CAB;
-using Common.Exceptions;
-using Common.Tools;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21
 {

@@ -1,4 +1,3 @@
-using Garreren.FEPE.PreSC.Entities.Documentos;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
 {

@@ -1,4 +1,4 @@
-using Garreren.FEPE.PreSC.Common;
+using Common;
 using Garreren.FEPE.PreSC.Exceptions;
 using System;
 using System.Collections.Generic;

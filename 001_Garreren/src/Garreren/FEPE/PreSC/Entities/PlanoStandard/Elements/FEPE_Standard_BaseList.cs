@@ -1,4 +1,4 @@
-using Garreren.FEPE.Common.Entities;
+using Common.Entities;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

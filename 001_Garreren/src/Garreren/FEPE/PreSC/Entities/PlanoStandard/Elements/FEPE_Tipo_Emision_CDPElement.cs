@@ -1,4 +1,4 @@
-using Garreren.FEPE.Common.Entities;
+using Common.Entities;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
 {

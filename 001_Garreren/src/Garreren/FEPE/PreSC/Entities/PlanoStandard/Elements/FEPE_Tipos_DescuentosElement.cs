@@ -1,4 +1,4 @@
-using Garreren.FEPE.Common.Entities;
+using Common.Entities;
 using Garreren.FEPE.PreSC.Exceptions;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements

@@ -1,4 +1,4 @@
-using Garreren.FEPE.PreSC.Common.Entities.FEPE_Document_Enums;
+using static Common.Entities.FEPE_Document_Enums;
 using Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments

@@ -1,4 +1,4 @@
-using Garreren.FEPE.PreSC.Common;
+using Common;
 
 namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments
 {
