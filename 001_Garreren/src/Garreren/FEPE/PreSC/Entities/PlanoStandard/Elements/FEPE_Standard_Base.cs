@@ -60,10 +60,7 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
                         // FEPE_Standard_Base, such as a plain element.
                         if (((FEPE_Standard_Base)TheProperty).IsRequired && !TheProperty.HasData())
                         {
-                            // The index i counts all public properties, while GetPropertyName
-                            // counts only visible non-null items, so the reported name can differ
-                            // from the failing section.
-                            string ErrorMessage = "La sección " + GetPropertyName(i) + " es obligatoria.";
+                            string ErrorMessage = "La sección " + OwnPropertyInfos[i].Name + " es obligatoria.";
                             throw new EntityMappingException(ErrorMessage);
                         }
                     }
@@ -139,7 +136,8 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
         {
             Type OwnType = GetType();
 
-            List<PropertyInfo> properties = new List<PropertyInfo>();
+            // Sorted by Order like GetItems, so the index of a rendered item names its property.
+            SortedList<int, PropertyInfo> properties = new SortedList<int, PropertyInfo>();
             PropertyInfo[] OwnPropertyInfos = OwnType.GetProperties();
             for (int i = 0; i < OwnPropertyInfos.Length; i++)
             {
@@ -151,13 +149,13 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
                     {
                         if (TheProperty is FEPE_Element && !((FEPE_Element)TheProperty).Visible)
                             continue;
-                        properties.Add(OwnPropertyInfos[i]);
+                        properties.Add(TheProperty.Order, OwnPropertyInfos[i]);
                     }
                 }
             }
             // Out of range gives an empty name rather than an exception.
             if (properties.Count > propertyIndex)
-                return properties[propertyIndex].Name;
+                return properties.Values[propertyIndex].Name;
             return "";
         }
     }
