@@ -65,6 +65,16 @@ namespace Garreren.Tests
             Assert.True(error.Length > "*** ERROR en la compilación del script:\r\n".Length);
         }
 
+        [Fact]
+        public void PreProcessReturnsTheTextAsTheScriptRewroteIt()
+        {
+            var pre = new Common.Entities.Mapeo.EvalJSPreprocess();
+            const string file = "CAB|O'Brien \\x  \r\n\r\nITE|1\r\n";
+            // Lines come to the script trimmed, without empty ones, each ended by \r\n.
+            Assert.Equal("CAB;O'Brien \\x\r\nITE;1\r\n", pre.PreProcess("origen.replace(/\\|/g, ';');", file));
+            Assert.Equal(file, pre.PreProcess("", file));
+        }
+
         /// <summary>Decodes a QR code PNG with zbarimg (Debian zbar-tools).</summary>
         internal static string ReadQr(byte[] png)
         {
