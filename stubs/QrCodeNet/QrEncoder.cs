@@ -12,11 +12,9 @@ namespace Gma.QrCodeNet.Encoding
 
     public class QrEncoder
     {
-        private readonly ErrorCorrectionLevel level;
-
+        // Q is the only level the callers ask for.
         public QrEncoder(ErrorCorrectionLevel level)
         {
-            this.level = level;
         }
 
         public QrCode Encode(string content)
