@@ -219,7 +219,7 @@ namespace Common.Entities.UBL
                 creditNote.AccountingSupplierParty.Party.PartyLegalEntity[0].RegistrationName.Value);
 
             // if there's not value for codigo de domicilio fiscal
-            if (string.IsNullOrEmpty(creditNote.AccountingSupplierParty.Party.PostalAddress.ID.Value))
+            if (creditNote.AccountingSupplierParty.Party.PostalAddress != null && string.IsNullOrEmpty(creditNote.AccountingSupplierParty.Party.PostalAddress.ID.Value))
             {
                 creditNote.AccountingSupplierParty.Party.PostalAddress.ID = null;
                 creditNote.AccountingSupplierParty.Party.PostalAddress.Country = null;
@@ -356,7 +356,6 @@ namespace Common.Entities.UBL
                             {
                                 //get decimal amount from parameter
                                 var iDecimalPrecision = GetDecimalAmount();
-                                Console.WriteLine(valorCampoSUNAT);
                                 lstRegistrosTipo[nItem].CreditedQuantity.Value = valorCampoSUNAT.ToDecimal();
                             }
                             break;
