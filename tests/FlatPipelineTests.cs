@@ -88,5 +88,41 @@ namespace Garreren.Tests
                 Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
             }
         }
+        static string Refusal(Generator g, string method, string text) =>
+            Assert.Throws<Exception>(() => g.Call(method, text)).Message;
+
+        [Fact]
+        public void RefusesAForeignTypeRecordsOutOfOrderAndASenderWithoutCertificate()
+        {
+            string factura = Sample("factura.txt");
+            using (var g = new Generator())
+            {
+                Assert.Equal("ValidationException: Tipo de comprobante recibido inválido para Factura/Boleta\r\n"
+                    + "Los tipos de comprobantes válidos para esta carpeta son: FACTURA='01' o BOLETA='03'",
+                    Refusal(g, "GetHashForInvoiceCdp", factura.Replace("+1.0++01+", "+1.0++20+")));
+                Assert.StartsWith("ValidationException: Tipo de comprobante recibido inválido para Comprobante de Retención",
+                    Refusal(g, "GetHashForRetentionCdp", Sample("retencion.txt").Replace("ENC,20,", "ENC,01,")));
+                string imp = "IMP,1000,IGV,VAT,18.00\n";
+                string order = Refusal(g, "GetHashForInvoiceCdp", factura.Replace(imp, "") + imp);
+                Assert.StartsWith("ValidationException: El archivo de entrada tiene errores: Error en la estructura del archivo", order);
+                Assert.Contains("Línea #7 - Registro IMP: Registro fuera de orden. No puede ir detrás de registro ITE", order);
+                Assert.Equal("CertificateException: No se encontró configurado un certificado para el RUC 20999999999",
+                    Refusal(g, "GetHashForInvoiceCdp", factura.Replace("20100000001", "20999999999")));
+                Assert.Empty(Directory.GetFiles(g.Output));
+            }
+        }
+
+        [Theory]
+        [InlineData("Directorio_Mapas", "No se encontró la ruta para  llave configurada ({0}) ")]
+        [InlineData("Mapa_Factura", "No se encontró el archivo en la ruta configurada (Data/Mapas/{0}) ")]
+        [InlineData("Directorio_Esquemas", "No se encontró la ruta para  llave configurada ({0}) ")]
+        [InlineData("Esquema_Factura", "No se encontró el archivo en la ruta configurada (Data/Esquemas_SUNAT/{0}) ")]
+        public void RefusesAMissingMapOrSchemeFolderOrFile(string key, string message)
+        {
+            string missing = Guid.NewGuid().ToString();
+            using (var g = new Generator(key + "=" + missing))
+                Assert.Equal("ConfigurationErrorsException: " + string.Format(message, missing),
+                    Refusal(g, "GetHashForInvoiceCdp", Sample("factura.txt")));
+        }
     }
 }
