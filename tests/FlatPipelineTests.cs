@@ -124,5 +124,54 @@ namespace Garreren.Tests
                 Assert.Equal("ConfigurationErrorsException: " + string.Format(message, missing),
                     Refusal(g, "GetHashForInvoiceCdp", Sample("factura.txt")));
         }
+        /// <summary>Runs Garreren_dll.exe under mono from a copy (exe and DLLs) in dir whose config is the program's own
+        /// with the data folders, the certificate and the output folder given as absolute paths.</summary>
+        static string RunConsole(string dir, params string[] args)
+        {
+            if (!File.Exists(Path.Combine(dir, "Garreren_dll.exe")))
+            {
+                foreach (var file in Directory.GetFiles(Bin, "*.dll").Concat(new[] { Path.Combine(Bin, "Garreren_dll.exe") }))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                File.WriteAllText(Path.Combine(dir, "Garreren_dll.exe.config"), File.ReadAllText(Path.Combine(Bin, "Garreren_dll.exe.config"))
+                    .Replace("001_Garreren/Data/", Path.Combine(Bin, "Data") + "/").Replace("tests/Data/", Path.Combine(Bin, "Data") + "/")
+                    .Replace("002_Garrerendlldos/Salida", Path.Combine(dir, "salida")));
+            }
+            var psi = new ProcessStartInfo("mono", "Garreren_dll.exe " + string.Join(" ", args))
+            { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
+            using (var p = Process.Start(psi))
+            {
+                p.StandardInput.Close();
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ConsolePrintsTheQrTextOfAFileOrBase64AndRefusesAnEmptyFile()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "salida")).Parent.FullName;
+            try
+            {
+                string factura = Path.Combine(Bin, "Data", "Samples", "factura.txt");
+                string reply = RunConsole(dir, "-t", "invoice", "-f", factura);
+                var doc = new XmlDocument();
+                doc.Load(Path.Combine(dir, "salida", "20100000001-01-F001-00000123.xml"));
+                Assert.Equal("{\"Code\":\"200\",\"data\":\"20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|"
+                    + doc.GetElementsByTagName("DigestValue")[0].InnerText + "|\"}\n", reply);
+                Assert.Equal(reply, RunConsole(dir, "-t", "invoice", "-c", Convert.ToBase64String(Encoding.UTF8.GetBytes(File.ReadAllText(factura)))));
+
+                Assert.StartsWith("{\"Code\":\"200\",\"data\":\"20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|",
+                    RunConsole(dir, "-t", "note", "-f", Path.Combine(Bin, "Data", "Samples", "nota_credito.txt")));
+                Assert.True(File.Exists(Path.Combine(dir, "salida", "20100000001-07-FC01-00000045.xml")));
+
+                File.WriteAllText(Path.Combine(dir, "vacio.txt"), "");
+                Assert.Equal("{\"Code\":\"400\",\"data\":\"El archivo de entrada esta vacio\"}\n", RunConsole(dir, "-t", "invoice", "-f", "vacio.txt"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
