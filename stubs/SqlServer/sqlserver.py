@@ -195,9 +195,9 @@ def bvarchar(s):
     return bytes([len(s)]) + s.encode('utf-16-le')
 
 
-def done(token, status, count=None):
-    return struct.pack('<BHHQ', token, status | (0x10 if count is not None and count >= 0 else 0), 0xC1,
-                       max(count or 0, 0))
+def done(token, status, count=None, select=False):
+    return struct.pack('<BHHQ', token, status | (0x10 if count is not None and count >= 0 else 0),
+                       0xC1 if select else 0xC3, max(count or 0, 0))
 
 
 def error(msg, number):
@@ -221,8 +221,7 @@ def encode_value(kind, v):
     if kind in ('int4', 'int8', 'float'):
         if v is None:
             return b'\x00'
-        return {'int4': b'\x04' + struct.pack('<i', v), 'int8': b'\x08' + struct.pack('<q', v),
-                'float': b'\x08' + struct.pack('<d', v)}[kind]
+        return bytes([4 if kind == 'int4' else 8]) + struct.pack({'int4': '<i', 'int8': '<q', 'float': '<d'}[kind], v)
     data = None if v is None else (v if kind.startswith('bin') else str(v).encode('utf-16-le'))
     if kind.endswith('max'):
         if data is None:
@@ -259,7 +258,7 @@ def respond(sql, params, rpc):
         if cols is None:
             out += done(tok, 0 if last else more, rows)
         else:
-            out += result_set(cols, rows) + done(tok, 0 if last else more, len(rows))
+            out += result_set(cols, rows) + done(tok, 0 if last else more, len(rows), True)
     if err is not None:
         out += error(str(err), err.number) + done(tok, 0x02 | (more if rpc else 0))
     if rpc:
