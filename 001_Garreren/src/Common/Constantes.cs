@@ -155,16 +155,17 @@ namespace Common
 
         public enum CDP_ESTADO_IMPRESION { PENDIENTE = 0, IMPRESO = 1, ERROR = 2 }
 
-        /// <summary>Values are the document type codes; names are the file-name prefixes of the PDF templates.</summary>
+        /// <summary>Values are the document type codes; names are the file-name prefixes of the PDF templates.
+        /// Four letters: TemplatePart takes the section name after the first five characters ("FACT_HEADER").</summary>
         public enum PDF_CDP_SHORT_NAME
         {
-            FACTURA = 1,
-            BOLETA = 3,
-            NOTA_CREDITO = 7,
-            NOTA_DEBITO = 8,
-            GUIA_REMISION = 9,
-            RETENCION = 20,
-            PERCEPCION = 40
+            FACT = 1,
+            BOLE = 3,
+            NCRE = 7,
+            NDEB = 8,
+            GREM = 9,
+            RETE = 20,
+            PERC = 40
         }
 
         #endregion

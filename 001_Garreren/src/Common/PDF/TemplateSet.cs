@@ -136,14 +136,14 @@ namespace Common.PDF
                 filesInDir = Directory.GetFiles(pathClientRUC, "*.html").ToList<string>();
             if (filesInDir.Count == 0)
                 filesInDir = Directory.GetFiles(pathDefRUC, "*.html").ToList<string>();
-            // Keeps the files whose name after the last backslash starts with the document-type
+            // Keeps the files whose name after the last directory separator starts with the document-type
             // prefix. The match is case-sensitive on the prefix but case-insensitive on the file
             // name.
-            List<string> fileMatches = filesInDir.Where(file => file.Substring(file.LastIndexOf("\\" + prefijoTemplates) + 1).ToUpper().StartsWith(prefijoTemplates)).ToList<string>();
+            List<string> fileMatches = filesInDir.Where(file => file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar + prefijoTemplates) + 1).ToUpper().StartsWith(prefijoTemplates)).ToList<string>();
 
             // "AL" files are shared sections. Each one is added only if no type-specific file ends
             // with the same "_suffix", so type-specific files override shared ones.
-            List<string> templateHeaderCommon = filesInDir.Where(file => file.Substring(file.LastIndexOf("\\AL") + 1).ToUpper().StartsWith("AL")).ToList<string>();
+            List<string> templateHeaderCommon = filesInDir.Where(file => file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar + "AL") + 1).ToUpper().StartsWith("AL")).ToList<string>();
             List<string> headerNoEncontrados = new List<string>();
 
             foreach (string thc in templateHeaderCommon)
