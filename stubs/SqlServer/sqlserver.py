@@ -74,10 +74,16 @@ def unquote(tok):
     return v
 
 
+def nest(tok):
+    """+1 where a nested part opens ('(', BEGIN, CASE), -1 where it closes (')', END)."""
+    u = tok[1].upper() if tok[0] == 'word' else tok[1]
+    return (u in ('(', 'BEGIN', 'CASE')) - (u in (')', 'END'))
+
+
 def split(toks, sep=';'):
     parts, cur, depth = [], [], 0
     for t in toks:
-        depth += (t[1] == '(') - (t[1] == ')')
+        depth += nest(t)
         if depth == 0 and t[1] == sep:
             parts.append(cur); cur = []
         else:
@@ -172,11 +178,11 @@ def run(toks, params, results):
     if words[0] == 'IF':
         j, depth = 1, 0
         while j < len(toks) and not (depth == 0 and toks[j][0] == 'word' and toks[j][1].upper() in STARTS):
-            depth += (toks[j][1] == '(') - (toks[j][1] == ')')
+            depth += nest(toks[j])
             j += 1
         e, depth = j, 0
         while e < len(toks) and not (depth == 0 and toks[e][1].upper() == 'ELSE'):
-            depth += (toks[e][1] == '(') - (toks[e][1] == ')')
+            depth += nest(toks[e])
             e += 1
         cond = query('SELECT CASE WHEN ' + translate(toks[1:j]) + ' THEN 1 ELSE 0 END', params)[1][0][0]
         return run(toks[j:e] if cond else toks[e + 1:], params, results)
