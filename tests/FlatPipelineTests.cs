@@ -173,5 +173,12 @@ namespace Garreren.Tests
                 Directory.Delete(dir, true);
             }
         }
+        [Fact]
+        public void TheEmbeddedUblSchemeIsTheShippedInvoiceScheme()
+        {
+            var shipped = new SchemeManager().GetScheme(Common.Constantes.ESQUEMAS.FACTURA_BOLETA);
+            Assert.Equal(shipped.Select(c => c + "=" + c.Valor), Common.ResourcesBroker.UBLXML().Select(c => c + "=" + c.Valor));
+            Assert.Contains(shipped, c => c.ToString() == "INFORMACION_EMISOR.EMISOR_RUC");
+        }
     }
 }
