@@ -17,30 +17,8 @@ namespace Common.Entities.UBL.ParsersUBL21
     /// CDPTotales and TipoMoneda. The Fill methods read all of them and dereference most of them
     /// without null checks.
     /// </summary>
-    public class CDPSUNAT
+    public partial class CDPSUNAT
     {
-        /// <summary>
-        /// Shared working state. Every call to FiltrarListas overwrites both fields, so each Fill
-        /// method works on the section it filtered last. GetValorCampoSUNAT reads mapeosSeccion
-        /// from here rather than from a parameter, so it sees whichever section was filtered most
-        /// recently.
-        /// </summary>
-        protected IEnumerable<CampoSUNAT> camposSUNATSeccion;
-        protected IEnumerable<Mapeo> mapeosSeccion;
-
-        public CamposSUNAT Campos { get; set; }
-        public Parser FileData { get; set; }
-        public Common.Entities.Mapeo.Mapeos Mapeos { get; set; }
-        public CampoSUNATErrores Errores { get; set; }
-        public CDPTotales CDPTotales { get; set; }
-
-        public UBL.CurrencyCodeContentType TipoMoneda { get;set; }
-        /// <summary>
-        /// Placeholder {0} takes the payable amount and {1} takes the concept code. The message is
-        /// raised only for invoices in the OTROS_CONCEPTOS_TRIBUTARIOS section.
-        /// </summary>
-        private const string InvalidConceptsErrorMessage = "Monto {0} del concepto codigo {1} no cumple con el formato n(12,2) definido para códigos diferentes a \"2003 - Detracciones\"";
-
         /// <summary>
         /// Builds a single TaxTotal for the section, and each ERP record becomes one TaxSubtotal
         /// inside it. Fields are applied in the order camposSUNATSeccion yields them. Some cases

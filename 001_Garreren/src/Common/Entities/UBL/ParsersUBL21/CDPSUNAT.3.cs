@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using UBL21 = UBL.UBL21;
 using Common.Entities.Mapeo;
 using Common.Entities.Esquema;
 using Common.Entities.UBL;
