@@ -670,7 +670,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 //
                 if (campoSUNAT.esDatoComun && ShowField(campoSUNAT, seccion))
                 {
-                    FillDatosComunes(campoSUNAT.Campo, valor, creditNote.IssueDate, creditNote.ID, creditNote.UBLVersionID, creditNote.CustomizationID, creditNote.DocumentCurrencyCode, creditNote.IssueTime);
+                    FillDatosComunes(campoSUNAT.Campo, valor, creditNote.IssueDate, creditNote.ID, creditNote.UBLVersionID, creditNote.CustomizationID, creditNote.DocumentCurrencyCode, creditNote.IssueTime, false);
                     continue;
                 }
 
