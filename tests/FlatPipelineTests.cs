@@ -40,7 +40,7 @@ namespace Garreren.Tests
                 host = (Host)domain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
             }
 
-            public object Call(string method, string text) => host.Call(method, text);
+            public object Call(string method, object arg) => host.Call(method, arg);
 
             public void Dispose()
             {
@@ -51,9 +51,11 @@ namespace Garreren.Tests
 
         public sealed class Host : MarshalByRefObject
         {
-            public object Call(string method, string text)
+            /// <summary>arg: the flat text, or a builder of the typed document (run in this domain).</summary>
+            public object Call(string method, object arg)
             {
-                try { return typeof(GeneratorCdp).GetMethod(method, new[] { typeof(string) }).Invoke(new GeneratorCdp(), new object[] { text }); }
+                if (arg is Func<object> build) arg = build();
+                try { return typeof(GeneratorCdp).GetMethod(method, new[] { arg.GetType() }).Invoke(new GeneratorCdp(), new object[] { arg }); }
                 catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
             }
         }
@@ -88,6 +90,31 @@ namespace Garreren.Tests
                 Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
             }
         }
+        [Fact]
+        public void TypedDocumentsGoThroughTheMapsAndLeaveTheirPlainCopy()
+        {
+            string plain = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            try
+            {
+                using (var g = new Generator("Ruta_Salida_Plano=" + plain))
+                    foreach (var (kind, tipo, build, fields) in new (string, string, Func<object>, string)[] {
+                        ("Invoice", "Factura", PlanoStandardTests.Factura, "20100000001|01|F001|00000123|36.00|236.00|"),
+                        ("Note", "Nota", PlanoStandardTests.Nota, "20100000001|08|FD01|00000007|1.80|11.80|"),
+                        ("Retention", "Retencion", PlanoStandardTests.Retention, "20100000001|20|R001|00000001||970.00|"),
+                        ("Perception", "Percepcion", PlanoStandardTests.Perception, "20100000001|40|P001|00000001||1020.00|") })
+                    {
+                        string text = ((Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents.FEPE_Document)build()).GetText();
+                        Assert.Equal(g.Call("GetHashFor" + kind + "Cdp", text), g.Call("GetHashFor" + kind + "Cdp", build));
+                        Assert.StartsWith(fields, (string)g.Call("GetStringQrCodeFor" + kind + "Cdp", text));
+                        Assert.Equal(text, File.ReadAllText(Directory.GetFiles(plain, tipo + "_*.txt").Single()));
+                    }
+            }
+            finally
+            {
+                Directory.Delete(plain, true);
+            }
+        }
+
         static string Refusal(Generator g, string method, string text) =>
             Assert.Throws<Exception>(() => g.Call(method, text)).Message;
 

@@ -28,21 +28,17 @@ namespace Garreren.Tests
         }
 
         [Fact]
-        public void QrCodePngDecodesBackToTheText()
+        public void GeneratorGivesAQrPngThatDecodesBackToTheTextAndAPdf417Gif()
         {
             const string text = "20100066603|01|F001|00000123|18.00|118.00|2017-05-10|6|20123456789|";
-            // The calls GetImageQrCodeFromString makes in GeneratorCdp and GeneratorCdp21.
-            var qrCode = new Gma.QrCodeNet.Encoding.QrEncoder(Gma.QrCodeNet.Encoding.ErrorCorrectionLevel.Q).Encode(text);
-            var renderer = new Gma.QrCodeNet.Encoding.Windows.Render.GraphicsRenderer(
-                new Gma.QrCodeNet.Encoding.Windows.Render.FixedModuleSize(5, Gma.QrCodeNet.Encoding.Windows.Render.QuietZoneModules.Two),
-                Brushes.Black, Brushes.White);
-            byte[] png;
-            using (var ms = new MemoryStream())
+            var generator = new Garreren.FEPE.PreSC.Core.GeneratorCdp();
+            byte[] png = generator.GetImageQrCodeFromString(text);
+            using (var gif = new Bitmap(new MemoryStream(generator.GetImageBarCodeFromString(text))))
+            using (var pdf417 = (Bitmap)Garreren.FEPE.TemplateEngine.PDF417Lib.PDF417.GetPdf417(text))
             {
-                renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, ms);
-                png = ms.ToArray();
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Gif, gif.RawFormat);
+                Assert.Equal(pdf417.Size, gif.Size);
             }
-
             Assert.Equal(text, ReadQr(png));
             // 5-pixel modules after a 2-module light quiet zone: the finder pattern's 7 dark modules span 10..44.
             using (var img = new Bitmap(new MemoryStream(png)))

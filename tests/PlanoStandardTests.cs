@@ -28,12 +28,12 @@ namespace Garreren.Tests
 
         static string Lines(params string[] lines) => string.Join("\r\n", lines);
 
-        static FEPE_Factura Factura()
+        internal static FEPE_Factura Factura()
         {
             var f = new FEPE_Factura();
             f.UNB2.TipoDocumento.Value = FEPE_Document_Enums.Tipo_Documento.Factura_01;
             f.UNB2.FechaEmisionDocumento.Value = new DateTime(2024, 3, 5);
-            Set(f.UNB2, "NumeroDocumento=F001-00000123", "TipoMoneda=PEN", "NumeroDocumentoEmisor=20100070970",
+            Set(f.UNB2, "NumeroDocumento=F001-00000123", "TipoMoneda=PEN", "NumeroDocumentoEmisor=20100000001",
                 "RazonSocialEmisor=EMISOR SAC", "TipoDocumentoReceptor=6", "NumeroDocumentoReceptor=20512345678",
                 "RazonSocialReceptor=CLIENTE SA", "TotalNeto=200.00", "TotalImpuestos=36.00", "TotalImporte=236.00",
                 "NumeroResolucionSUNAT=034-005-0005315", "HoraEmisionFactura=09:30:00");
@@ -64,7 +64,7 @@ namespace Garreren.Tests
             string item(int n) => "ITE," + n + ",NIU,1,100.00,Producto " + n + ",100.00,P" + n + ",01,118.00,43211503,ABC-123,C1,,7751234567890,GTIN-13";
             Assert.Equal(Lines(
                 "UNA+",
-                "UNB+PROCESAMIENTO+2.0+1.0++01+F001-00000123+2024-03-05+PEN+20100070970+6++EMISOR SAC++++++++20512345678+6+CLIENTE SA++200.00+36.00++++236.00+++1++++++034-005-0005315+++2005+++3001++++09:30:00+++++++",
+                "UNB+PROCESAMIENTO+2.0+1.0++01+F001-00000123+2024-03-05+PEN+20100000001+6++EMISOR SAC++++++++20512345678+6+CLIENTE SA++200.00+36.00++++236.00+++1++++++034-005-0005315+++2005+++3001++++09:30:00+++++++",
                 "NOT,1000,Gracias por su compra",
                 "LEY,1000,DOSCIENTOS TREINTA Y SEIS CON 00/100 SOLES",
                 "REF,OC-77,99,2024-03-01",
@@ -74,13 +74,12 @@ namespace Garreren.Tests
                 item(2), "IIM,18.00,,18.00,,10,,1000,IGV,VAT"), Factura().GetText());
         }
 
-        [Fact]
-        public void NotaHidesTheInvoiceFields()
+        internal static FEPE_Nota Nota()
         {
             var n = new FEPE_Nota();
             n.UNB2.TipoDocumento.Value = FEPE_Document_Enums.Tipo_Documento.Nota_Debito_08;
             n.UNB2.FechaEmisionDocumento.Value = new DateTime(2024, 3, 6);
-            Set(n.UNB2, "NumeroDocumento=FD01-00000007", "TipoMoneda=PEN", "NumeroDocumentoEmisor=20100070970",
+            Set(n.UNB2, "NumeroDocumento=FD01-00000007", "TipoMoneda=PEN", "NumeroDocumentoEmisor=20100000001",
                 "RazonSocialEmisor=EMISOR SAC", "TipoDocumentoReceptor=6", "RazonSocialReceptor=CLIENTE SA", "TotalNeto=10.00",
                 "TotalImpuestos=1.80", "TotalImporte=11.80", "NumeroResolucionSUNAT=034-005-0005315", "HoraEmisionNotas=10:15:00");
             n.Motivos.AddElement(Set(new Motivo { Order = 1 }, "NumeroDocumento=F001-00000123", "CodigoMotivo=01", "Descripcion=Intereses por mora"));
@@ -96,9 +95,16 @@ namespace Garreren.Tests
                 "ValorUnitario=10.00", "CodigoEmisor=INT", "CodigoPrecio=01", "ValorPrecio=11.80", "CodigoProductoSunat=84121500",
                 "NumeroContrato=C1", "CodigoProductoGS1=7751234567890", "TipoEstructuraGTIN=GTIN-13");
             n.Items.AddElement(item);
+            return n;
+        }
+
+        [Fact]
+        public void NotaHidesTheInvoiceFields()
+        {
+            var n = Nota();
             Assert.Equal(Lines(
                 "UNA+",
-                "UNB+PROCESAMIENTO+2.0+1.0+08+FD01-00000007+2024-03-06+PEN+20100070970+6++EMISOR SAC+++++++++6+CLIENTE SA+10.00+1.80+++11.80+++1++++034-005-0005315++++2005+++10:15:00+",
+                "UNB+PROCESAMIENTO+2.0+1.0+08+FD01-00000007+2024-03-06+PEN+20100000001+6++EMISOR SAC+++++++++6+CLIENTE SA+10.00+1.80+++11.80+++1++++034-005-0005315++++2005+++10:15:00+",
                 "MOT,F001-00000123,01,Intereses por mora",
                 "REF,OC-77,99",
                 "DOC,F001-00000123,01,,",
@@ -106,14 +112,13 @@ namespace Garreren.Tests
                 "ITE,1,ZZ,1,10.00,Intereses,Marzo,10.00,INT,01,11.80,84121500,C1,,7751234567890,GTIN-13"), n.GetText());
         }
 
-        [Fact]
-        public void RetentionAndPerceptionWriteTheirFlatText()
+        internal static FEPE_Retention Retention()
         {
             var r = new FEPE_Retention();
             r.Encabezado.FechaEmisionComprobante.Value = new DateTime(2024, 3, 7);
-            Set(r.Encabezado, "IdentificacionEmpresaCompradora=20100070970", "IdentificacionEmpresaProveedora=20512345678", "TipoAccion=1",
+            Set(r.Encabezado, "IdentificacionEmpresaCompradora=20100000001", "IdentificacionEmpresaProveedora=20512345678", "TipoAccion=1",
                 "NumeroUnicoComprobante=R001-00000001", "NumeroResolucionSunat=034-005-0005315", "CodigoPlantilla=RET");
-            Set(r.InformacionEmisor, "NumeroDocumentoIdentificacion=20100070970", "RazonSocial=EMISOR SAC");
+            Set(r.InformacionEmisor, "NumeroDocumentoIdentificacion=20100000001", "RazonSocial=EMISOR SAC");
             Set(r.InformacionProveedor, "NumeroDocumentoIdentificacion=20512345678", "RazonSocial=PROVEEDOR SA");
             Set(r.DatosRetencionComprobante, "ValorTasaRetencion=3", "ImporteTotalRetenido=30.00", "ImporteTotalPagado=970.00");
             r.Notas.AddElement(Set(new Nota { Order = 1 }, "Texto=Retención del 3%"));
@@ -126,21 +131,16 @@ namespace Garreren.Tests
             ri.DatosRetencion.FechaRetenido.Value = new DateTime(2024, 3, 7);
             Set(ri.DatosRetencion, "ImporteRetenido=30.00", "ImportePagado=970.00");
             r.Items.AddElement(ri);
-            Assert.Equal(Lines(
-                "ENC,20,20100070970,20512345678,1,,R001-00000001,2024-03-07,034-005-0005315,RET,,,,2.0,1.0,,R020,,",
-                "EMI,20100070970,6,EMISOR SAC,,,,,,,,PE",
-                "PRO,20512345678,6,PROVEEDOR SA,,,,,,,,PE",
-                "DAT,01,3,30.00,PEN,970.00,PEN,,,",
-                "NOT,,Retención del 3%",
-                "CRE,01,F001-00000123,2024-03-01,1000.00,PEN",
-                "PAG,2024-03-07,1,1000.00,PEN",
-                "DRE,30.00,PEN,2024-03-07,970.00,PEN"), r.GetText());
+            return r;
+        }
 
+        internal static FEPE_Perception Perception()
+        {
             var p = new FEPE_Perception();
             p.Encabezado.FechaEmisionComprobante.Value = new DateTime(2024, 3, 9);
-            Set(p.Encabezado, "IdentificacionEmpresaCompradora=20512345678", "IdentificacionEmpresaProveedora=20100070970", "TipoAccion=1",
+            Set(p.Encabezado, "IdentificacionEmpresaCompradora=20512345678", "IdentificacionEmpresaProveedora=20100000001", "TipoAccion=1",
                 "NumeroUnicoComprobante=P001-00000001", "NumeroResolucionSunat=034-005-0005315", "CodigoPlantilla=PER");
-            Set(p.InformacionEmisor, "NumeroDocumentoIdentificacion=20100070970", "RazonSocial=EMISOR SAC");
+            Set(p.InformacionEmisor, "NumeroDocumentoIdentificacion=20100000001", "RazonSocial=EMISOR SAC");
             Set(p.InformacionCliente, "NumeroDocumentoIdentificacion=20512345678", "TipoDocumentoIdentificacion=6", "RazonSocial=CLIENTE SA");
             Set(p.DatosPercepcionComprobante, "RegimenPercepcion=01", "ValorTasaPercepcion=2", "ImporteTotalPercibido=20.00", "ImporteTotalCobrado=1020.00");
             var pi = new Item_Percepcion { Order = 1 };
@@ -153,9 +153,27 @@ namespace Garreren.Tests
             Set(pi.DatosPercepcion, "ImportePercibido=20.00", "ImporteCobrar=1020.00");
             Set(pi.TipoCambio, "CodigoMonedaOrigen=USD", "CodigoMonedaDestino=PEN", "ValorAplicado=3.75");
             p.Items.AddElement(pi);
+            return p;
+        }
+
+        [Fact]
+        public void RetentionAndPerceptionWriteTheirFlatText()
+        {
+            var r = Retention();
             Assert.Equal(Lines(
-                "ENC,40,20512345678,20100070970,1,,P001-00000001,2024-03-09,034-005-0005315,PER,,,,2.0,1.0,,P040,,",
-                "EMI,20100070970,6,EMISOR SAC,,,,,,,,PE",
+                "ENC,20,20100000001,20512345678,1,,R001-00000001,2024-03-07,034-005-0005315,RET,,,,2.0,1.0,,R020,,",
+                "EMI,20100000001,6,EMISOR SAC,,,,,,,,PE",
+                "PRO,20512345678,6,PROVEEDOR SA,,,,,,,,PE",
+                "DAT,01,3,30.00,PEN,970.00,PEN,,,",
+                "NOT,,Retención del 3%",
+                "CRE,01,F001-00000123,2024-03-01,1000.00,PEN",
+                "PAG,2024-03-07,1,1000.00,PEN",
+                "DRE,30.00,PEN,2024-03-07,970.00,PEN"), r.GetText());
+
+            var p = Perception();
+            Assert.Equal(Lines(
+                "ENC,40,20512345678,20100000001,1,,P001-00000001,2024-03-09,034-005-0005315,PER,,,,2.0,1.0,,P040,,",
+                "EMI,20100000001,6,EMISOR SAC,,,,,,,,PE",
                 "CLI,20512345678,6,CLIENTE SA,,,,,,,,",
                 "DAT,01,2,20.00,PEN,1020.00,PEN,,,",
                 "IAD,",
@@ -174,14 +192,14 @@ namespace Garreren.Tests
             g.CAB.FechaEmision.Value = new DateTime(2024, 3, 8);
             Set(g.CAB, "NumeroSerieCorrelativo=T001-00000001");
             g.AddNota(Set(new Nota(), "Texto=Entregar en almacén"));
-            Set(g.REM, "NumeroDocumentoIdentidad=20100070970", "TipoDocumentoIdentidad=6", "Denominacion=EMISOR SAC");
+            Set(g.REM, "NumeroDocumentoIdentidad=20100000001", "TipoDocumentoIdentidad=6", "Denominacion=EMISOR SAC");
             Set(g.DES, "NumeroDocumentoIdentidad=20512345678", "TipoDocumentoIdentidad=6", "Denominacion=CLIENTE SA");
             Set(g.DEA, "MotivoTraslado=01", "PesoBruto=12.5", "UnidadMedida=KGM");
             var deb = Deb("02");
             deb.FechaInicioTraslado.Value = new DateTime(2024, 3, 8);
             g.DEB.AddElement(deb);
             Set(g.DDP, "UbigeoLlegada=150101", "DireccionCompletaLlegada=AV. LIMA 123", "UbigeoPartida=150102", "DireccionCompletaPartida=JR. CUSCO 456");
-            g.TPV.AddElement(Set(new GR.TPV { Order = 1 }, "NumeroDocumentoIdentidad=20100070970", "TipoDocumentoIdentidad=6", "Denominacion=EMISOR SAC",
+            g.TPV.AddElement(Set(new GR.TPV { Order = 1 }, "NumeroDocumentoIdentidad=20100000001", "TipoDocumentoIdentidad=6", "Denominacion=EMISOR SAC",
                 "PlacaVehiculo=ABC123", "NumeroDocumentoIdentidadConductor=12345678", "TipoDocumentoIdentidadConductor=1"));
             if (withItems)
                 g.ITE.AddElement(Set(new GR.ITE { Order = 1 }, "ID=1", "LineaID=1", "Cantidad=5", "UnidadMedida=NIU", "Descripcion=Cajas"));
@@ -204,7 +222,7 @@ namespace Garreren.Tests
             n.AddNota(Set(new Nota(), "Texto=Pago fuera de plazo"));
             foreach (D21.FEPE_Document d in new D21.FEPE_Document[] { f, n })
             {
-                d.AddEmisor(Set(new S21.EMI(), "RUCEmisor=20100070970", "TipoDocumentoEmisor=6", "RazonSocialEmisor=EMISOR SAC"));
+                d.AddEmisor(Set(new S21.EMI(), "RUCEmisor=20100000001", "TipoDocumentoEmisor=6", "RazonSocialEmisor=EMISOR SAC"));
                 d.AddReceptor(Set(new S21.REC(), "IDReceptor=1", "RUCReceptor=20512345678", "TipoDocumentoReceptor=6", "NombreReceptor=CLIENTE SA"));
                 d.AddLeyenda(Set(new Leyenda(), "Codigo=1000", "Texto=SON CIENTO DIECIOCHO SOLES"));
                 d.AddImpuesto(Set(new S21.IMP(), "TotalVenta=100.00", "ImporteExplicito=18.00", "CatalogoSunat=1000", "NombreTributo=IGV", "CodigoTipoTributo=VAT"));
@@ -217,7 +235,7 @@ namespace Garreren.Tests
             Set(ni.ITE, "UnidadMedida=ZZ", "CantidadUnidad=1", "ValorVenta=100.00", "DescripcionVenta=Intereses", "ValorUnitario=100.00", "CodigoPrecio=01", "Precio=118.00");
             ni.AddIIM(Set(new S21.IIM(), "ImporteTotalTributo=18.00", "BaseImponible=100.00", "ImporteExplicitoTributar=18.00", "TipoAfectacionIGV=10", "CategoriaTributoSUNAT=S", "NombreTributo=IGV"));
             n.AddItem(ni);
-            const string emiRecLeyImp = "EMI|20100070970|6||EMISOR SAC|||||||\r\nREC|1|20512345678|6|CLIENTE SA|||||||||||";
+            const string emiRecLeyImp = "EMI|20100000001|6||EMISOR SAC|||||||\r\nREC|1|20512345678|6|CLIENTE SA|||||||||||";
             const string iim = "IIM|18.00|100.00|18.00||10||S|IGV|";
             Assert.Equal(Lines(
                 "CAB|2.1|2.0|01|F001-00000123|2024-03-05||PEN|100.00|18.00|||0.00||118.00||0||||||||||",
@@ -230,12 +248,12 @@ namespace Garreren.Tests
             Assert.Equal(Lines(
                 "CAB|2.1|1.0|T001-00000001|2024-03-08||09||||",
                 "NOT||Entregar en almacén",
-                "REM|20100070970|6|EMISOR SAC|||||||",
+                "REM|20100000001|6|EMISOR SAC|||||||",
                 "DES|20512345678|6|CLIENTE SA||||||||",
                 "DEA|01|||12.5|KGM|",
                 "DEB|02|2024-03-08|",
                 "DDP|150101|AV. LIMA 123|150102|JR. CUSCO 456|",
-                "TPV|20100070970|6|EMISOR SAC|ABC123|12345678|1||",
+                "TPV|20100000001|6|EMISOR SAC|ABC123|12345678|1||",
                 "ITE|1|1|5|NIU|Cajas||"), Guia(true).GetText());
         }
 
