@@ -888,7 +888,7 @@ namespace Common.Support
         public static bool ValidarDocumentoPeru(string numero)
         {
             // Hyphens are removed first. Eleven characters are checked as a RUC, where a total of
-            // 10 matches no single digit and the number is rejected. Shorter values compare the
+            // 10 gives the check digit 0 and a total of 11 gives 1. Shorter values compare the
             // last character through one of the conversion tables.
             if (!String.IsNullOrEmpty(numero))
             {
@@ -924,7 +924,7 @@ namespace Common.Support
                 char verificador = Char.ToUpperInvariant(numero[len - 1]);
 
                 // Si hay 11 números, es un RUC.
-                if (len == 11) { return total.Equals(verificador - '0'); }
+                if (len == 11) { return (total == 0 ? 1 : total % 10).Equals(verificador - '0'); }
                 // Si el último dígito es un número (para validar el DNI)
                 if (Char.IsDigit(verificador))
                 {
