@@ -59,6 +59,13 @@ namespace Garreren.Tests
             Assert.Single(UtilsStrings.UBLFieldChecker("123.456", "d(5,2)"));
             Assert.Single(UtilsStrings.UBLFieldChecker("AB", "an(3,10)"));
             Assert.Single(UtilsStrings.UBLFieldChecker("1", "A"));
+
+            Assert.Equal("4006381333931", UtilsStrings.EAN13("4006381333931"));
+            Assert.Equal("", UtilsStrings.EAN13("4006381333932"));
+            Assert.True(UtilsStrings.ValidarCUIT("20123456786"));
+            Assert.False(UtilsStrings.ValidarCUIT("20123456787"));
+            Assert.True(UtilsStrings.ValidarEMail("facturas@empresa.com.pe"));
+            Assert.False(UtilsStrings.ValidarEMail("facturas.empresa"));
         }
 
         [Fact]
