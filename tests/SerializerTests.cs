@@ -27,6 +27,25 @@ namespace Garreren.Tests
         }
 
         [Fact]
+        public void SummarySerializationAddsTheSignatureBlockAndCdataName()
+        {
+            string voided = UBLSerializer.SerializeAddSignContainerSummary(new UBL20.VoidedDocumentsType(), typeof(UBL20.VoidedDocumentsType), "ÑANDÚ S.A.C.");
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?><VoidedDocuments", voided);
+            Assert.Contains("xmlns:sac=", voided);
+            Assert.DoesNotContain("xmlns:cts=", voided);
+
+            var doc = new UBL20.RetentionType
+            {
+                UBLVersionID = new UBL20.UBLVersionIDType { Value = "2.0" },
+                AgentParty = new UBL20.PartyType { PartyLegalEntity = new[] { new UBL20.PartyLegalEntityType { RegistrationName = new UBL20.RegistrationNameType { Value = "ÑANDÚ S.A.C." } } } }
+            };
+            string xml = UBLSerializer.SerializeAddSignContainerSummary(doc, typeof(UBL20.RetentionType), "ÑANDÚ S.A.C.");
+            Assert.Contains("<ext:UBLExtensions><ext:UBLExtension><ext:ExtensionContent></ext:ExtensionContent></ext:UBLExtension></ext:UBLExtensions><cbc:UBLVersionID>2.0</cbc:UBLVersionID>", xml);
+            Assert.Contains("<cbc:RegistrationName><![CDATA[ÑANDÚ S.A.C.]]></cbc:RegistrationName>", xml);
+            new System.Xml.XmlDocument().LoadXml(xml.Substring(xml.IndexOf("?>") + 2));
+        }
+
+        [Fact]
         public void DataContractRoundTripAndDeepClone()
         {
             var mapeo = new Mapeo { OutField = new CampoID("HEADER", "CDP_TIPO") };
