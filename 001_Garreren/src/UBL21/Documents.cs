@@ -39,6 +39,7 @@ namespace UBL21
         [XmlElement(Namespace = XmlNs.Cac)] public SupplierPartyType AccountingSupplierParty { get; set; }
         [XmlElement(Namespace = XmlNs.Cac)] public CustomerPartyType AccountingCustomerParty { get; set; }
         [XmlElement(Namespace = XmlNs.Cac)] public CustomerPartyType BuyerCustomerParty { get; set; }
+        [XmlElement("Delivery", Namespace = XmlNs.Cac)] public DeliveryType[] Delivery { get; set; }
         [XmlElement("PaymentMeans", Namespace = XmlNs.Cac)] public PaymentMeansType[] PaymentMeans { get; set; }
         [XmlElement("PaymentTerms", Namespace = XmlNs.Cac)] public PaymentTermsType[] PaymentTerms { get; set; }
         [XmlElement("PrepaidPayment", Namespace = XmlNs.Cac)] public PaymentType[] PrepaidPayment { get; set; }
