@@ -20,7 +20,7 @@ namespace Garreren.Tests
 
         /// <summary>GeneratorCdp in an AppDomain whose config is the tests' App.config with the signed XML going to a
         /// fresh temp folder and the given appSettings ("key=value") changed; a failure comes back as "Type: message".</summary>
-        sealed class Generator : IDisposable
+        internal sealed class Generator : IDisposable
         {
             public readonly string Output;
             readonly AppDomain domain;
@@ -41,6 +41,9 @@ namespace Garreren.Tests
             }
 
             public object Call(string method, object arg) => host.Call(method, arg);
+
+            /// <summary>Another host of the test assembly in the same domain.</summary>
+            public T Create<T>() => (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
 
             public void Dispose()
             {

@@ -15,7 +15,7 @@ namespace Garreren.Tests
     public class PlanoStandardTests
     {
         // Sets the Value of each named string/decimal/int element: "Name=value".
-        static T Set<T>(T segment, params string[] values)
+        internal static T Set<T>(T segment, params string[] values)
         {
             foreach (var nv in values)
             {
@@ -185,7 +185,7 @@ namespace Garreren.Tests
 
         static GR.DEB Deb(string modalidad) => Set(new GR.DEB { Order = 1 }, "ModalidadTraslado=" + modalidad);
 
-        static D21.FEPE_Guia_De_Remision Guia(bool withItems)
+        internal static D21.FEPE_Guia_De_Remision Guia(bool withItems)
         {
             var g = new D21.FEPE_Guia_De_Remision();
             g.CAB.TipoDeDocumento.Value = (FEPE_Document_Enums.Tipo_Documento)9;

@@ -238,7 +238,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "PRECIO_UNITARIO_NO_GRAVADO":
                             line.Price = new UBL21.PriceType { PriceAmount = new UBL21.PriceAmountType { Value = UtilsStrings.ToDecimal(valor), currencyID = TipoMoneda } };
                             break;
-                        case "VALOR_VENTA_ITEM":
+                        case "PRECIO_BRUTO":
                             line.LineExtensionAmount = new UBL21.LineExtensionAmountType { Value = UtilsStrings.ToDecimal(valor), currencyID = TipoMoneda };
                             break;
                     }

@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+using Common.Entities;
+using FEPE.Core;
+using Garreren.FEPE.PreSC.Core;
+using Garreren.FEPE.PreSC.Entities.PlanoStandard;
+using Xunit;
+using D21 = Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21;
+using S21 = Garreren.FEPE.PreSC.Entities.PlanoStandard.Segments21;
+using static Garreren.Tests.PlanoStandardTests;
+
+namespace Garreren.Tests
+{
+    // Flat ERP text in the layout of the Documents21 documents (CAB|..., EMI|...) -> signed UBL 2.1 through
+    // GeneratorCdp21, with the appSettings of the library's Data/GeneratorCdp21.config.
+    public class FlatPipeline21Tests
+    {
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        static string Sample(string name) => File.ReadAllText(Path.Combine(Bin, "Data", "Samples", name));
+
+        static FlatPipelineTests.Generator Generator21() => new FlatPipelineTests.Generator(
+            XDocument.Load(Path.Combine(Bin, "Data", "GeneratorCdp21.config")).Root.Elements("add")
+                .Where(a => (string)a.Attribute("key") != "Directorio_XML_Salida")
+                .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).ToArray());
+
+        /// <summary>GeneratorCdp21 in the generator's domain; the typed documents are built there.</summary>
+        public sealed class Host21 : MarshalByRefObject
+        {
+            public object Call(string method, string text) => Invoke(method, text);
+
+            public object Typed(string method, string document) =>
+                Invoke(method, document == "Factura" ? Factura() : document == "Nota" ? (object)Nota() : Guia21());
+
+            static object Invoke(string method, object argument)
+            {
+                try { return typeof(GeneratorCdp21).GetMethod(method, new[] { argument.GetType() }).Invoke(new GeneratorCdp21(), new[] { argument }); }
+                catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
+            }
+        }
+
+        static T Document<T>(T d, FEPE_Document_Enums.Tipo_Documento tipo, string numero) where T : D21.FEPE_Document
+        {
+            d.CAB.TipoDocumento.Value = tipo;
+            d.CAB.FechaEmision.Value = new DateTime(2024, 5, 20);
+            Set(d.CAB, "SerieCorrelativo=" + numero, "TipoMoneda=PEN", "TotalValorVenta=100.00", "MontoTotalImpuestos=18.00",
+                "ImporteTotalCargos=0.00", "ImporteTotalAPagar=118.00");
+            d.AddEmisor(Set(new S21.EMI(), "RUCEmisor=20100000001", "RazonSocialEmisor=GARREREN DEMO S.A.C."));
+            d.AddReceptor(Set(new S21.REC(), "IDReceptor=1", "RUCReceptor=20987654321", "TipoDocumentoReceptor=6", "NombreReceptor=CLIENTE DEMO S.A."));
+            d.AddLeyenda(Set(new Leyenda(), "Codigo=1000", "Texto=CIENTO DIECIOCHO CON 00/100 SOLES"));
+            d.AddImpuesto(Set(new S21.IMP(), "TotalVenta=100.00", "ImporteExplicito=18.00", "CatalogoSunat=1000", "NombreTributo=IGV", "CodigoTipoTributo=VAT"));
+            return d;
+        }
+
+        static S21.ITE Item(S21.ITE ite) => Set(ite, "UnidadMedida=NIU", "CantidadUnidad=1", "ValorVenta=100.00", "DescripcionVenta=PRODUCTO DEMO",
+            "ValorUnitario=100.00", "CodigoPrecio=01", "Precio=118.00");
+
+        static S21.IIM Igv() => Set(new S21.IIM(), "ImporteTotalTributo=18.00", "BaseImponible=100.00", "ImporteExplicitoTributar=18.00",
+            "TipoAfectacionIGV=10", "CategoriaTributoSUNAT=1000", "NombreTributo=IGV");
+
+        static D21.FEPE_Factura Factura()
+        {
+            var f = Document(new D21.FEPE_Factura(), FEPE_Document_Enums.Tipo_Documento.Factura_01, "F001-00000124");
+            var item = new S21.ITE_Factura();
+            Item(item.ITE);
+            item.AddIIM(Igv());
+            f.AddItem(item);
+            return f;
+        }
+
+        static D21.FEPE_Nota Nota()
+        {
+            var n = Document(new D21.FEPE_Nota(), FEPE_Document_Enums.Tipo_Documento.Nota_Credito_07, "FC01-00000046");
+            n.AddMotivo(Set(new S21.MOT(), "CodigoTipoNota=01", "Motivo=ANULACION DE LA OPERACION"));
+            n.AddReferencia(Set(new S21.DOC(), "SerieDocumento=F001-00000124", "TipoDocumento=01"));
+            var item = new S21.ITE_Nota();
+            Item(item.ITE);
+            item.AddIIM(Igv());
+            n.AddItem(item);
+            return n;
+        }
+
+        // The guía of the flat-text tests, sent by the RUC that has the test certificate.
+        static D21.FEPE_Guia_De_Remision Guia21()
+        {
+            var guia = Guia(true);
+            Set(guia.REM, "NumeroDocumentoIdentidad=20100000001");
+            return guia;
+        }
+
+        static XmlDocument VerifiedFile(FlatPipelineTests.Generator g, string name, string version)
+        {
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(g.Output, name + ".xml"));
+            CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
+            Assert.Equal(version, doc.DocumentElement.SelectSingleNode("*[local-name()='UBLVersionID']").InnerText);
+            return doc;
+        }
+
+        [Theory]
+        [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|", "2.1")]
+        [InlineData("Invoice", "boleta21.txt", "20100000001|03|B001|00000045|9.00|59.00|2024-05-11|1|12345678|", "2.1")]
+        [InlineData("Note", "nota_credito21.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|", "2.1")]
+        [InlineData("Note", "nota_debito21.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|", "2.1")]
+        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string version)
+        {
+            using (var g = Generator21())
+            {
+                var host = g.Create<Host21>();
+                string text = Sample(sample);
+                var digest = (string)host.Call("GetHashFor" + kind + "Cdp", text);
+                var qr = (string)host.Call("GetStringQrCodeFor" + kind + "Cdp", text);
+                var bar = (string)host.Call("GetStringBarCodeFor" + kind + "Cdp", text);
+                var gif = (byte[])host.Call("GetImageBarCodeFor" + kind + "Cdp", text);
+                var png = (byte[])host.Call("GetImageQrCodeFor" + kind + "Cdp", text);
+
+                var f = fields.Split('|');
+                var doc = VerifiedFile(g, string.Join("-", f[0], f[1], f[2], f[3]), version);
+                Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
+                Assert.Equal(fields + digest + "|", qr);
+                Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
+                Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
+                Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
+                Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
+            }
+        }
+
+        [Theory]
+        [InlineData("GetHashForDespatchAdviceCdp", "guia_remision21.txt", "20100000001-09-T001-00000001", "2.1")]
+        [InlineData("GetHashForDespatchAdviceCdp", "Guia", "20100000001-09-T001-00000001", "2.1")]
+        [InlineData("GetHashForInvoiceCdp", "Factura", "20100000001-01-F001-00000124", "2.1")]
+        [InlineData("GetHashForNoteCdp", "Nota", "20100000001-07-FC01-00000046", "2.1")]
+        // Retentions stay UBL 2.0, with the 2.0 map and scheme.
+        [InlineData("GetHashForRetentionCdp", "retencion.txt", "20100000001-20-R001-00000001", "2.0")]
+        public void TheDespatchAdviceTypedDocumentsAndRetentionsGiveTheDigestOfAVerifiedFile(string method, string input, string file, string version)
+        {
+            using (var g = Generator21())
+            {
+                var host = g.Create<Host21>();
+                var digest = (string)(input.EndsWith(".txt") ? host.Call(method, Sample(input)) : host.Typed(method, input));
+                Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("DigestValue")[0].InnerText, digest);
+            }
+        }
+
+        [Fact]
+        public void RefusesATypeOfAnotherKindAndGeneratorCdpRefusesADespatchAdvice()
+        {
+            using (var g = Generator21())
+            {
+                var host = g.Create<Host21>();
+                Assert.Equal("ValidationException: Tipo de comprobante recibido inválido para Factura/Boleta\r\n"
+                    + "Los tipos de comprobantes válidos para esta carpeta son: FACTURA='01' o BOLETA='03'",
+                    Assert.Throws<Exception>(() => host.Call("GetHashForInvoiceCdp", Sample("nota_credito21.txt"))).Message);
+                Assert.Equal("ValidationException: Tipo de comprobante recibido inválido para Comprobante de Guías de Remisión\r\n"
+                    + "Los tipos de comprobantes válidos para esta carpeta son: COMPROBANTE GUIA_DE_REMISION='09'",
+                    Assert.Throws<Exception>(() => host.Call("GetHashForDespatchAdviceCdp", Sample("guia_remision21.txt").Replace("|09|", "|01|"))).Message);
+                Assert.Equal("NotImplementedException: Solo se puede procesar el documento de guías de remisión con la versión UBL 2.1",
+                    Assert.Throws<Exception>(() => g.Call("GetHashForDespatchAdviceCdp", Sample("guia_remision21.txt"))).Message);
+                Assert.Empty(Directory.GetFiles(g.Output));
+            }
+        }
+    }
+}
