@@ -28,17 +28,13 @@ namespace Garreren.Tests
                 .Where(a => (string)a.Attribute("key") != "Directorio_XML_Salida")
                 .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).ToArray());
 
-        /// <summary>GeneratorCdp21 in the generator's domain; the typed documents are built there.</summary>
+        /// <summary>FlatPipelineTests.Host for GeneratorCdp21: arg is the flat text or a builder of the typed document.</summary>
         public sealed class Host21 : MarshalByRefObject
         {
-            public object Call(string method, string text) => Invoke(method, text);
-
-            public object Typed(string method, string document) =>
-                Invoke(method, document == "Factura" ? Factura() : document == "Nota" ? (object)Nota() : Guia21());
-
-            static object Invoke(string method, object argument)
+            public object Call(string method, object arg)
             {
-                try { return typeof(GeneratorCdp21).GetMethod(method, new[] { argument.GetType() }).Invoke(new GeneratorCdp21(), new[] { argument }); }
+                if (arg is Func<object> build) arg = build();
+                try { return typeof(GeneratorCdp21).GetMethod(method, new[] { arg.GetType() }).Invoke(new GeneratorCdp21(), new object[] { arg }); }
                 catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
             }
         }
@@ -102,11 +98,11 @@ namespace Garreren.Tests
         }
 
         [Theory]
-        [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|", "2.1")]
-        [InlineData("Invoice", "boleta21.txt", "20100000001|03|B001|00000045|9.00|59.00|2024-05-11|1|12345678|", "2.1")]
-        [InlineData("Note", "nota_credito21.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|", "2.1")]
-        [InlineData("Note", "nota_debito21.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|", "2.1")]
-        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string version)
+        [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Invoice", "boleta21.txt", "20100000001|03|B001|00000045|9.00|59.00|2024-05-11|1|12345678|")]
+        [InlineData("Note", "nota_credito21.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito21.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields)
         {
             using (var g = Generator21())
             {
@@ -119,7 +115,7 @@ namespace Garreren.Tests
                 var png = (byte[])host.Call("GetImageQrCodeFor" + kind + "Cdp", text);
 
                 var f = fields.Split('|');
-                var doc = VerifiedFile(g, string.Join("-", f[0], f[1], f[2], f[3]), version);
+                var doc = VerifiedFile(g, string.Join("-", f[0], f[1], f[2], f[3]), "2.1");
                 Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
                 Assert.Equal(fields + digest + "|", qr);
                 Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
@@ -141,7 +137,8 @@ namespace Garreren.Tests
             using (var g = Generator21())
             {
                 var host = g.Create<Host21>();
-                var digest = (string)(input.EndsWith(".txt") ? host.Call(method, Sample(input)) : host.Typed(method, input));
+                var digest = (string)host.Call(method, input.EndsWith(".txt") ? Sample(input)
+                    : input == "Factura" ? (Func<object>)Factura : input == "Nota" ? (Func<object>)Nota : Guia21);
                 Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("DigestValue")[0].InnerText, digest);
             }
         }
