@@ -72,8 +72,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             // Legends (UBL 2.0: additional properties of the LEYENDAS section).
             FillMainXMLNodes(invoice, Constantes.SECCIONES_SUNAT.LEYENDAS);
 
-            // Document discounts and charges, then withholdings, which take over the first payment
-            // term (UBL 2.0: additional monetary totals and SUNAT deductions).
+            // Document discounts and charges (UBL 2.0: additional monetary totals).
             invoice.AllowanceCharge = FillSubRegistrosItemsDescuentos(Constantes.SECCIONES_SUNAT.DESCUENTOS_CARGOS, ref invoice, _paymentTerms).ToArray();
 
             // Goods transport of the invoice and the boleta's delivery address (UBL 2.0: SUNAT
@@ -82,6 +81,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             deliveries.AddRange(FillRegistrosBoletasGuiaResumen(Constantes.SECCIONES_SUNAT.DATOS_DESTINATARIO));
             invoice.Delivery = deliveries.ToArray();
 
+            // Withholdings, which take over the first payment term (UBL 2.0: SUNAT deductions).
             FillRegistrosDetraccionesInvoice(Constantes.SECCIONES_SUNAT.INFORMACION_ADICIONAL_DETRACCIONES, ref invoice, _paymentTerms);
 
             var garrerenAdditionalDocumentInformation = new AdditionalDocumentInformation();
