@@ -93,7 +93,7 @@ namespace Garreren.Tests
             }
             finally
             {
-                AppDomain.Unload(domain);
+                // Mono's AppDomain.Unload can crash the runtime while other tests run: the domain ends with the process.
                 File.Delete(configFile);
             }
         }

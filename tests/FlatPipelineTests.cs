@@ -47,7 +47,7 @@ namespace Garreren.Tests
 
             public void Dispose()
             {
-                AppDomain.Unload(domain);
+                // No AppDomain.Unload: under Mono it can crash the runtime while other tests run; the domain ends with the process.
                 Directory.Delete(Path.GetDirectoryName(Output), true);
             }
         }
