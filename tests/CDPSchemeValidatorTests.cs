@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Schema;
+using Common;
+using FEPE.Core;
+using Xunit;
+
+namespace Garreren.Tests
+{
+    public class CDPSchemeValidatorTests
+    {
+        const string Cac = "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2";
+        const string Cbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
+        const string Sac = "urn:sunat:names:specification:ubl:peru:schema:xsd:SunatAggregateComponents-1";
+
+        static XmlDocument Doc(string root, string ns, string body)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<" + root + " xmlns=\"" + ns + "\" xmlns:cac=\"" + Cac + "\" xmlns:cbc=\"" + Cbc + "\" xmlns:sac=\"" + Sac + "\">" + body + "</" + root + ">");
+            return doc;
+        }
+
+        const string InvoiceBody = "<cbc:ID>F001-1</cbc:ID><cbc:IssueDate>2024-01-02</cbc:IssueDate><cbc:InvoiceTypeCode>01</cbc:InvoiceTypeCode>"
+            + "<cac:AccountingSupplierParty><cbc:CustomerAssignedAccountID>20100000001</cbc:CustomerAssignedAccountID></cac:AccountingSupplierParty>";
+
+        static XmlDocument Invoice(string version, string body = InvoiceBody) =>
+            Doc("Invoice", Constantes.UBL_NS_INVOICE, "<cbc:UBLVersionID>" + version + "</cbc:UBLVersionID>" + body);
+
+        [Fact]
+        public void VersionIsReadFromTheDocumentAndSchemaFilesLoad()
+        {
+            var validator = new CDPSchemeValidator();
+            Assert.Equal("2.0", validator.GetVersionUBLXMLFile(Invoice("2.0")));
+            Assert.Equal("2.1", validator.GetVersionUBLXMLFile(Invoice("2.1")));
+            Assert.Equal(string.Empty, validator.GetVersionUBLXMLFile(Doc("Retention", Constantes.UBL_NS_RETENTION, "<cbc:ID>R001-1</cbc:ID>")));
+
+            var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas21", Constantes.GetSchemaFileNameToNameSpace21(Constantes.UBL_NS_INVOICE_21));
+            Assert.Equal(Constantes.UBL_NS_INVOICE_21, validator.LoadXmlSchema(path).TargetNamespace);
+            Assert.ThrowsAny<Exception>(() => validator.LoadXmlSchema(path + ".missing"));
+        }
+
+        [Fact]
+        public void DocumentsOfEachKindPassAndBrokenOnesAreRefused()
+        {
+            var validator = new CDPSchemeValidator();
+            validator.ValidateCdpSchema(Invoice("2.0"), Constantes.XmlCdpType.Invoice);
+            validator.ValidateCdpSchema(Invoice("2.1"), Constantes.XmlCdpType.Invoice);
+            var note = "<cbc:ID>FC01-1</cbc:ID><cbc:IssueDate>2024-01-02</cbc:IssueDate><cac:DiscrepancyResponse><cbc:ResponseCode>01</cbc:ResponseCode></cac:DiscrepancyResponse>"
+                + "<cac:AccountingSupplierParty/><cac:LegalMonetaryTotal/>";
+            validator.ValidateCdpSchema(Doc("CreditNote", Constantes.UBL_NS_CREDITNOTE_21, "<cbc:UBLVersionID>2.1</cbc:UBLVersionID>" + note), Constantes.XmlCdpType.CreditNote);
+            var retention = "<cbc:ID>R001-1</cbc:ID><cbc:IssueDate>2024-01-02</cbc:IssueDate><cac:AgentParty/><sac:SUNATRetentionSystemCode>01</sac:SUNATRetentionSystemCode>"
+                + "<sac:SUNATRetentionPercent>3</sac:SUNATRetentionPercent><cbc:TotalInvoiceAmount currencyID=\"PEN\">3.00</cbc:TotalInvoiceAmount>";
+            validator.ValidateCdpSchema(Doc("Retention", Constantes.UBL_NS_RETENTION, "<cbc:UBLVersionID>2.0</cbc:UBLVersionID>" + retention), Constantes.XmlCdpType.Retention);
+
+            var ex = Assert.Throws<Exception>(() => validator.ValidateCdpSchema(Doc("Retention", Constantes.UBL_NS_RETENTION, retention), Constantes.XmlCdpType.Retention));
+            Assert.Equal("Tipo de documento no valido para UBL2.1", ex.Message);
+
+            var good = InvoiceBody;
+            foreach (var broken in new[] {
+                Invoice("2.0", good.Replace("<cbc:ID>F001-1</cbc:ID>", "")),
+                Invoice("2.0", good.Replace("<cbc:IssueDate>2024-01-02</cbc:IssueDate>", "")),
+                Invoice("2.0", good.Substring(0, good.IndexOf("<cac:AccountingSupplierParty"))),
+                Invoice("2.0", good.Replace("<cbc:InvoiceTypeCode>01</cbc:InvoiceTypeCode>", "") + "<cbc:InvoiceTypeCode>01</cbc:InvoiceTypeCode>"),
+                Invoice("2.0", good + "<cbc:Unknown>1</cbc:Unknown>"),
+                Doc("Invoice", Constantes.UBL_NS_CREDITNOTE, "<cbc:UBLVersionID>2.0</cbc:UBLVersionID>" + good),
+            })
+                Assert.Throws<XmlSchemaValidationException>(() => validator.ValidateCdpSchema(broken, Constantes.XmlCdpType.Invoice));
+        }
+    }
+}
