@@ -350,6 +350,7 @@ namespace Garreren.FEPE.PreSC.Core
             }
 
             processingResult = new ProcessingResultCDP();
+            processingResult.Cdp = _cdpParser.GetCdpToRetention(_uBLCdpType);
             CDPTotales totales = new CDPTotales();
             totales.TotalIGV = 0;
             processingResult.CdpTotales = totales;
@@ -374,17 +375,19 @@ namespace Garreren.FEPE.PreSC.Core
         }
 
         /// <summary>
-        /// Perception input is only schema-checked and its totals carry an IGV of zero; XmlUnSigned
-        /// stays an empty document.
+        /// Perception XML is read as UBL 2.0 and its totals carry an IGV of zero.
         /// </summary>
         private ProcessingResultCDP CPEParser(XmlDocument xmlDocument)
         {
+            UBL20.PerceptionType _uBLCdpType = null;
             CDPSchemeValidator cdpSchemeValidator = new CDPSchemeValidator();
             CDPParser _cdpParser = new CDPParser();
             ProcessingResultCDP processingResult;
             try
             {
                 cdpSchemeValidator.ValidateCdpSchema(xmlDocument, Constantes.XmlCdpType.Perception);
+                _uBLCdpType = (UBL20.PerceptionType)ClassSerializer.UnSerialize(xmlDocument.InnerXml,
+                    typeof(UBL20.PerceptionType));
             }
             catch (Exception ex)
             {
@@ -392,11 +395,13 @@ namespace Garreren.FEPE.PreSC.Core
             }
 
             processingResult = new ProcessingResultCDP();
+            processingResult.Cdp = _cdpParser.GetCdpToPerception(_uBLCdpType);
             CDPTotales totales = new CDPTotales();
             totales.TotalIGV = 0;
             processingResult.CdpTotales = totales;
             processingResult.Hash = _cdpParser.GetHash(processingResult.Cdp, processingResult.CdpTotales);
             processingResult.XmlUnSigned = new XmlDocument();
+            processingResult.XmlUnSigned.LoadXml(UBLSerializer.SerializeAddSignContainer(_uBLCdpType, typeof(UBL20.PerceptionType)));
             if (processingResult.Cdp != null)
             {
                 //validamos si viene la firma en el docuemnto
@@ -406,6 +411,10 @@ namespace Garreren.FEPE.PreSC.Core
                     throw new ValidationException("El archivo XML recibido contiene el tag 'Signature', pertinente a la firma del documento a procesar");
                 }
                 var ruc = processingResult.Cdp.RUCemisor;
+                var extensiones = _uBLCdpType.UBLExtensions.ToList();
+                processingResult.XemSignature = GenerateSigning(ruc, extensiones, processingResult.XmlUnSigned);
+                _uBLCdpType.UBLExtensions = extensiones.ToArray();
+                processingResult.XmlSignedContent = UBLSerializer.Serialize(_uBLCdpType, typeof(UBL20.PerceptionType));
             }
             return processingResult;
         }
