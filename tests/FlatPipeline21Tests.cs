@@ -23,7 +23,7 @@ namespace Garreren.Tests
         static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         static string Sample(string name) => File.ReadAllText(Path.Combine(Bin, "Data", "Samples", name));
 
-        static FlatPipelineTests.Generator Generator21() => new FlatPipelineTests.Generator(
+        internal static FlatPipelineTests.Generator Generator21() => new FlatPipelineTests.Generator(
             XDocument.Load(Path.Combine(Bin, "Data", "GeneratorCdp21.config")).Root.Elements("add")
                 .Where(a => (string)a.Attribute("key") != "Directorio_XML_Salida")
                 .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).ToArray());

@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Xml;
+using Common;
+using FEPE.Core;
+using Garreren.FEPE.PreSC.Core;
+using Xunit;
+
+namespace Garreren.Tests
+{
+    // Unsigned UBL XML (the flat pipeline's signed output without its signature) -> schema check, register data and
+    // hash, signed <CDPFileName>.xml through the XmlDocument overloads of GeneratorCdp and GeneratorCdp21.
+    public class XmlGeneratorTests
+    {
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
+        public sealed class XmlHost : MarshalByRefObject
+        {
+            /// <summary>xml: the document's text ("" for an empty document); ubl21 picks GeneratorCdp21.</summary>
+            public object Call(string method, string xml, bool ubl21)
+            {
+                var doc = new XmlDocument();
+                if (xml != "") doc.LoadXml(xml);
+                var generator = ubl21 ? (object)new GeneratorCdp21() : new GeneratorCdp();
+                try { return generator.GetType().GetMethod(method, new[] { typeof(XmlDocument) }).Invoke(generator, new object[] { doc }); }
+                catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
+            }
+        }
+
+        static FlatPipelineTests.Generator Generator(bool ubl21) => ubl21 ? FlatPipeline21Tests.Generator21() : new FlatPipelineTests.Generator();
+
+        /// <summary>A sample flat file signed by the flat pipeline, taken out of the output folder without its signature.</summary>
+        static string Unsigned(FlatPipelineTests.Generator g, string kind, string sample, bool ubl21)
+        {
+            var text = File.ReadAllText(Path.Combine(Bin, "Data", "Samples", sample));
+            if (ubl21) g.Create<FlatPipeline21Tests.Host21>().Call("GetHashFor" + kind + "Cdp", text);
+            else g.Call("GetHashFor" + kind + "Cdp", text);
+            var path = Directory.GetFiles(g.Output).Single();
+            var doc = new XmlDocument();
+            doc.Load(path);
+            File.Delete(path);
+
+            var extension = doc.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#")[0].ParentNode.ParentNode;
+            extension.ParentNode.RemoveChild(extension);
+            // CDPParser takes a retention or perception only with its reversal flag (cts isCancel) 0 or 1, which
+            // the flat samples leave out.
+            if (kind == "Retention" || kind == "Perception")
+                doc.GetElementsByTagName("Header", Constantes.UBL_NS_GARREREN_AGGREGATE_COMPONENTS)[0]
+                    .PrependChild(doc.CreateElement("cts", "isCancel", Constantes.UBL_NS_GARREREN_AGGREGATE_COMPONENTS)).InnerText = "0";
+            return doc.OuterXml;
+        }
+
+        /// <summary>Digest, QR text and barcode text of one document; the signed file verifies and carries that digest.</summary>
+        static void AssertSignedProofs(FlatPipelineTests.Generator g, string kind, string xml, bool ubl21, string fileName, string fields)
+        {
+            var host = g.Create<XmlHost>();
+            var digest = (string)host.Call("GetHashFor" + kind + "Cdp", xml, ubl21);
+            var qr = (string)host.Call("GetStringQrCodeFor" + kind + "Cdp", xml, ubl21);
+            var bar = (string)host.Call("GetStringBarCodeFor" + kind + "Cdp", xml, ubl21);
+
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(g.Output, fileName));
+            CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
+            Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
+            // "*": any amount (UBL 2.1 documents: CDPParser21 reads the IGV slot from the taxable amount).
+            Assert.Matches("^" + Regex.Escape(fields).Replace(@"\*", "[0-9.]+") + Regex.Escape(digest) + @"\|$", qr);
+            Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
+        }
+
+        [Theory]
+        [InlineData("Invoice", "factura.txt", false, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Note", "nota_credito.txt", false, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito.txt", false, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Retention", "retencion.txt", false, "20100000001-01-R001-00000001.xml", "20100000001|01|R001|00000001|0.00|30.00|2024-05-15|6|20987654321|")]
+        [InlineData("Perception", "percepcion.txt", false, "20100000001-01-P001-00000001.xml", "20100000001|01|P001|00000001|0.00|20.00|2024-05-15|6|20987654321|")]
+        [InlineData("Invoice", "factura21.txt", true, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|*|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|*|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|*|59.00|2024-05-12|6|20987654321|")]
+        public void UnsignedUblGivesDigestCodesAndAVerifiedSignedFile(string kind, string sample, bool ubl21, string fileName, string fields)
+        {
+            using (var g = Generator(ubl21))
+            {
+                var xml = Unsigned(g, kind, sample, ubl21);
+                AssertSignedProofs(g, kind, xml, ubl21, fileName, fields);
+                if (kind == "Retention" || kind == "Perception")
+                {
+                    // GeneratorCdp21 takes UBL 2.0 retentions and perceptions, and refuses them as UBL 2.1.
+                    AssertSignedProofs(g, kind, xml, true, fileName, fields);
+                    var as21 = xml.Replace(">2.0</cbc:UBLVersionID>", ">2.1</cbc:UBLVersionID>");
+                    Assert.Equal("Exception: el XML tiene error de estructura. El error del esquema es: Tipo de documento no valido para UBL2.1",
+                        Assert.Throws<Exception>(() => g.Create<XmlHost>().Call("GetHashFor" + kind + "Cdp", as21, true)).Message);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("factura.txt", false)]
+        [InlineData("factura21.txt", true)]
+        public void EmptyUnknownUntypedBrokenAndSignedDocumentsAreRefused(string sample, bool ubl21)
+        {
+            using (var g = Generator(ubl21))
+            {
+                var host = g.Create<XmlHost>();
+                var invoice = Unsigned(g, "Invoice", sample, ubl21);
+                string Refusal(string xml) => Assert.Throws<Exception>(() => host.Call("GetHashForInvoiceCdp", xml, ubl21)).Message;
+
+                Assert.Equal("ValidationException: El archivo de entrada esta vacio", Refusal(""));
+                Assert.Equal("ValidationException: Tipo de comprobante recibido es inválido", Refusal("<Factura/>"));
+                Assert.Equal("ValidationException: Tipo de comprobante recibido es inválido",
+                    Refusal(Regex.Replace(invoice, "<cbc:InvoiceTypeCode[^>]*>[^<]*</cbc:InvoiceTypeCode>", "")));
+                Assert.StartsWith("ValidationException: el XML tiene error de estructura. El error del esquema es: Error en la validación del documento contra el esquema",
+                    Refusal(Regex.Replace(invoice, "<cbc:IssueDate>[^<]*</cbc:IssueDate>", "")));
+                Assert.StartsWith("ValidationException: El archivo XML recibido contiene el tag 'Signature'", Refusal(invoice.Replace("</ext:UBLExtensions>",
+                    "<ext:UBLExtension><ext:ExtensionContent><ds:Signature xmlns:ds=\"http://www.w3.org/2000/09/xmldsig#\" /></ext:ExtensionContent></ext:UBLExtension></ext:UBLExtensions>")));
+                Assert.Empty(Directory.GetFiles(g.Output));
+            }
+        }
+    }
+}
