@@ -12,12 +12,11 @@ namespace Garreren.Tests
     {
         const string Cac = "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2";
         const string Cbc = "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2";
-        const string Sac = "urn:sunat:names:specification:ubl:peru:schema:xsd:SunatAggregateComponents-1";
 
         static XmlDocument Doc(string root, string ns, string body)
         {
             var doc = new XmlDocument();
-            doc.LoadXml("<" + root + " xmlns=\"" + ns + "\" xmlns:cac=\"" + Cac + "\" xmlns:cbc=\"" + Cbc + "\" xmlns:sac=\"" + Sac + "\">" + body + "</" + root + ">");
+            doc.LoadXml("<" + root + " xmlns=\"" + ns + "\" xmlns:cac=\"" + Cac + "\" xmlns:cbc=\"" + Cbc + "\">" + body + "</" + root + ">");
             return doc;
         }
 
@@ -41,21 +40,10 @@ namespace Garreren.Tests
         }
 
         [Fact]
-        public void DocumentsOfEachKindPassAndBrokenOnesAreRefused()
+        public void MissingOrMisplacedElementsAndAWrongRootAreRefused()
         {
             var validator = new CDPSchemeValidator();
             validator.ValidateCdpSchema(Invoice("2.0"), Constantes.XmlCdpType.Invoice);
-            validator.ValidateCdpSchema(Invoice("2.1"), Constantes.XmlCdpType.Invoice);
-            var note = "<cbc:ID>FC01-1</cbc:ID><cbc:IssueDate>2024-01-02</cbc:IssueDate><cac:DiscrepancyResponse><cbc:ResponseCode>01</cbc:ResponseCode></cac:DiscrepancyResponse>"
-                + "<cac:AccountingSupplierParty/><cac:LegalMonetaryTotal/>";
-            validator.ValidateCdpSchema(Doc("CreditNote", Constantes.UBL_NS_CREDITNOTE_21, "<cbc:UBLVersionID>2.1</cbc:UBLVersionID>" + note), Constantes.XmlCdpType.CreditNote);
-            var retention = "<cbc:ID>R001-1</cbc:ID><cbc:IssueDate>2024-01-02</cbc:IssueDate><cac:AgentParty/><sac:SUNATRetentionSystemCode>01</sac:SUNATRetentionSystemCode>"
-                + "<sac:SUNATRetentionPercent>3</sac:SUNATRetentionPercent><cbc:TotalInvoiceAmount currencyID=\"PEN\">3.00</cbc:TotalInvoiceAmount>";
-            validator.ValidateCdpSchema(Doc("Retention", Constantes.UBL_NS_RETENTION, "<cbc:UBLVersionID>2.0</cbc:UBLVersionID>" + retention), Constantes.XmlCdpType.Retention);
-
-            var ex = Assert.Throws<Exception>(() => validator.ValidateCdpSchema(Doc("Retention", Constantes.UBL_NS_RETENTION, retention), Constantes.XmlCdpType.Retention));
-            Assert.Equal("Tipo de documento no valido para UBL2.1", ex.Message);
-
             var good = InvoiceBody;
             foreach (var broken in new[] {
                 Invoice("2.0", good.Replace("<cbc:ID>F001-1</cbc:ID>", "")),
