@@ -140,6 +140,8 @@ namespace Garreren.Tests
                 var digest = (string)host.Call(method, input.EndsWith(".txt") ? Sample(input)
                     : input == "Factura" ? (Func<object>)Factura : input == "Nota" ? (Func<object>)Nota : Guia21);
                 Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("DigestValue")[0].InnerText, digest);
+                if (method == "GetHashForRetentionCdp")
+                    Assert.StartsWith("20100000001|20|R001|00000001|", (string)host.Call("GetStringQrCodeForRetentionCdp", Sample(input)));
             }
         }
 

@@ -120,7 +120,7 @@ namespace Garreren.Tests
             var totals = parser.GetCDPTotalesToInvoice(invoice);
             Assert.Equal((100.00m, 18.00m, 100.00m, "PEN", 2.36m, 118.00m, 0.02m), (totals.TotalIGV, totals.TaxTotalIGV, totals.TotalGravado, totals.MonedaImpuesto, totals.PerVentaInterna, totals.BaseImponible, totals.Factor));
             var hash = parser.GetHash(cdp, totals);
-            Assert.Equal("20123456789|01|F001|123|100.00|118.00|2024-01-02|6|20987654321", string.Join("|", hash.RUCEmisor, hash.TipoComprobante, hash.Numero_serie, hash.Numero_correlativo, hash.IGV, hash.Total, hash.FechaEmision, hash.TipoDocumentoReceptor, hash.NumeroDocumentoReceptor));
+            Assert.Equal("20123456789|01|F001|123|18.00|118.00|2024-01-02|6|20987654321", string.Join("|", hash.RUCEmisor, hash.TipoComprobante, hash.Numero_serie, hash.Numero_correlativo, hash.IGV, hash.Total, hash.FechaEmision, hash.TipoDocumentoReceptor, hash.NumeroDocumentoReceptor));
 
             var creditNote = RoundTrip(new CreditNoteType
             {
@@ -141,7 +141,7 @@ namespace Garreren.Tests
             Assert.Equal(("1", "F001", 123L), (cdp.DocumentosReferencia[0].Type, cdp.DocumentosReferencia[0].Serie, cdp.DocumentosReferencia[0].Number));
             totals = parser.GetCDPTotalesToCreditNote(creditNote);
             hash = parser.GetHash(cdp, totals);
-            Assert.Equal(("7", "50.00", "59.00", "2024-01-02", "20987654321", 50.00m), (hash.TipoComprobante, hash.IGV, hash.Total, hash.FechaEmision, hash.NumeroDocumentoReceptor, totals.TotalGravado));
+            Assert.Equal(("7", "9.00", "59.00", "2024-01-02", "20987654321", 50.00m), (hash.TipoComprobante, hash.IGV, hash.Total, hash.FechaEmision, hash.NumeroDocumentoReceptor, totals.TotalGravado));
         }
     }
 }

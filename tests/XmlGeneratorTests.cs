@@ -65,8 +65,7 @@ namespace Garreren.Tests
             doc.Load(Path.Combine(g.Output, fileName));
             CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
             Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
-            // "*": any amount (UBL 2.1 documents: CDPParser21 reads the IGV slot from the taxable amount).
-            Assert.Matches("^" + Regex.Escape(fields).Replace(@"\*", "[0-9.]+") + Regex.Escape(digest) + @"\|$", qr);
+            Assert.Equal(fields + digest + "|", qr);
             Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
         }
 
@@ -76,9 +75,9 @@ namespace Garreren.Tests
         [InlineData("Note", "nota_debito.txt", false, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
         [InlineData("Retention", "retencion.txt", false, "20100000001-01-R001-00000001.xml", "20100000001|01|R001|00000001|0.00|30.00|2024-05-15|6|20987654321|")]
         [InlineData("Perception", "percepcion.txt", false, "20100000001-01-P001-00000001.xml", "20100000001|01|P001|00000001|0.00|20.00|2024-05-15|6|20987654321|")]
-        [InlineData("Invoice", "factura21.txt", true, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|*|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|*|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|*|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Invoice", "factura21.txt", true, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
         public void UnsignedUblGivesDigestCodesAndAVerifiedSignedFile(string kind, string sample, bool ubl21, string fileName, string fields)
         {
             using (var g = Generator(ubl21))

@@ -890,9 +890,7 @@ namespace FEPE.Core
             hashSUNAT.Numero_serie = cdp.Serie;
             hashSUNAT.Numero_correlativo = cdp.Numero.ToString();
             hashSUNAT.Total = cdp.Total.ToString("F02", new System.Globalization.CultureInfo("en-us"));
-            // This takes TotalIGV, which ParserTaxTotalTypes fills with the IGV subtotal's
-            // TaxableAmount.
-            hashSUNAT.IGV = cdpTotales.TotalIGV.ToString("F02", new System.Globalization.CultureInfo("en-us"));
+            hashSUNAT.IGV = cdpTotales.TaxTotalIGV.ToString("F02", new System.Globalization.CultureInfo("en-us"));
             hashSUNAT.TipoComprobante = cdp.IdTipoComprobante;
             return hashSUNAT;
         }

@@ -922,6 +922,7 @@ namespace Garreren.FEPE.PreSC.Core
                         break;
                     }
                     parserCRE.CDP.IdTipoComprobante = cdpTipos.ToString("00");
+                    parserCRE.Hash.TipoComprobante = cdpTipos.ToString("00");
                     pathSigned = GetXmlSignedFileName(parserCRE.CDP);
 
                     generatedHash = parserCRE.Hash;
@@ -940,6 +941,7 @@ namespace Garreren.FEPE.PreSC.Core
                         break;
                     }
                     parserCPE.CDP.IdTipoComprobante = cdpTipos.ToString("00");
+                    parserCPE.Hash.TipoComprobante = cdpTipos.ToString("00");
                     pathSigned = GetXmlSignedFileName(parserCPE.CDP);
 
                     generatedHash = parserCPE.Hash;
