@@ -78,8 +78,8 @@ namespace Common.Entities.UBL
                     string tipoCDP = retDocumentoRelacionado[0].InvoiceDocumentReference.DocumentTypeCode.Value;
 
                     //Primero se evalua si es o no una boleta por medio del campo DocumentReference->DocumentTypeCode
-                    string TIPO_BOLETA = Constantes.CDP_TIPOS.BOLETA.ToString();
-                    string TIPO_FACTURA = Constantes.CDP_TIPOS.FACTURA.ToString();
+                    string TIPO_BOLETA = ((int)Constantes.CDP_TIPOS.BOLETA).ToString("00");
+                    string TIPO_FACTURA = ((int)Constantes.CDP_TIPOS.FACTURA).ToString("00");
 
                     if (tipoCDP == TIPO_BOLETA) this.CDP.EsNotaBoleta = true;
 

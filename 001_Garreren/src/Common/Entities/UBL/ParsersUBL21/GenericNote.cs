@@ -91,8 +91,8 @@ namespace Common.Entities.UBL.ParsersUBL21
           // Only the first reference decides EsNotaBoleta; later references of another type do not
           // change it. A reference with no DocumentTypeCode throws here and is rethrown below.
           var tipoReferencia = billingReferenceGeneric[0].InvoiceDocumentReference.DocumentTypeCode.Value;
-          var strBoleta = Constantes.CDP_TIPOS.BOLETA.ToString();
-          var strFactura = Constantes.CDP_TIPOS.FACTURA.ToString();
+          var strBoleta = ((int)Constantes.CDP_TIPOS.BOLETA).ToString("00");
+          var strFactura = ((int)Constantes.CDP_TIPOS.FACTURA).ToString("00");
 
           if (tipoReferencia == strBoleta.ToString())
             CDP.EsNotaBoleta = true;
