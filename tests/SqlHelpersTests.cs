@@ -112,12 +112,12 @@ namespace Garreren.Tests
             using (var q = new SQLQuery())
             {
                 q.ExecuteNonQuery("CREATE TABLE Padron (Ruc NVARCHAR(11), RAZON_SOCIAL NVARCHAR(100), Saldo DECIMAL(18,2), Activo BIT, Alta DATETIME, Sucursal INT)");
-                q.ExecuteNonQuery("INSERT INTO Padron VALUES ('20100066603', 'Comercial Uno', 12.5, 1, '2024-01-31', NULL)");
+                q.ExecuteNonQuery("INSERT INTO Padron VALUES (NULL, 'Comercial Uno', 12.5, 1, '2024-01-31', NULL)");
                 Cliente c;
                 using (var reader = q.GetDataReader("SELECT * FROM Padron"))
                     c = new ClienteService().Leer(reader);
 
-                Assert.Equal("20100066603", c.Ruc);
+                Assert.Equal(string.Empty, c.Ruc); // a NULL string column gives an empty string
                 Assert.Equal("Comercial Uno", c.Nombre);
                 Assert.Equal(12.5m, c.Saldo);
                 Assert.True(c.Activo);

@@ -168,8 +168,8 @@ namespace Common.Support
 
             switch (vPropertyType)
             {
-                case "int": return value = 0;
-                case "string": return value = string.Empty;
+                case "Int32": return value = 0;
+                case "String": return value = string.Empty;
                 case "DateTime": return value = Convert.ToDateTime("01/01/1900");
                 default: return value;
             }
