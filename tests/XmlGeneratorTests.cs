@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml;
-using Common;
 using FEPE.Core;
 using Garreren.FEPE.PreSC.Core;
 using Xunit;
@@ -45,11 +44,6 @@ namespace Garreren.Tests
 
             var extension = doc.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#")[0].ParentNode.ParentNode;
             extension.ParentNode.RemoveChild(extension);
-            // CDPParser takes a retention or perception only with its reversal flag (cts isCancel) 0 or 1, which
-            // the flat samples leave out.
-            if (kind == "Retention" || kind == "Perception")
-                doc.GetElementsByTagName("Header", Constantes.UBL_NS_GARREREN_AGGREGATE_COMPONENTS)[0]
-                    .PrependChild(doc.CreateElement("cts", "isCancel", Constantes.UBL_NS_GARREREN_AGGREGATE_COMPONENTS)).InnerText = "0";
             return doc.OuterXml;
         }
 
