@@ -29,8 +29,7 @@ namespace Garreren.Tests
                 Assert.Equal("CAB|2", File.ReadAllText(Path.Combine(fail, "F001-2.txt")));
                 Assert.Equal("sin RUC", File.ReadAllText(Path.Combine(fail, "F001-2.txt.log")));
 
-                // found by prefix in the success folder (no .log there beside it: an empty log writes none)
-                new ERPFileMover(dir, "B001-3.txt", "B001-3.txt").MoverAProcesado("");
+                new ERPFileMover(dir, "B001-3.txt", "B001-3.txt").MoverAProcesado("procesado");
                 new ERPFileMover(dir, "B001", true).MoverDeProcesadosAError("rechazado");
                 Assert.False(File.Exists(Path.Combine(ok, "B001-3.txt")));
                 Assert.Equal("CAB|3", File.ReadAllText(Path.Combine(fail, "B001-3.txt")));

@@ -12,7 +12,7 @@ namespace Garreren.Tests
             var id = new CampoID("HEADER", "AÑO_EMISIÓN");
 
             string utf8 = ClassSerializer.Serialize(id, typeof(CampoID));
-            Assert.Contains("<?xml version=\"1.0\" encoding=\"utf-8\"?>", utf8);
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>", utf8);
             Assert.True((CampoID)ClassSerializer.UnSerialize(utf8, typeof(CampoID)) == id);
 
             string latin1 = ClassSerializer.SerializeISO8859_1(id, typeof(CampoID));

@@ -84,8 +84,8 @@ namespace Common.Support
             xmlTextWriter.Close();
             stream.Close();
 
-            // Leading and trailing whitespace is removed from the returned text.
-            return result.Trim();
+            // Leading and trailing whitespace and the UTF-8 byte order mark are removed from the returned text.
+            return result.Trim().TrimStart('\uFEFF');
         }
 
         /// <summary>

@@ -98,6 +98,7 @@ namespace Common.Entities.Parser
 
             //1. Buscar el archivo de full  a partir del prefijo del documento
             String[] archivos = Directory.GetFiles(Path_OK, prefijo + "*.*");
+            Array.Sort(archivos, StringComparer.Ordinal); // the document before its own .log
             if (archivos.Length > 0)
                 FileNameOrigen = Path.GetFileName(archivos[0]);
             else ok = false;
