@@ -146,6 +146,20 @@ namespace Garreren.Tests
         }
 
         [Fact]
+        public void OnlyAPenaltyDebitNoteGoesWithoutTheReferenceToTheInvoice()
+        {
+            using (var g = Generator21())
+            {
+                var host = g.Create<Host21>();
+                foreach (var (code, references) in new[] { ("01", 1), ("03", 0) })
+                {
+                    host.Call("GetHashForNoteCdp", Sample("nota_debito21.txt").Replace("MOT|01|", "MOT|" + code + "|"));
+                    Assert.Equal(references, VerifiedFile(g, "20100000001-08-FD01-00000046", "2.1").GetElementsByTagName("cac:BillingReference").Count);
+                }
+            }
+        }
+
+        [Fact]
         public void RefusesATypeOfAnotherKindAndGeneratorCdpRefusesADespatchAdvice()
         {
             using (var g = Generator21())

@@ -135,7 +135,7 @@ namespace Common
 
         public enum FIELD_CODE_SUNAT { CDP_AFECTADO, TIPO_NOTA, MOTIVO, CDP_TIPO, IMPORTE_TOTAL_TRIBUTO }
 
-        public enum TiposNotaDebito { PENALIDADES }
+        public enum TiposNotaDebito { PENALIDADES = 3 }
 
         public enum FUNCIONES_MISCELANEAS { _ESPACIO, _FECHA, _HORA }
 

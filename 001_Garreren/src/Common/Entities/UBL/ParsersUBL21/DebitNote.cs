@@ -161,7 +161,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             if (debitNote.DiscrepancyResponse != null && debitNote.DiscrepancyResponse[0].ResponseCode != null)
             {
                 cod = debitNote.DiscrepancyResponse[0].ResponseCode.Value;
-                if (!cod.Equals(Constantes.TiposNotaDebito.PENALIDADES.ToString()))
+                if (!cod.Equals(((int)Constantes.TiposNotaDebito.PENALIDADES).ToString("00")))
                     debitNote.BillingReference = GetDocumentoRelacionado();
             }
 
