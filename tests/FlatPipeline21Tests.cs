@@ -116,9 +116,9 @@ namespace Garreren.Tests
 
                 var f = fields.Split('|');
                 var doc = VerifiedFile(g, string.Join("-", f[0], f[1], f[2], f[3]), "2.1");
-                Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
+                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
                 Assert.Equal(fields + digest + "|", qr);
-                Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
+                Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
                 Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
                 Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
                 Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
@@ -139,7 +139,7 @@ namespace Garreren.Tests
                 var host = g.Create<Host21>();
                 var digest = (string)host.Call(method, input.EndsWith(".txt") ? Sample(input)
                     : input == "Factura" ? (Func<object>)Factura : input == "Nota" ? (Func<object>)Nota : Guia21);
-                Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("DigestValue")[0].InnerText, digest);
+                Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
                 if (method == "GetHashForRetentionCdp")
                     Assert.StartsWith("20100000001|20|R001|00000001|", (string)host.Call("GetStringQrCodeForRetentionCdp", Sample(input)));
             }

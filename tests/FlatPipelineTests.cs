@@ -84,9 +84,9 @@ namespace Garreren.Tests
                 var doc = new XmlDocument();
                 doc.Load(Path.Combine(g.Output, string.Join("-", f[0], f[1], f[2], f[3]) + ".xml"));
                 CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
-                Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
+                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
                 Assert.Equal(fields + digest + "|", qr);
-                Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
+                Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
                 Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
                 Assert.Contains(">" + fromInput + "<", doc.OuterXml);
                 Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
@@ -188,7 +188,7 @@ namespace Garreren.Tests
                 var doc = new XmlDocument();
                 doc.Load(Path.Combine(dir, "salida", "20100000001-01-F001-00000123.xml"));
                 Assert.Equal("{\"Code\":\"200\",\"data\":\"20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|"
-                    + doc.GetElementsByTagName("DigestValue")[0].InnerText + "|\"}\n", reply);
+                    + doc.GetElementsByTagName("ds:DigestValue")[0].InnerText + "|\"}\n", reply);
                 Assert.Equal(reply, RunConsole(dir, "-t", "invoice", "-c", Convert.ToBase64String(Encoding.UTF8.GetBytes(File.ReadAllText(factura)))));
 
                 Assert.StartsWith("{\"Code\":\"200\",\"data\":\"20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|",

@@ -31,8 +31,8 @@ namespace Garreren.Tests
 
         static FlatPipelineTests.Generator Generator(bool ubl21) => ubl21 ? FlatPipeline21Tests.Generator21() : new FlatPipelineTests.Generator();
 
-        /// <summary>A sample flat file signed by the flat pipeline, taken out of the output folder without its signature.</summary>
-        static string Unsigned(FlatPipelineTests.Generator g, string kind, string sample, bool ubl21)
+        /// <summary>A sample flat file signed by the flat pipeline, taken out of the output folder without its signature (or with it).</summary>
+        static string Unsigned(FlatPipelineTests.Generator g, string kind, string sample, bool ubl21, bool signed = false)
         {
             var text = File.ReadAllText(Path.Combine(Bin, "Data", "Samples", sample));
             if (ubl21) g.Create<FlatPipeline21Tests.Host21>().Call("GetHashFor" + kind + "Cdp", text);
@@ -41,6 +41,7 @@ namespace Garreren.Tests
             var doc = new XmlDocument();
             doc.Load(path);
             File.Delete(path);
+            if (signed) return doc.OuterXml;
 
             var extension = doc.GetElementsByTagName("Signature", "http://www.w3.org/2000/09/xmldsig#")[0].ParentNode.ParentNode;
             extension.ParentNode.RemoveChild(extension);
@@ -58,9 +59,9 @@ namespace Garreren.Tests
             var doc = new XmlDocument();
             doc.Load(Path.Combine(g.Output, fileName));
             CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
-            Assert.Equal(doc.GetElementsByTagName("DigestValue")[0].InnerText, digest);
+            Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
             Assert.Equal(fields + digest + "|", qr);
-            Assert.Equal(qr + doc.GetElementsByTagName("SignatureValue")[0].InnerText + "|", bar);
+            Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
         }
 
         [Theory]
@@ -106,8 +107,7 @@ namespace Garreren.Tests
                     Refusal(Regex.Replace(invoice, "<cbc:InvoiceTypeCode[^>]*>[^<]*</cbc:InvoiceTypeCode>", "")));
                 Assert.StartsWith("ValidationException: el XML tiene error de estructura. El error del esquema es: Error en la validación del documento contra el esquema",
                     Refusal(Regex.Replace(invoice, "<cbc:IssueDate>[^<]*</cbc:IssueDate>", "")));
-                Assert.StartsWith("ValidationException: El archivo XML recibido contiene el tag 'Signature'", Refusal(invoice.Replace("</ext:UBLExtensions>",
-                    "<ext:UBLExtension><ext:ExtensionContent><ds:Signature xmlns:ds=\"http://www.w3.org/2000/09/xmldsig#\" /></ext:ExtensionContent></ext:UBLExtension></ext:UBLExtensions>")));
+                Assert.StartsWith("ValidationException: El archivo XML recibido contiene el tag 'Signature'", Refusal(Unsigned(g, "Invoice", sample, ubl21, signed: true)));
                 Assert.Empty(Directory.GetFiles(g.Output));
             }
         }

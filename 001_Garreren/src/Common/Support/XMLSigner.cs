@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Xml;
@@ -31,7 +32,22 @@ namespace Common.Support
             signedXml.KeyInfo = keyInfo;
 
             signedXml.ComputeSignature();
-            return signedXml.GetXml();
+            XmlElement signature = signedXml.GetXml();
+
+            // SUNAT's documents carry the signature as ds:Signature. With the prefix SignedInfo has
+            // another canonical form, so the value is computed again over that form, taking in the
+            // namespaces declared on the document's root as a verifier does.
+            XmlUtils.AddPrefixToNode(signature, "ds");
+            var signedInfo = new XmlDocument { PreserveWhitespace = true };
+            signedInfo.LoadXml(signature.FirstChild.OuterXml);
+            foreach (XmlAttribute attribute in xmlUnsigned.DocumentElement.Attributes)
+                if (attribute.NamespaceURI == "http://www.w3.org/2000/xmlns/" && !signedInfo.DocumentElement.HasAttribute(attribute.Name))
+                    signedInfo.DocumentElement.SetAttributeNode((XmlAttribute)signedInfo.ImportNode(attribute, true));
+            var c14n = new XmlDsigC14NTransform();
+            c14n.LoadInput(signedInfo);
+            byte[] value = ((RSA)cert.PrivateKey).SignHash(c14n.GetDigestedOutput(SHA1.Create()), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+            signature.FirstChild.NextSibling.InnerText = Convert.ToBase64String(value);
+            return signature;
         }
 
         public static X509Certificate2 GetCertificateFromFile(string path, string pwd)
