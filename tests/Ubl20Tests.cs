@@ -151,12 +151,12 @@ namespace Garreren.Tests
             Assert.Equal(CurrencyCodeContentType.USD, note.LegalMonetaryTotal.PayableAmount.currencyID);
             var parser = new CDPParser();
             var cdp = parser.GetCDPToCreditNote(note);
-            Assert.Equal(("7", "20123456789", "BC01", "7", 59.00m, true, "A4"), (cdp.IdTipoComprobante, cdp.RUCemisor, cdp.Serie, cdp.Numero, cdp.Total, cdp.EsNotaBoleta, cdp.CodPlantillaPDF));
+            Assert.Equal(("07", "20123456789", "BC01", "7", 59.00m, true, "A4"), (cdp.IdTipoComprobante, cdp.RUCemisor, cdp.Serie, cdp.Numero, cdp.Total, cdp.EsNotaBoleta, cdp.CodPlantillaPDF));
             Assert.Equal("03", cdp.TipoDocReferencia);
             var totals = parser.GetCDPTotalesToCreditNote(note);
             Assert.Equal((9.00m, 50m), (totals.TotalIGV, totals.TotalGravado));
             var hash = parser.GetHash(cdp, totals);
-            Assert.Equal(("7", "BC01", "7", "9.00", "59.00", "2024-01-02"), (hash.TipoComprobante, hash.Numero_serie, hash.Numero_correlativo, hash.IGV, hash.Total, hash.FechaEmision));
+            Assert.Equal(("07", "BC01", "7", "9.00", "59.00", "2024-01-02"), (hash.TipoComprobante, hash.Numero_serie, hash.Numero_correlativo, hash.IGV, hash.Total, hash.FechaEmision));
         }
 
         [Fact]

@@ -137,11 +137,11 @@ namespace Garreren.Tests
                 CreditNoteLine = new[] { new CreditNoteLineType { ID = new IDType { Value = "1" }, CreditedQuantity = new CreditedQuantityType { Value = 1m, unitCode = UnitCodeContentType.NIU, unitCodeSpecified = true } } },
             }, "CreditNote", "CreditNote-2");
             cdp = parser.GetCDPToCreditNote(creditNote);
-            Assert.Equal(("7", "FC01", "7", 59.00m, "01", "A4"), (cdp.IdTipoComprobante, cdp.Serie, cdp.Numero, cdp.Total, cdp.TipoDocReferencia, cdp.CodPlantillaPDF));
+            Assert.Equal(("07", "FC01", "7", 59.00m, "01", "A4"), (cdp.IdTipoComprobante, cdp.Serie, cdp.Numero, cdp.Total, cdp.TipoDocReferencia, cdp.CodPlantillaPDF));
             Assert.Equal(("1", "F001", 123L), (cdp.DocumentosReferencia[0].Type, cdp.DocumentosReferencia[0].Serie, cdp.DocumentosReferencia[0].Number));
             totals = parser.GetCDPTotalesToCreditNote(creditNote);
             hash = parser.GetHash(cdp, totals);
-            Assert.Equal(("7", "9.00", "59.00", "2024-01-02", "20987654321", 50.00m), (hash.TipoComprobante, hash.IGV, hash.Total, hash.FechaEmision, hash.NumeroDocumentoReceptor, totals.TotalGravado));
+            Assert.Equal(("07", "9.00", "59.00", "2024-01-02", "20987654321", 50.00m), (hash.TipoComprobante, hash.IGV, hash.Total, hash.FechaEmision, hash.NumeroDocumentoReceptor, totals.TotalGravado));
         }
     }
 }

@@ -65,13 +65,13 @@ namespace Garreren.Tests
 
         [Theory]
         [InlineData("Invoice", "factura.txt", false, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Note", "nota_credito.txt", false, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito.txt", false, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_credito.txt", false, "20100000001-07-FC01-00000045.xml", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito.txt", false, "20100000001-08-FD01-00000046.xml", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
         [InlineData("Retention", "retencion.txt", false, "20100000001-01-R001-00000001.xml", "20100000001|01|R001|00000001|0.00|30.00|2024-05-15|6|20987654321|")]
         [InlineData("Perception", "percepcion.txt", false, "20100000001-01-P001-00000001.xml", "20100000001|01|P001|00000001|0.00|20.00|2024-05-15|6|20987654321|")]
         [InlineData("Invoice", "factura21.txt", true, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|7|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|8|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
         public void UnsignedUblGivesDigestCodesAndAVerifiedSignedFile(string kind, string sample, bool ubl21, string fileName, string fields)
         {
             using (var g = Generator(ubl21))

@@ -263,7 +263,7 @@ namespace FEPE.Core
                     var cdp = new CDP();
                     // The type is fixed to the NotaCredito enum value. The document's own type
                     // code is not read.
-                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaCredito).ToString();
+                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaCredito).ToString("00");
                     cdp.EsNotaBoleta = false;
                     if (creditNote.AccountingSupplierParty != null && creditNote.AccountingSupplierParty.CustomerAssignedAccountID != null)
                         cdp.RUCemisor = creditNote.AccountingSupplierParty.CustomerAssignedAccountID.Value;
@@ -363,7 +363,7 @@ namespace FEPE.Core
                 try
                 {
                     var cdp = new CDP();
-                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaDebito).ToString();
+                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaDebito).ToString("00");
                     cdp.EsNotaBoleta = false;
                     // A missing supplier or customer element throws NullReferenceException, which
                     // is reported only through the generic message.

@@ -272,7 +272,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaCredito).ToString();
+                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaCredito).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     if (creditNote.AccountingSupplierParty.Party.PartyIdentification.Count() > 0
@@ -370,7 +370,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaDebito).ToString();
+                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaDebito).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     // The issuer and receiver are read without specific checks. Any missing
