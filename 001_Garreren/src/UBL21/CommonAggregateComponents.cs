@@ -269,14 +269,6 @@ namespace UBL21
         [XmlElement(Namespace = XmlNs.Cbc)] public PaymentDueDateType PaymentDueDate { get; set; }
     }
 
-    public class PaymentType
-    {
-        [XmlElement(Namespace = XmlNs.Cbc)] public IDType ID { get; set; }
-        [XmlElement(Namespace = XmlNs.Cbc)] public PaidAmountType PaidAmount { get; set; }
-        [XmlElement(Namespace = XmlNs.Cbc)] public PaidDateType PaidDate { get; set; }
-        [XmlElement(Namespace = XmlNs.Cbc)] public InstructionIDType InstructionID { get; set; }
-    }
-
     public class PeriodType
     {
         [XmlElement(Namespace = XmlNs.Cbc)] public StartDateType StartDate { get; set; }

@@ -91,7 +91,6 @@ namespace UBL21
     public class CustomerAssignedAccountIDType : IdentifierType { }
     public class CustomizationIDType : IdentifierType { }
     public class IDType : IdentifierType { }
-    public class InstructionIDType : IdentifierType { }
     public class LicensePlateIDType : IdentifierType { }
     public class LineIDType : IdentifierType { }
     public class PaymentIDType : IdentifierType { }
@@ -150,7 +149,6 @@ namespace UBL21
     public class ChargeTotalAmountType : AmountType1 { }
     public class DeclaredForCarriageValueAmountType : AmountType1 { }
     public class LineExtensionAmountType : AmountType1 { }
-    public class PaidAmountType : AmountType1 { }
     public class PayableAmountType : AmountType1 { }
     public class PayableRoundingAmountType : AmountType1 { }
     public class PerUnitAmountType : AmountType1 { }
@@ -177,7 +175,6 @@ namespace UBL21
     public class DeliveryDateType : DateType { }
     public class EndDateType : DateType { }
     public class IssueDateType : DateType { }
-    public class PaidDateType : DateType { }
     public class PaymentDueDateType : DateType { }
     public class StartDateType : DateType { }
 

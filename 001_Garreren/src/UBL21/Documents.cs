@@ -42,7 +42,6 @@ namespace UBL21
         [XmlElement("Delivery", Namespace = XmlNs.Cac)] public DeliveryType[] Delivery { get; set; }
         [XmlElement("PaymentMeans", Namespace = XmlNs.Cac)] public PaymentMeansType[] PaymentMeans { get; set; }
         [XmlElement("PaymentTerms", Namespace = XmlNs.Cac)] public PaymentTermsType[] PaymentTerms { get; set; }
-        [XmlElement("PrepaidPayment", Namespace = XmlNs.Cac)] public PaymentType[] PrepaidPayment { get; set; }
         [XmlElement("AllowanceCharge", Namespace = XmlNs.Cac)] public AllowanceChargeType[] AllowanceCharge { get; set; }
         [XmlElement("TaxTotal", Namespace = XmlNs.Cac)] public TaxTotalType[] TaxTotal { get; set; }
         [XmlElement(Namespace = XmlNs.Cac)] public MonetaryTotalType LegalMonetaryTotal { get; set; }
