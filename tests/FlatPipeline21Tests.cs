@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using Common.Entities;
@@ -29,14 +27,9 @@ namespace Garreren.Tests
                 .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).ToArray());
 
         /// <summary>FlatPipelineTests.Host for GeneratorCdp21: arg is the flat text or a builder of the typed document.</summary>
-        public sealed class Host21 : MarshalByRefObject
+        public sealed class Host21 : FlatPipelineTests.Host
         {
-            public object Call(string method, object arg)
-            {
-                if (arg is Func<object> build) arg = build();
-                try { return typeof(GeneratorCdp21).GetMethod(method, new[] { arg.GetType() }).Invoke(new GeneratorCdp21(), new object[] { arg }); }
-                catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
-            }
+            protected override object NewGenerator() => new GeneratorCdp21();
         }
 
         static T Document<T>(T d, FEPE_Document_Enums.Tipo_Documento tipo, string numero) where T : D21.FEPE_Document
@@ -108,20 +101,8 @@ namespace Garreren.Tests
             {
                 var host = g.Create<Host21>();
                 string text = Sample(sample);
-                var digest = (string)host.Call("GetHashFor" + kind + "Cdp", text);
-                var qr = (string)host.Call("GetStringQrCodeFor" + kind + "Cdp", text);
-                var bar = (string)host.Call("GetStringBarCodeFor" + kind + "Cdp", text);
-                var gif = (byte[])host.Call("GetImageBarCodeFor" + kind + "Cdp", text);
-                var png = (byte[])host.Call("GetImageQrCodeFor" + kind + "Cdp", text);
-
-                var f = fields.Split('|');
-                var doc = VerifiedFile(g, string.Join("-", f[0], f[1], f[2], f[3]), "2.1");
-                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
-                Assert.Equal(fields + digest + "|", qr);
-                Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
-                Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
-                Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
-                Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
+                var doc = FlatPipelineTests.AssertProofs(method => host.Call(method, text), g.Output, kind, fields);
+                Assert.Equal("2.1", doc.DocumentElement.SelectSingleNode("*[local-name()='UBLVersionID']").InnerText);
             }
         }
 

@@ -52,15 +52,41 @@ namespace Garreren.Tests
             }
         }
 
-        public sealed class Host : MarshalByRefObject
+        public class Host : MarshalByRefObject
         {
+            protected virtual object NewGenerator() => new GeneratorCdp();
+
             /// <summary>arg: the flat text, or a builder of the typed document (run in this domain).</summary>
             public object Call(string method, object arg)
             {
                 if (arg is Func<object> build) arg = build();
-                try { return typeof(GeneratorCdp).GetMethod(method, new[] { arg.GetType() }).Invoke(new GeneratorCdp(), new object[] { arg }); }
+                var generator = NewGenerator();
+                try { return generator.GetType().GetMethod(method, new[] { arg.GetType() }).Invoke(generator, new object[] { arg }); }
                 catch (TargetInvocationException e) { throw new Exception(e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
             }
+        }
+
+        /// <summary>The digest, barcode and QR texts and both images of one document through call(method); the signed
+        /// file (named after the fields RUC, type, series and number) verifies and holds them. Returns that file.</summary>
+        internal static XmlDocument AssertProofs(Func<string, object> call, string output, string kind, string fields)
+        {
+            var digest = (string)call("GetHashFor" + kind + "Cdp");
+            var qr = (string)call("GetStringQrCodeFor" + kind + "Cdp");
+            var bar = (string)call("GetStringBarCodeFor" + kind + "Cdp");
+            var gif = (byte[])call("GetImageBarCodeFor" + kind + "Cdp");
+            var png = (byte[])call("GetImageQrCodeFor" + kind + "Cdp");
+
+            var f = fields.Split('|');
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(output, string.Join("-", f[0], f[1], f[2], f[3]) + ".xml"));
+            CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
+            Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
+            Assert.Equal(fields + digest + "|", qr);
+            Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
+            Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
+            Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
+            Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
+            return doc;
         }
 
         [Theory]
@@ -74,23 +100,8 @@ namespace Garreren.Tests
             using (var g = new Generator())
             {
                 string text = Sample(sample);
-                var digest = (string)g.Call("GetHashFor" + kind + "Cdp", text);
-                var qr = (string)g.Call("GetStringQrCodeFor" + kind + "Cdp", text);
-                var bar = (string)g.Call("GetStringBarCodeFor" + kind + "Cdp", text);
-                var gif = (byte[])g.Call("GetImageBarCodeFor" + kind + "Cdp", text);
-                var png = (byte[])g.Call("GetImageQrCodeFor" + kind + "Cdp", text);
-
-                var f = fields.Split('|');
-                var doc = new XmlDocument();
-                doc.Load(Path.Combine(g.Output, string.Join("-", f[0], f[1], f[2], f[3]) + ".xml"));
-                CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
-                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
-                Assert.Equal(fields + digest + "|", qr);
-                Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
-                Assert.Equal(f[2] + "-" + f[3], doc.DocumentElement.SelectSingleNode("*[local-name()='ID']").InnerText);
+                var doc = AssertProofs(method => g.Call(method, text), g.Output, kind, fields);
                 Assert.Contains(">" + fromInput + "<", doc.OuterXml);
-                Assert.Equal("GIF8", Encoding.ASCII.GetString(gif, 0, 4));
-                Assert.Equal(qr, ImageAndScriptTests.ReadQr(png));
             }
         }
         [Fact]

@@ -48,41 +48,32 @@ namespace Garreren.Tests
             return doc.OuterXml;
         }
 
-        /// <summary>Digest, QR text and barcode text of one document; the signed file verifies and carries that digest.</summary>
-        static void AssertSignedProofs(FlatPipelineTests.Generator g, string kind, string xml, bool ubl21, string fileName, string fields)
+        /// <summary>Digest, codes and images of one document through the XmlDocument overloads; the signed file verifies.</summary>
+        static void AssertSignedProofs(FlatPipelineTests.Generator g, string kind, string xml, bool ubl21, string fields)
         {
             var host = g.Create<XmlHost>();
-            var digest = (string)host.Call("GetHashFor" + kind + "Cdp", xml, ubl21);
-            var qr = (string)host.Call("GetStringQrCodeFor" + kind + "Cdp", xml, ubl21);
-            var bar = (string)host.Call("GetStringBarCodeFor" + kind + "Cdp", xml, ubl21);
-
-            var doc = new XmlDocument();
-            doc.Load(Path.Combine(g.Output, fileName));
-            CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
-            Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
-            Assert.Equal(fields + digest + "|", qr);
-            Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);
+            FlatPipelineTests.AssertProofs(method => host.Call(method, xml, ubl21), g.Output, kind, fields);
         }
 
         [Theory]
-        [InlineData("Invoice", "factura.txt", false, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Note", "nota_credito.txt", false, "20100000001-07-FC01-00000045.xml", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito.txt", false, "20100000001-08-FD01-00000046.xml", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Retention", "retencion.txt", false, "20100000001-01-R001-00000001.xml", "20100000001|01|R001|00000001|0.00|30.00|2024-05-15|6|20987654321|")]
-        [InlineData("Perception", "percepcion.txt", false, "20100000001-01-P001-00000001.xml", "20100000001|01|P001|00000001|0.00|20.00|2024-05-15|6|20987654321|")]
-        [InlineData("Invoice", "factura21.txt", true, "20100000001-01-F001-00000123.xml", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Note", "nota_credito21.txt", true, "20100000001-07-FC01-00000045.xml", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito21.txt", true, "20100000001-08-FD01-00000046.xml", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
-        public void UnsignedUblGivesDigestCodesAndAVerifiedSignedFile(string kind, string sample, bool ubl21, string fileName, string fields)
+        [InlineData("Invoice", "factura.txt", false, "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Note", "nota_credito.txt", false, "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito.txt", false, "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Retention", "retencion.txt", false, "20100000001|01|R001|00000001|0.00|30.00|2024-05-15|6|20987654321|")]
+        [InlineData("Perception", "percepcion.txt", false, "20100000001|01|P001|00000001|0.00|20.00|2024-05-15|6|20987654321|")]
+        [InlineData("Invoice", "factura21.txt", true, "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
+        [InlineData("Note", "nota_credito21.txt", true, "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
+        [InlineData("Note", "nota_debito21.txt", true, "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
+        public void UnsignedUblGivesDigestCodesAndAVerifiedSignedFile(string kind, string sample, bool ubl21, string fields)
         {
             using (var g = Generator(ubl21))
             {
                 var xml = Unsigned(g, kind, sample, ubl21);
-                AssertSignedProofs(g, kind, xml, ubl21, fileName, fields);
+                AssertSignedProofs(g, kind, xml, ubl21, fields);
                 if (kind == "Retention" || kind == "Perception")
                 {
                     // GeneratorCdp21 takes UBL 2.0 retentions and perceptions, and refuses them as UBL 2.1.
-                    AssertSignedProofs(g, kind, xml, true, fileName, fields);
+                    AssertSignedProofs(g, kind, xml, true, fields);
                     var as21 = xml.Replace(">2.0</cbc:UBLVersionID>", ">2.1</cbc:UBLVersionID>");
                     Assert.Equal("Exception: el XML tiene error de estructura. El error del esquema es: Tipo de documento no valido para UBL2.1",
                         Assert.Throws<Exception>(() => g.Create<XmlHost>().Call("GetHashFor" + kind + "Cdp", as21, true)).Message);
