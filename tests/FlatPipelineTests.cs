@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml;
+using System.Security.Cryptography.Xml;
 using FEPE.Core;
 using Garreren.FEPE.PreSC.Core;
 using Xunit;
@@ -67,7 +68,7 @@ namespace Garreren.Tests
         }
 
         /// <summary>The digest, barcode and QR texts and both images of one document through call(method); the signed
-        /// file (named after the fields RUC, type, series and number) verifies and holds them. Returns that file.</summary>
+        /// file (named after the fields RUC, type, series and number) verifies as written and holds them. Returns that file.</summary>
         internal static XmlDocument AssertProofs(Func<string, object> call, string output, string kind, string fields)
         {
             var digest = (string)call("GetHashFor" + kind + "Cdp");
@@ -77,9 +78,12 @@ namespace Garreren.Tests
             var png = (byte[])call("GetImageQrCodeFor" + kind + "Cdp");
 
             var f = fields.Split('|');
-            var doc = new XmlDocument();
+            var doc = new XmlDocument { PreserveWhitespace = true };
             doc.Load(Path.Combine(output, string.Join("-", f[0], f[1], f[2], f[3]) + ".xml"));
             CDPProcessorCommon.VerifyXmlDSigC14Signature(doc, null);
+            var signed = new SignedXml(doc);
+            signed.LoadXml((XmlElement)doc.GetElementsByTagName("ds:Signature")[0]);
+            Assert.True(signed.CheckSignature(), "the file as written verifies with the certificate in its KeyInfo");
             Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
             Assert.Equal(fields + digest + "|", qr);
             Assert.Equal(qr + doc.GetElementsByTagName("ds:SignatureValue")[0].InnerText + "|", bar);

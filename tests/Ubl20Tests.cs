@@ -188,7 +188,7 @@ namespace Garreren.Tests
 
             var parser = new CDPParser();
             var cdp = parser.GetCdpToRetention(retention);
-            Assert.Equal(("01", "20123456789", "R001", "45", 30.00m, "20987654321", "PROVEEDOR SAC", true, "A4"), (cdp.IdTipoComprobante, cdp.RUCemisor, cdp.Serie, cdp.Numero, cdp.Total, cdp.NroDocReceptor, cdp.RazonSocialReceptor, cdp.EsBaja, cdp.CodPlantillaPDF));
+            Assert.Equal(("20", "20123456789", "R001", "45", 30.00m, "20987654321", "PROVEEDOR SAC", true, "A4"), (cdp.IdTipoComprobante, cdp.RUCemisor, cdp.Serie, cdp.Numero, cdp.Total, cdp.NroDocReceptor, cdp.RazonSocialReceptor, cdp.EsBaja, cdp.CodPlantillaPDF));
             Assert.Equal("R001-00000045", parser.ValidateIdCdRetention(retention));
             var hash = parser.GetHash(cdp, new Common.Entities.CDPTotales());
             Assert.Equal(("20123456789", "R001", "45", "30.00", "0.00", "6"), (hash.RUCEmisor, hash.Numero_serie, hash.Numero_correlativo, hash.Total, hash.IGV, hash.TipoDocumentoReceptor));

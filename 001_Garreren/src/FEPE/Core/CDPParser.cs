@@ -104,8 +104,8 @@ namespace FEPE.Core
         public CDP GetCdpToRetention(RetentionType retention)
         {
             // message stays null until a known check fails. The outer catch rethrows with it, so
-            // any other failure (for example an empty SUNATRetentionDocumentReference) ends up as
-            // an Exception with a null message.
+            // any other failure (for example a missing IssueDate) ends up as an Exception with a
+            // null message.
             string message = null;
             if (retention != null)
             {
@@ -113,10 +113,8 @@ namespace FEPE.Core
                 try
                 {
                     var cdp = new CDP();
-                    // The document type comes from the schemeID of the first referenced document,
-                    // not from a type code on the voucher itself. An empty array throws and is
-                    // reported with a null message.
-                    cdp.IdTipoComprobante = retention.SUNATRetentionDocumentReference[0].ID.schemeID;
+                    // The voucher's own type (20), not that of the documents it references.
+                    cdp.IdTipoComprobante = ((int)Constantes.CDP_TIPOS.RETENCION).ToString("00");
                     cdp.EsNotaBoleta = false;
                     // Only a missing PartyIdentification array is checked. A missing AgentParty or
                     // an empty array throws before message is set.
@@ -195,7 +193,7 @@ namespace FEPE.Core
                 try
                 {
                     var cdp = new CDP();
-                    cdp.IdTipoComprobante = perception.SUNATPerceptionDocumentReference[0].ID.schemeID;
+                    cdp.IdTipoComprobante = ((int)Constantes.CDP_TIPOS.PERCEPCION).ToString("00");
                     cdp.EsNotaBoleta = false;
                     if (perception.AgentParty.PartyIdentification == null)
                     {

@@ -104,8 +104,8 @@ namespace FEPE.Core
         }
 
         /// <summary>
-        /// Builds the record from a UBL 2.0 retention. The document type is taken from the scheme
-        /// ID of the first referenced document.
+        /// Builds the record from a UBL 2.0 retention. The document type is the retention's own
+        /// (20), not that of the documents it references.
         /// </summary>
         public Common.Entities.CDP GetCdpToRetention(UBL20.RetentionType retention)
         {
@@ -115,7 +115,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = retention.SUNATRetentionDocumentReference[0].ID.schemeID;
+                    cdp.IdTipoComprobante = ((int)Constantes.CDP_TIPOS.RETENCION).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     if (retention.AgentParty.PartyIdentification == null)
@@ -194,7 +194,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = perception.SUNATPerceptionDocumentReference[0].ID.schemeID;
+                    cdp.IdTipoComprobante = ((int)Constantes.CDP_TIPOS.PERCEPCION).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     if (perception.AgentParty.PartyIdentification == null)

@@ -1134,8 +1134,8 @@ namespace Garreren.FEPE.PreSC.Core
                     ConfigUtils.GetConfigKeyValue(Constantes.PRESC_KEY_XML_OUT_PATH);
                 
                 // The document is reparsed from the serialized text so its XML declaration can be
-                // rewritten before saving.
-                var doc = new XmlDocument();
+                // rewritten before saving; whitespace is kept as signed, so the file verifies as written.
+                var doc = new XmlDocument { PreserveWhitespace = true };
                 doc.InnerXml = xmlSigned;
                 // The declaration is set to ISO-8859-1, which is also the encoding
                 // XmlDocument.Save writes the file in.

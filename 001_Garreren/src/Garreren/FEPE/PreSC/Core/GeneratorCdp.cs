@@ -859,7 +859,8 @@ namespace Garreren.FEPE.PreSC.Core {
         private void SaveXmlSigned(string xmlSigned, string fileName) {
             try {
                 var xmlOutPath = ConfigUtils.GetConfigKeyValue(Common.Constantes.PRESC_KEY_XML_OUT_PATH);
-                var xml = new XmlDocument();
+                // Whitespace is kept as signed, so the file verifies as written.
+                var xml = new XmlDocument { PreserveWhitespace = true };
                 xml.InnerXml = xmlSigned;
                 // XmlDocument.Save writes the bytes in the encoding named in the declaration, so
                 // this changes the file's encoding as well as its header. It has an effect only
