@@ -114,6 +114,7 @@ namespace Garreren.Tests
                 q.ExecuteNonQuery("CREATE TABLE Padron (Ruc NVARCHAR(11), RAZON_SOCIAL NVARCHAR(100), Saldo DECIMAL(18,2), Activo BIT, Alta DATETIME, Sucursal INT)");
                 q.ExecuteNonQuery("INSERT INTO Padron VALUES (NULL, 'Comercial Uno', 12.5, 1, '2024-01-31', NULL)");
                 Cliente c;
+                Assert.Null(q.GetDataReader("SELECT * FROM Padron WHERE Saldo > 100")); // no rows: the next query still runs
                 using (var reader = q.GetDataReader("SELECT * FROM Padron"))
                     c = new ClienteService().Leer(reader);
 

@@ -2,10 +2,10 @@
 """Stand-in for Microsoft SQL Server (for tests; System.Data.SqlClient is the client).
 
 Speaks the part of TDS 7.4 (MS-TDS) that SqlClient uses without encryption: pre-login (answers
-"encryption not supported"), login, SQL batches, RPC calls of sp_executesql with parameters, attention.
+"encryption not supported"), login, SQL batches, RPC calls of sp_executesql with parameters.
 The T-SQL forms that the library sends are translated (TOP n, [names], N'..', '+' next to text,
-dbo., IF [NOT] EXISTS .. ELSE .., sysobjects/OBJECT_ID/OBJECTPROPERTY, INFORMATION_SCHEMA.TABLES,
-master.dbo.sysdatabases, CREATE/DROP DATABASE, USE, SERVERPROPERTY, @@VERSION, (MAX), IDENTITY) and
+dbo., IF [NOT] EXISTS .. ELSE .., sysobjects/OBJECT_ID/OBJECTPROPERTY,
+master.dbo.sysdatabases, CREATE/DROP DATABASE, USE, SERVERPROPERTY, (MAX), IDENTITY) and
 the storage and query work is handed to SQLite (Python's sqlite3): one in-memory database shared by
 all connections, filled by the callers' own CREATE TABLE and INSERT statements.
 
@@ -39,16 +39,9 @@ db.execute("CREATE TABLE master.sysdatabases (name TEXT)")
 db.execute("INSERT INTO master.sysdatabases VALUES ('master')")
 db.execute("CREATE TEMP VIEW sysobjects AS SELECT lower(name) AS id, name, CASE type WHEN 'table' THEN 'U' "
            "ELSE 'V' END AS xtype FROM main.sqlite_master WHERE type IN ('table', 'view')")
-db.execute("CREATE TEMP VIEW information_schema_tables AS SELECT 'master' AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, "
-           "name AS TABLE_NAME, CASE type WHEN 'table' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE "
-           "FROM main.sqlite_master WHERE type IN ('table', 'view')")
 db.create_function('OBJECT_ID', 1, object_id)
 db.create_function('OBJECTPROPERTY', 2, lambda i, p: int(p.lower() == 'isusertable' and catalog_type(i) == 'table'))
 db.create_function('SERVERPROPERTY', 1, lambda p: PROPS.get((p or '').lower()))
-db.create_function('ISNULL', 2, lambda a, b: b if a is None else a)
-db.create_function('LEN', 1, lambda s: None if s is None else len(str(s).rstrip()))
-db.create_function('GETDATE', 0, lambda: datetime.datetime.now().isoformat(' ', 'milliseconds'))
-db.create_function('NEWID', 0, lambda: str(uuid.uuid4()).upper())
 
 
 class SqlError(Exception):
@@ -59,7 +52,7 @@ class SqlError(Exception):
 
 # ---- T-SQL text -> tokens -> SQLite text ----
 TOKEN = re.compile(r"""(?P<ws>\s+|--[^\n]*|/\*.*?\*/)|(?P<str>[Nn]?'(?:[^']|'')*')|(?P<qid>\[(?:[^\]]|\]\])*\]|"(?:[^"]|"")*")
- |(?P<hex>0[xX][0-9a-fA-F]*)|(?P<var>@@?\w+)|(?P<word>[A-Za-z_#][\w$#]*)|(?P<num>\d+(?:\.\d*)?(?:[eE][-+]?\d+)?|\.\d+)
+ |(?P<var>@@?\w+)|(?P<word>[A-Za-z_#][\w$#]*)|(?P<num>\d+(?:\.\d*)?(?:[eE][-+]?\d+)?|\.\d+)
  |(?P<op><>|!=|<=|>=|\|\||.)""", re.S | re.X)
 
 
@@ -115,10 +108,6 @@ def translate(toks):
         if nxt == '.' and ((k == 'word' and u == 'DBO') or (k == 'qid' and unquote(toks[i]).lower() == 'dbo')):
             i += 2
             continue
-        if u == 'INFORMATION_SCHEMA' and nxt == '.':
-            out.append('information_schema_' + unquote(toks[i + 2]))
-            i += 3
-            continue
         if v == '(':
             depth += 1
         elif v == ')':
@@ -129,10 +118,6 @@ def translate(toks):
             v = '"' + unquote(toks[i]).replace('"', '""') + '"'
         elif k == 'str' and v[0] in 'Nn':
             v = v[1:]
-        elif k == 'hex':
-            v = "X'" + v[2:] + "'"
-        elif u == '@@VERSION':
-            v = "'Microsoft SQL Server stand-in on SQLite " + sqlite3.sqlite_version + "'"
         elif v == '+' and (toks[i - 1][0] == 'str' or (i + 1 < len(toks) and toks[i + 1][0] == 'str')):
             v = '||'
         out.append(v)
@@ -427,8 +412,6 @@ class Handler(socketserver.BaseRequestHandler):
                     self.send(respond(sql, params, True))
                 except SqlError as e:
                     self.send(error(str(e), e.number) + done(0xFE, 0x02))
-            elif typ == 0x06:  # attention
-                self.send(done(0xFD, 0x20))
             else:
                 self.send(error('Request type 0x%02X is not supported by the stand-in' % typ, 50000) + done(0xFD, 2))
 

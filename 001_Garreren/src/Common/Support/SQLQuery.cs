@@ -296,10 +296,11 @@ namespace Common.Support
                 using (SqlCommand cmd = new SqlCommand(qry, conn))
                 {
                     SqlDataReader dr = cmd.ExecuteReader();
-                    // A reader with no rows is left open and null is returned, so later commands
-                    // on this connection may fail until it is collected.
+                    // A reader with no rows is closed and null is returned, so the connection
+                    // stays free for later commands.
                     if (dr.HasRows)
                         return dr;
+                    dr.Close();
                 }
             }
             catch (Exception e)
