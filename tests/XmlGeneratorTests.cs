@@ -31,12 +31,19 @@ namespace Garreren.Tests
 
         static FlatPipelineTests.Generator Generator(bool ubl21) => ubl21 ? FlatPipeline21Tests.Generator21() : new FlatPipelineTests.Generator();
 
-        /// <summary>A sample flat file signed by the flat pipeline, taken out of the output folder without its signature (or with it).</summary>
-        static string Unsigned(FlatPipelineTests.Generator g, string kind, string sample, bool ubl21, bool signed = false)
+        /// <summary>A sample flat file (changed by edit) signed by the flat pipeline, taken out of the output folder without its signature (or with it).</summary>
+        static string Unsigned(FlatPipelineTests.Generator g, string kind, string sample, bool ubl21, bool signed = false, Func<string, string> edit = null)
         {
             var text = File.ReadAllText(Path.Combine(Bin, "Data", "Samples", sample));
+            if (edit != null) text = edit(text);
             if (ubl21) g.Create<FlatPipeline21Tests.Host21>().Call("GetHashFor" + kind + "Cdp", text);
             else g.Call("GetHashFor" + kind + "Cdp", text);
+            return Output(g, signed);
+        }
+
+        /// <summary>The one signed file of the output folder, taken out of it without its signature (or with it).</summary>
+        static string Output(FlatPipelineTests.Generator g, bool signed = false)
+        {
             var path = Directory.GetFiles(g.Output).Single();
             var doc = new XmlDocument();
             doc.Load(path);
@@ -78,6 +85,32 @@ namespace Garreren.Tests
                     Assert.Equal("Exception: el XML tiene error de estructura. El error del esquema es: Tipo de documento no valido para UBL2.1",
                         Assert.Throws<Exception>(() => g.Create<XmlHost>().Call("GetHashFor" + kind + "Cdp", as21, true)).Message);
                 }
+            }
+        }
+
+        [Fact]
+        public void Ubl21LegendsAreNotesOfTheirOwnDebitNotePricesTakeTheDocumentCurrencyAndTheXmlOverloadKeepsSunatParts()
+        {
+            using (var g = Generator(true))
+            {
+                var invoice = Unsigned(g, "Invoice", "factura21.txt", true, edit: text => text.Replace("\nIMP|", "\nLEY|2006|OPERACION SUJETA A DETRACCION\nIMP|"));
+                var notes = Regex.Matches(invoice, "<cbc:Note [^<]*</cbc:Note>").Cast<Match>().Select(m => m.Value);
+                Assert.Equal(new[] { "<cbc:Note languageLocaleID=\"1000\">CIENTO DIECIOCHO CON 00/100 SOLES</cbc:Note>",
+                    "<cbc:Note languageLocaleID=\"2006\">OPERACION SUJETA A DETRACCION</cbc:Note>" }, notes);
+
+                var debitNote = Unsigned(g, "Note", "nota_debito21.txt", true);
+                Assert.Equal(new[] { "PEN" }, Regex.Matches(debitNote, "<cac:AlternativeConditionPrice><cbc:PriceAmount currencyID=\"(\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+
+                // The parts of a SUNAT 2.1 invoice that the flat path does not write: the signed document is the one given.
+                const string category = "<cbc:ID schemeID=\"UN/ECE 5305\" schemeName=\"Tax Category Identifier\" schemeAgencyName=\"United Nations Economic Commission for Europe\">S</cbc:ID>";
+                var given = invoice.Replace("<cac:TaxCategory>", "<cac:TaxCategory>" + category)
+                    .Replace("schemeName=\"Codigo de tributos\"", "schemeName=\"Codigo de tributos\" schemeAgencyID=\"6\"")
+                    .Replace("</cac:Party></cac:AccountingSupplierParty>", "<cac:Contact><cbc:Telephone>01-4445555</cbc:Telephone><cbc:ElectronicMail>ventas@demo.pe</cbc:ElectronicMail></cac:Contact></cac:Party></cac:AccountingSupplierParty>")
+                    .Replace("</cac:SellersItemIdentification>", "</cac:SellersItemIdentification><cac:ClassifiedTaxCategory>" + category
+                        + "<cbc:Percent>18.00</cbc:Percent><cac:TaxScheme><cbc:ID schemeAgencyID=\"6\">1000</cbc:ID></cac:TaxScheme></cac:ClassifiedTaxCategory>");
+                Assert.Equal((3, 3, 1), (Regex.Matches(given, "UN/ECE 5305").Count, Regex.Matches(given, "schemeAgencyID").Count, Regex.Matches(given, "<cbc:Telephone>").Count));
+                g.Create<XmlHost>().Call("GetHashForInvoiceCdp", given, true);
+                Assert.Equal(given, Output(g));
             }
         }
 

@@ -59,6 +59,7 @@ namespace UBL21
 
     public class ContactType
     {
+        [XmlElement(Namespace = XmlNs.Cbc)] public TelephoneType Telephone { get; set; }
         [XmlElement(Namespace = XmlNs.Cbc)] public ElectronicMailType ElectronicMail { get; set; }
     }
 
@@ -185,6 +186,7 @@ namespace UBL21
         [XmlElement(Namespace = XmlNs.Cac)] public ItemIdentificationType SellersItemIdentification { get; set; }
         [XmlElement(Namespace = XmlNs.Cac)] public ItemIdentificationType StandardItemIdentification { get; set; }
         [XmlElement("CommodityClassification", Namespace = XmlNs.Cac)] public CommodityClassificationType[] CommodityClassification { get; set; }
+        [XmlElement("ClassifiedTaxCategory", Namespace = XmlNs.Cac)] public TaxCategoryType[] ClassifiedTaxCategory { get; set; }
         [XmlElement("AdditionalItemProperty", Namespace = XmlNs.Cac)] public ItemPropertyType[] AdditionalItemProperty { get; set; }
     }
 
@@ -357,6 +359,7 @@ namespace UBL21
 
     public class TaxCategoryType
     {
+        [XmlElement(Namespace = XmlNs.Cbc)] public IDType ID { get; set; }
         [XmlElement(Namespace = XmlNs.Cbc)] public PercentType Percent { get; set; }
         [XmlElement(Namespace = XmlNs.Cbc)] public PerUnitAmountType PerUnitAmount { get; set; }
         [XmlElement(Namespace = XmlNs.Cbc)] public TaxExemptionReasonCodeType TaxExemptionReasonCode { get; set; }

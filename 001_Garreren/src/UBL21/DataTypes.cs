@@ -10,6 +10,7 @@ namespace UBL21
     {
         [XmlAttribute] public string schemeID { get; set; }
         [XmlAttribute] public string schemeName { get; set; }
+        [XmlAttribute] public string schemeAgencyID { get; set; }
         [XmlAttribute] public string schemeAgencyName { get; set; }
         [XmlAttribute] public string schemeURI { get; set; }
         [XmlText] public string Value { get; set; }
@@ -133,6 +134,7 @@ namespace UBL21
     public class InstructionsType : TextType { }
     public class LineType : TextType { }
     public class NoteType : TextType { }
+    public class TelephoneType : TextType { }
     public class TierRangeType : TextType { }
     public class ValueType : TextType { }
 

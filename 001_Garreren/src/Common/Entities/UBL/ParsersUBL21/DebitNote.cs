@@ -408,6 +408,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 
                             listPricingReferencesItems[index].AlternativeConditionPrice[IND_PRECIO_GRAVADO].PriceAmount.Value =
                                 UtilsStrings.ToDecimal(valorAux, decimalAmountValOgItem);
+                            listPricingReferencesItems[index].AlternativeConditionPrice[IND_PRECIO_GRAVADO].PriceAmount.currencyID = TipoMoneda;
                             
                             // The pricing reference is only attached to the line by fields that
                             // set an amount. Currency-only and code-only fields fill the shared
@@ -734,6 +735,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 
                             listPricingReferencesItems[index].AlternativeConditionPrice[IND_PRECIO_GRAVADO].PriceAmount.Value =
                                 UtilsStrings.ToDecimal(valorAux, decimalAmountValOgItem);
+                            listPricingReferencesItems[index].AlternativeConditionPrice[IND_PRECIO_GRAVADO].PriceAmount.currencyID = TipoMoneda;
                             listItems[index].PricingReference = listPricingReferencesItems[index];
                             break;
                         case "PRECIO_UNITARIO_GRAVADO_MONEDA":

@@ -46,7 +46,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             invoice.UBLVersionID = new UBL21.UBLVersionIDType();
             invoice.CustomizationID = new UBL21.CustomizationIDType();
             invoice.DocumentCurrencyCode = new UBL21.DocumentCurrencyCodeType();
-            // The single legend slot is filled by FillDatosLeyenda; left null it is not written.
+            // Without legends the empty slot is not written.
             invoice.Note = new UBL21.NoteType[1];
 
             UBL21.SupplierPartyType supplierParty;
@@ -69,8 +69,10 @@ namespace Common.Entities.UBL.ParsersUBL21
             if (partyOCA["BuyerCustomerParty"].Party.PartyIdentification[0] != null)
                 invoice.BuyerCustomerParty = partyOCA["BuyerCustomerParty"];
 
-            // Legends (UBL 2.0: additional properties of the LEYENDAS section).
-            FillMainXMLNodes(invoice, Constantes.SECCIONES_SUNAT.LEYENDAS);
+            // Legends, one note each with its code (UBL 2.0: additional properties of the LEYENDAS section).
+            var leyendas = GetDatosLeyenda(Constantes.SECCIONES_SUNAT.LEYENDAS);
+            if (leyendas != null && leyendas.Count > 0)
+                invoice.Note = leyendas.ToArray();
 
             // Document discounts and charges (UBL 2.0: additional monetary totals).
             invoice.AllowanceCharge = FillSubRegistrosItemsDescuentos(Constantes.SECCIONES_SUNAT.DESCUENTOS_CARGOS, ref invoice, _paymentTerms).ToArray();
