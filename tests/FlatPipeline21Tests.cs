@@ -54,10 +54,24 @@ namespace Garreren.Tests
         static D21.FEPE_Factura Factura()
         {
             var f = Document(new D21.FEPE_Factura(), FEPE_Document_Enums.Tipo_Documento.Factura_01, "F001-00000124");
+            Set(f.CAB, "TotalAnticipos=10.00");
+            f.AddAdquiriente(Set(new S21.OCA(), "NumeroDocumentoUsuario=44556677", "TipoDocumentoUsuario=1"));
             var item = new S21.ITE_Factura();
             Item(item.ITE);
             item.AddIIM(Igv());
+            item.AddIIM(Set(new S21.IIM(), "ImporteTotalTributo=10.00", "BaseImponible=100.00", "ImporteExplicitoTributar=10.00",
+                "PorcentajeAplicadoBaseImponible=10.00", "SistemaISC=01", "CategoriaTributoSUNAT=2000", "NombreTributo=ISC", "CodigoTipoTributo=EXC"));
+            item.AddOTR(Set(new S21.OTR(), "CodigoUbigeoOrigen=150101", "DireccionOrigen=AV. LIMA 123", "CodigoUbigeoDestino=040101",
+                "DireccionDestino=AV. EJERCITO 710", "DetalleViaje=CARGA GENERAL", "ValorReferencialServicio=300.00"));
+            item.AddTTR(Set(new S21.TTR(), "PuntoOrigenViaje=150101", "PuntoDestinoViaje=040101", "DescripcionTramo=LIMA AREQUIPA", "IdentificadorTramo=1",
+                "ValorPreliminarCargaEfectiva=150.00"));
+            item.AddDTV(Set(new S21.DTV(), "ConfiguracionVehiculo=T3S3", "IDCargaUtil=01", "ValorCargaUtil=30.00"));
             f.AddItem(item);
+            var ina = Set(new S21.INA(), "CodigoMotivo=01", "PesoBrutoTotal=25", "KGM=KGM", "ModalidadTransporte=01", "NumeroDocumentoTransportista=20111111111",
+                "TipoDocumentoTransportista=6", "NombreTransportista=TRANSPORTES DEMO S.A.", "CodigoUbigeoLlegada=040101", "DireccionLlegada=AV. EJERCITO 710",
+                "SerieNumeroReferencia=V001-00000010", "TipoCOmprobanteReferencia=31");
+            ina.FechaInicioOEntrega.Value = new DateTime(2024, 5, 20);
+            f.AddInformacionAdicional(ina);
             return f;
         }
 
@@ -69,6 +83,8 @@ namespace Garreren.Tests
             var item = new S21.ITE_Nota();
             Item(item.ITE);
             item.AddIIM(Igv());
+            item.AddBPI(Set(new S21.BPI(), "MontoTributoLinea=0.50", "CantidadBolsas=1", "CodigoUnidad=NIU", "MontoUnitario=0.50",
+                "IdentificacionCategoria=7152", "NombreTributoi=ICBPER", "CodigoTipoAtributoi=OTH"));
             n.AddItem(item);
             return n;
         }
@@ -90,12 +106,36 @@ namespace Garreren.Tests
             return doc;
         }
 
+        // Each "Element[/Child...][/@attribute]=value" of the map's fields is in the signed document.
+        static void AssertMapped(XmlDocument doc, string[] mapped)
+        {
+            foreach (var m in mapped)
+            {
+                int i = m.LastIndexOf('=');
+                string path = string.Concat(m.Substring(0, i).Split('/').Select(s => s[0] == '@' ? "/" + s : "/*[local-name()='" + s + "']"));
+                Assert.True(doc.SelectSingleNode("/" + path + "[.='" + m.Substring(i + 1) + "']") != null, m);
+            }
+        }
+
         [Theory]
-        [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|")]
-        [InlineData("Invoice", "boleta21.txt", "20100000001|03|B001|00000045|9.00|59.00|2024-05-11|1|12345678|")]
-        [InlineData("Note", "nota_credito21.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|")]
-        [InlineData("Note", "nota_debito21.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|")]
-        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields)
+        [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|",
+            "TaxInclusiveAmount=118.00", "ChargeTotalAmount=0.00", "InvoiceTypeCode/@listID=1001", "OrderReference/ID=OC-0045", "isCancel=0",
+            "TaxAuthorityResolutionNumber=034-005-0005315", "PDFTemplate=PL01", "Printer=IMP01", "Copies=2", "RegistrationAddress/District=LIMA",
+            "RegistrationAddress/CitySubdivisionName=CERCADO", "AddressTypeCode=0001", "RegistrationAddress/ID=150122", "AddressLine/Line=AV. LARCO 345",
+            "ElectronicMail=compras@cliente.pe", "DespatchDocumentReference/ID=T001-00000001", "AdditionalDocumentReference/DocumentDescription=CONTRATO",
+            "PaymentTerms/PaymentMeansID=Cuota001", "AdditionalProperty/ID=FDPC", "StandardItemIdentification/ID/@schemeID=GTIN-13",
+            "AdditionalItemProperty/NameCode=7000", "PayeeFinancialAccount/ID=00-000-123456", "PaymentTerms/PaymentMeansID=037")]
+        [InlineData("Invoice", "boleta21.txt", "20100000001|03|B001|00000045|9.00|59.00|2024-05-11|1|12345678|",
+            "AllowanceTotalAmount=5.00", "PayableRoundingAmount=0.00", "InvoiceTypeCode/@listID=0101", "PaymentTerms/ID=CONTADO",
+            "AllowanceCharge/AllowanceChargeReasonCode=02", "AllowanceCharge/AllowanceChargeReason=DESCUENTO POR PROMOCION", "DiscountCharge/Percent=10.00",
+            "PerUnitAmount=0.50", "DeliveryAddress/District=YANAHUARA")]
+        [InlineData("Note", "nota_credito21.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|",
+            "TaxInclusiveAmount=59.00", "PDFTemplate=PL02", "OrderReference/ID=OC-0045", "AddressTypeCode=0001", "RegistrationAddress/ID=150122",
+            "ElectronicMail=compras@cliente.pe", "DespatchDocumentReference/ID=T001-00000001", "AdditionalDocumentReference/DocumentDescription=CONTRATO",
+            "StandardItemIdentification/ID/@schemeID=GTIN-13")]
+        [InlineData("Note", "nota_debito21.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|",
+            "PaymentTerms/PaymentMeansID=Cuota001", "AdditionalItemProperty/Value=ABC-123", "PaymentMeans/ID=Detraccion", "PaymentTerms/PaymentPercent=4.00")]
+        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, params string[] mapped)
         {
             using (var g = Generator21())
             {
@@ -103,24 +143,35 @@ namespace Garreren.Tests
                 string text = Sample(sample);
                 var doc = FlatPipelineTests.AssertProofs(method => host.Call(method, text), g.Output, kind, fields);
                 Assert.Equal("2.1", doc.DocumentElement.SelectSingleNode("*[local-name()='UBLVersionID']").InnerText);
+                AssertMapped(doc, mapped);
             }
         }
 
         [Theory]
-        [InlineData("GetHashForDespatchAdviceCdp", "guia_remision21.txt", "20100000001-09-T001-00000001", "2.1")]
+        [InlineData("GetHashForDespatchAdviceCdp", "guia_remision21.txt", "20100000001-09-T001-00000001", "2.1",
+            "PDFTemplate=PL03", "Printer=IMP02", "Copies=1", "OrderReference/OrderTypeCode/@name=FACTURA", "AdditionalDocumentReference/ID=118-2024-10-000123",
+            "District=LIMA", "ElectronicMail=compras@cliente.pe", "SellerSupplierParty/CustomerAssignedAccountID=20555555551", "SplitConsignmentIndicator=false",
+            "TotalTransportHandlingUnitQuantity=3", "TransitPeriod/StartDate=2024-05-16", "FirstArrivalPortLocation/ID=CLL", "TransportEquipment/ID=DEF456",
+            "TransportHandlingUnit/ID=MSCU1234567", "ItemClassificationCode=10191509")]
         [InlineData("GetHashForDespatchAdviceCdp", "Guia", "20100000001-09-T001-00000001", "2.1")]
-        [InlineData("GetHashForInvoiceCdp", "Factura", "20100000001-01-F001-00000124", "2.1")]
-        [InlineData("GetHashForNoteCdp", "Nota", "20100000001-07-FC01-00000046", "2.1")]
+        [InlineData("GetHashForInvoiceCdp", "Factura", "20100000001-01-F001-00000124", "2.1",
+            "PrepaidAmount=10.00", "BuyerCustomerParty/Party/PartyIdentification/ID=44556677", "TierRange=01", "Despatch/Instructions=CARGA GENERAL",
+            "DeliveryTerms/Amount=300.00", "Consignment/CarrierServiceInstructions=LIMA AREQUIPA", "SizeTypeCode=T3S3",
+            "CarrierParty/PartyLegalEntity/RegistrationName=TRANSPORTES DEMO S.A.", "AdditionalDocumentReference/ID=V001-00000010")]
+        [InlineData("GetHashForNoteCdp", "Nota", "20100000001-07-FC01-00000046", "2.1", "PerUnitAmount=0.50")]
         // Retentions stay UBL 2.0, with the 2.0 map and scheme.
         [InlineData("GetHashForRetentionCdp", "retencion.txt", "20100000001-20-R001-00000001", "2.0")]
-        public void TheDespatchAdviceTypedDocumentsAndRetentionsGiveTheDigestOfAVerifiedFile(string method, string input, string file, string version)
+        public void TheDespatchAdviceTypedDocumentsAndRetentionsGiveTheDigestOfAVerifiedFile(string method, string input, string file, string version,
+            params string[] mapped)
         {
             using (var g = Generator21())
             {
                 var host = g.Create<Host21>();
                 var digest = (string)host.Call(method, input.EndsWith(".txt") ? Sample(input)
                     : input == "Factura" ? (Func<object>)Factura : input == "Nota" ? (Func<object>)Nota : Guia21);
-                Assert.Equal(VerifiedFile(g, file, version).GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
+                var doc = VerifiedFile(g, file, version);
+                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
+                AssertMapped(doc, mapped);
                 if (method == "GetHashForRetentionCdp")
                     Assert.StartsWith("20100000001|20|R001|00000001|", (string)host.Call("GetStringQrCodeForRetentionCdp", Sample(input)));
             }
