@@ -93,7 +93,7 @@ namespace Garreren.Tests
         {
             using (var g = Generator(true))
             {
-                var invoice = Unsigned(g, "Invoice", "factura21.txt", true, edit: text => text.Replace("\nIMP|", "\nLEY|2006|OPERACION SUJETA A DETRACCION\nIMP|"));
+                var invoice = Unsigned(g, "Invoice", "factura21.txt", true, edit: text => text.Replace("\nREM|", "\nLEY|2006|OPERACION SUJETA A DETRACCION\nREM|"));
                 var notes = Regex.Matches(invoice, "<cbc:Note [^<]*</cbc:Note>").Cast<Match>().Select(m => m.Value);
                 Assert.Equal(new[] { "<cbc:Note languageLocaleID=\"1000\">CIENTO DIECIOCHO CON 00/100 SOLES</cbc:Note>",
                     "<cbc:Note languageLocaleID=\"2006\">OPERACION SUJETA A DETRACCION</cbc:Note>" }, notes);
@@ -106,7 +106,7 @@ namespace Garreren.Tests
                 var given = invoice.Replace("<cac:TaxCategory>", "<cac:TaxCategory>" + category)
                     .Replace("schemeName=\"Codigo de tributos\"", "schemeName=\"Codigo de tributos\" schemeAgencyID=\"6\"")
                     .Replace("</cac:Party></cac:AccountingSupplierParty>", "<cac:Contact><cbc:Telephone>01-4445555</cbc:Telephone><cbc:ElectronicMail>ventas@demo.pe</cbc:ElectronicMail></cac:Contact></cac:Party></cac:AccountingSupplierParty>")
-                    .Replace("</cac:SellersItemIdentification>", "</cac:SellersItemIdentification><cac:ClassifiedTaxCategory>" + category
+                    .Replace("</cac:CommodityClassification>", "</cac:CommodityClassification><cac:ClassifiedTaxCategory>" + category
                         + "<cbc:Percent>18.00</cbc:Percent><cac:TaxScheme><cbc:ID schemeAgencyID=\"6\">1000</cbc:ID></cac:TaxScheme></cac:ClassifiedTaxCategory>");
                 Assert.Equal((3, 3, 1), (Regex.Matches(given, "UN/ECE 5305").Count, Regex.Matches(given, "schemeAgencyID").Count, Regex.Matches(given, "<cbc:Telephone>").Count));
                 g.Create<XmlHost>().Call("GetHashForInvoiceCdp", given, true);
