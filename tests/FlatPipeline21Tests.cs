@@ -157,5 +157,26 @@ namespace Garreren.Tests
                 Assert.Empty(Directory.GetFiles(g.Output));
             }
         }
+
+        [Fact]
+        public void A20TypedInvoiceGoesThroughTheMapOfItsLayout()
+        {
+            // The settings of GeneratorCdp21.config for invoices, with the map that reads the 2.0 layout into the UBL 2.1 fields;
+            // UBL 2.1 wants each item tax's taxable amount.
+            static object Factura20()
+            {
+                var f = PlanoStandardTests.Factura();
+                for (int i = 1; i <= f.Items.Count; i++) Set(f.Items.GetElement(i).Impuestos.GetElement(1), "BaseImponible=100.00");
+                return f;
+            }
+            using (var g = new FlatPipelineTests.Generator("Mapa_Factura=Mapa_Factura_Boleta20_21.xml", "Esquema_Factura=Esquema_Factura_Boleta21.xml"))
+            {
+                var digest = g.Create<Host21>().Call("GetHashForInvoiceCdp", (Func<object>)Factura20);
+                var doc = VerifiedFile(g, "20100000001-01-F001-00000123", "2.1");
+                Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
+                Assert.Equal("CLIENTE SA", doc.SelectSingleNode("//*[local-name()='AccountingCustomerParty']//*[local-name()='RegistrationName']").InnerText);
+                Assert.Equal(2, doc.GetElementsByTagName("cac:InvoiceLine").Count);
+            }
+        }
     }
 }

@@ -89,19 +89,40 @@ namespace Garreren.Tests
             return doc;
         }
 
+        // The sample's fields that the map hands on: "Parent/Child=value" (names without prefix, "//" for any depth, "@" for an attribute).
+        const string NoteFields = "OrderReference/ID=OC-2024-0458;Header/AdditionalInformation=VENDEDOR 07;Header/TotalTaxes=9.00;"
+            + "Header/GeneralTotalDiscounts=0.00;AdditionalMonetaryTotal/ID=2005;TaxInclusiveAmount=59.00;ChargeTotalAmount=0.00;"
+            + "DocumentReference/ID=CT-0042;DocumentReference/IssueDate=2024-01-15;StandardItemIdentification/ID=7751234567890;"
+            + "StandardItemIdentification/ID/@schemeID=GTIN-13";
+
         [Theory]
-        [InlineData("Invoice", "factura.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|", "CLIENTE DEMO S.A.")]
-        [InlineData("Note", "nota_credito.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|", "ANULACION DE LA OPERACION")]
-        [InlineData("Note", "nota_debito.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|", "INTERESES POR MORA")]
+        [InlineData("Invoice", "factura.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|", "CLIENTE DEMO S.A.",
+            "PhysicalLocation/Description=AV. AREQUIPA 456;AccountingCustomerParty//ID=150101;AccountingCustomerParty//CitySubdivisionName=SANTA BEATRIZ;"
+            + "AccountingCustomerParty//CityName=LIMA;AccountingCustomerParty//CountrySubentity=LIMA;AccountingCustomerParty//District=LIMA;"
+            + "AccountingCustomerParty//IdentificationCode=PE;OrderReference/ID=OC-2024-0458;PaymentTerms/ID=CREDITO 30 DIAS;"
+            + "PaymentMeans/PaymentDueDate=2024-06-09;SUNATTransaction/ID=01;DeliveryTerms/ID=EXW;AddressTypeCode=0000;"
+            + "Header/AdditionalInformation=VENDEDOR 07;Header/TotalTaxes=18.00;Header/GeneralTotalDiscounts=0.00;Header/DueDate=2024-06-09;"
+            + "AdditionalMonetaryTotal/ID=2005;AdditionalMonetaryTotal/ID=3001;TaxInclusiveAmount=118.00;ChargeTotalAmount=0.00;PrepaidAmount=0.00;"
+            + "AdditionalItemIdentification/ID=ABC-123;DocumentReference/ID=CT-0042;DocumentReference/IssueDate=2024-01-15;"
+            + "StandardItemIdentification/ID=7751234567890;StandardItemIdentification/ID/@schemeID=GTIN-13")]
+        [InlineData("Note", "nota_credito.txt", "20100000001|07|FC01|00000045|9.00|59.00|2024-05-12|6|20987654321|", "ANULACION DE LA OPERACION",
+            NoteFields + ";PrepaidAmount=0.00")]
+        [InlineData("Note", "nota_debito.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|", "INTERESES POR MORA", NoteFields)]
         [InlineData("Retention", "retencion.txt", "20100000001|20|R001|00000001||970.00|2024-05-15|6|20987654321|", "PROVEEDOR DEMO S.A.")]
         [InlineData("Perception", "percepcion.txt", "20100000001|40|P001|00000001||1020.00|2024-05-15|6|20987654321|", "F001-00000088")]
-        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string fromInput)
+        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string fromInput, string handedOn = "")
         {
             using (var g = new Generator())
             {
                 string text = Sample(sample);
                 var doc = AssertProofs(method => g.Call(method, text), g.Output, kind, fields);
                 Assert.Contains(">" + fromInput + "<", doc.OuterXml);
+                foreach (var f in handedOn.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var path = "//" + string.Join("/", f.Substring(0, f.IndexOf('=')).Split('/')
+                        .Select(n => n == "" || n.StartsWith("@") ? n : "*[local-name()='" + n + "']"));
+                    Assert.Contains(f.Substring(f.IndexOf('=') + 1), doc.SelectNodes(path).Cast<XmlNode>().Select(n => n.InnerText));
+                }
             }
         }
         [Fact]

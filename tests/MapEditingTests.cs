@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using Common;
 using Common.Entities.Mapeo;
+using Common.Support;
 using Xunit;
 
 namespace Garreren.Tests
@@ -78,6 +81,24 @@ namespace Garreren.Tests
             Assert.Single(mapeos); // HEADER.RUC lost its only input
             Assert.Equal(new[] { new CampoID("CAB.CAB002") }, mapeos.GetInFieldsOfOutField(new CampoID("HEADER.SERIE")));
             Assert.Null(mapeos.GetInFieldsOfOutField(new CampoID("HEADER.RUC")));
+        }
+
+        [Theory]
+        [InlineData("Mapa_Factura_Boleta.xml", "factura.txt")]
+        [InlineData("Mapa_Notas.xml", "nota_credito.txt")]
+        [InlineData("Mapa_Retencion.xml", "retencion.txt")]
+        [InlineData("Mapa_Percepcion.xml", "percepcion.txt")]
+        [InlineData("Mapa_Factura_Boleta21.xml", "factura21.txt")]
+        [InlineData("Mapa_Notas21.xml", "nota_credito21.txt")]
+        [InlineData("Mapa_GuiaRemision21.xml", "guia_remision21.txt")]
+        [InlineData("Mapa_Factura_Boleta20_21.xml", "factura.txt")]
+        [InlineData("Mapa_Notas20_21.xml", "nota_credito.txt")]
+        public void EachShippedMapPassesItsSample(string map, string sample)
+        {
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), errores;
+            var texto = ((Mapa)ClassSerializer.UnSerialize(File.ReadAllText(Path.Combine(data, "Mapas", map)), typeof(Mapa))).ParsingData.Texto;
+            texto.FileContentsEjemplo = File.ReadAllLines(Path.Combine(data, "Samples", sample));
+            Assert.True(texto.ValidarRegistros(out errores), errores);
         }
     }
 }
