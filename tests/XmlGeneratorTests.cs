@@ -108,7 +108,7 @@ namespace Garreren.Tests
                     .Replace("</cac:Party></cac:AccountingSupplierParty>", "<cac:Contact><cbc:Telephone>01-4445555</cbc:Telephone><cbc:ElectronicMail>ventas@demo.pe</cbc:ElectronicMail></cac:Contact></cac:Party></cac:AccountingSupplierParty>")
                     .Replace("</cac:CommodityClassification>", "</cac:CommodityClassification><cac:ClassifiedTaxCategory>" + category
                         + "<cbc:Percent>18.00</cbc:Percent><cac:TaxScheme><cbc:ID schemeAgencyID=\"6\">1000</cbc:ID></cac:TaxScheme></cac:ClassifiedTaxCategory>");
-                Assert.Equal((3, 3, 1), (Regex.Matches(given, "UN/ECE 5305").Count, Regex.Matches(given, "schemeAgencyID").Count, Regex.Matches(given, "<cbc:Telephone>").Count));
+                Assert.Equal((4, 3, 1), (Regex.Matches(given, "UN/ECE 5305").Count, Regex.Matches(given, "schemeAgencyID").Count, Regex.Matches(given, "<cbc:Telephone>").Count));
                 g.Create<XmlHost>().Call("GetHashForInvoiceCdp", given, true);
                 Assert.Equal(given, Output(g));
             }

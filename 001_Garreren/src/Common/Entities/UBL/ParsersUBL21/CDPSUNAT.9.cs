@@ -513,7 +513,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     // instead of sitting beside it.
                                     if (i == 0)
                                     {
-                                        if (invoice.PaymentTerms != null && invoice.PaymentTerms[0] != null)
+                                        if (invoice.PaymentTerms != null && invoice.PaymentTerms.Length > 0 && invoice.PaymentTerms[0] != null)
                                         {
                                             pt.ID = invoice.PaymentTerms[0].ID;
                                             paymentTerms.Clear();
