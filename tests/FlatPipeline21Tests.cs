@@ -212,21 +212,27 @@ namespace Garreren.Tests
         [Fact]
         public void A20TypedInvoiceGoesThroughTheMapOfItsLayout()
         {
-            // The settings of GeneratorCdp21.config for invoices, with the map that reads the 2.0 layout into the UBL 2.1 fields;
-            // UBL 2.1 wants each item tax's taxable amount.
+            // The settings of GeneratorCdp21.config for invoices and notes, with the maps and schemes that read the 2.0 layout into
+            // the UBL 2.1 fields; UBL 2.1 wants each item tax's taxable amount.
             static object Factura20()
             {
                 var f = PlanoStandardTests.Factura();
+                Set(f.UNB2, "DireccionReceptor=AV. AREQUIPA 456");
                 for (int i = 1; i <= f.Items.Count; i++) Set(f.Items.GetElement(i).Impuestos.GetElement(1), "BaseImponible=100.00");
                 return f;
             }
-            using (var g = new FlatPipelineTests.Generator("Mapa_Factura=Mapa_Factura_Boleta20_21.xml", "Esquema_Factura=Esquema_Factura_Boleta21.xml"))
+            using (var g = new FlatPipelineTests.Generator("Mapa_Factura=Mapa_Factura_Boleta20_21.xml", "Esquema_Factura=Esquema_Factura_Boleta20_21.xml",
+                "Mapa_Notas=Mapa_Notas20_21.xml", "Esquema_Notas=Esquema_Notas20_21.xml"))
             {
-                var digest = g.Create<Host21>().Call("GetHashForInvoiceCdp", (Func<object>)Factura20);
+                var host = g.Create<Host21>();
+                var digest = host.Call("GetHashForInvoiceCdp", (Func<object>)Factura20);
                 var doc = VerifiedFile(g, "20100000001-01-F001-00000123", "2.1");
                 Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
                 Assert.Equal("CLIENTE SA", doc.SelectSingleNode("//*[local-name()='AccountingCustomerParty']//*[local-name()='RegistrationName']").InnerText);
                 Assert.Equal(2, doc.GetElementsByTagName("cac:InvoiceLine").Count);
+                AssertMapped(doc, new[] { "AccountingCustomerParty/Party/PartyLegalEntity/RegistrationAddress/AddressLine/Line=AV. AREQUIPA 456" });
+                host.Call("GetHashForNoteCdp", (Func<object>)PlanoStandardTests.Nota);
+                AssertMapped(VerifiedFile(g, "20100000001-08-FD01-00000007", "2.1"), new[] { "StandardItemIdentification/ID/@schemeID=GTIN-13" });
             }
         }
     }
