@@ -106,17 +106,6 @@ namespace Garreren.Tests
             return doc;
         }
 
-        // Each "Element[/Child...][/@attribute]=value" of the map's fields is in the signed document.
-        static void AssertMapped(XmlDocument doc, string[] mapped)
-        {
-            foreach (var m in mapped)
-            {
-                int i = m.LastIndexOf('=');
-                string path = string.Concat(m.Substring(0, i).Split('/').Select(s => s[0] == '@' ? "/" + s : "/*[local-name()='" + s + "']"));
-                Assert.True(doc.SelectSingleNode("/" + path + "[.='" + m.Substring(i + 1) + "']") != null, m);
-            }
-        }
-
         [Theory]
         [InlineData("Invoice", "factura21.txt", "20100000001|01|F001|00000123|18.00|118.00|2024-05-10|6|20987654321|",
             "TaxInclusiveAmount=118.00", "ChargeTotalAmount=0.00", "InvoiceTypeCode/@listID=1001", "OrderReference/ID=OC-0045", "isCancel=0",
@@ -143,7 +132,7 @@ namespace Garreren.Tests
                 string text = Sample(sample);
                 var doc = FlatPipelineTests.AssertProofs(method => host.Call(method, text), g.Output, kind, fields);
                 Assert.Equal("2.1", doc.DocumentElement.SelectSingleNode("*[local-name()='UBLVersionID']").InnerText);
-                AssertMapped(doc, mapped);
+                FlatPipelineTests.AssertMapped(doc, mapped);
             }
         }
 
@@ -171,7 +160,7 @@ namespace Garreren.Tests
                     : input == "Factura" ? (Func<object>)Factura : input == "Nota" ? (Func<object>)Nota : Guia21);
                 var doc = VerifiedFile(g, file, version);
                 Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
-                AssertMapped(doc, mapped);
+                FlatPipelineTests.AssertMapped(doc, mapped);
                 if (method == "GetHashForRetentionCdp")
                     Assert.StartsWith("20100000001|20|R001|00000001|", (string)host.Call("GetStringQrCodeForRetentionCdp", Sample(input)));
             }
@@ -230,9 +219,9 @@ namespace Garreren.Tests
                 Assert.Equal(doc.GetElementsByTagName("ds:DigestValue")[0].InnerText, digest);
                 Assert.Equal("CLIENTE SA", doc.SelectSingleNode("//*[local-name()='AccountingCustomerParty']//*[local-name()='RegistrationName']").InnerText);
                 Assert.Equal(2, doc.GetElementsByTagName("cac:InvoiceLine").Count);
-                AssertMapped(doc, new[] { "AccountingCustomerParty/Party/PartyLegalEntity/RegistrationAddress/AddressLine/Line=AV. AREQUIPA 456" });
+                FlatPipelineTests.AssertMapped(doc, new[] { "AccountingCustomerParty/Party/PartyLegalEntity/RegistrationAddress/AddressLine/Line=AV. AREQUIPA 456" });
                 host.Call("GetHashForNoteCdp", (Func<object>)PlanoStandardTests.Nota);
-                AssertMapped(VerifiedFile(g, "20100000001-08-FD01-00000007", "2.1"), new[] { "StandardItemIdentification/ID/@schemeID=GTIN-13" });
+                FlatPipelineTests.AssertMapped(VerifiedFile(g, "20100000001-08-FD01-00000007", "2.1"), new[] { "StandardItemIdentification/ID/@schemeID=GTIN-13" });
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -93,7 +94,18 @@ namespace Garreren.Tests
             return doc;
         }
 
-        // The sample's fields that the map hands on: "Parent/Child=value" (names without prefix, "//" for any depth, "@" for an attribute).
+        /// <summary>Each "Element[/Child...][/@attribute]=value" (names without prefix, "//" for any depth) is in the signed document.</summary>
+        internal static void AssertMapped(XmlDocument doc, IEnumerable<string> mapped)
+        {
+            foreach (var m in mapped)
+            {
+                int i = m.LastIndexOf('=');
+                string path = string.Concat(m.Substring(0, i).Split('/').Select(s => s == "" || s[0] == '@' ? "/" + s : "/*[local-name()='" + s + "']"));
+                Assert.True(doc.SelectSingleNode("/" + path + "[.='" + m.Substring(i + 1) + "']") != null, m);
+            }
+        }
+
+        // The sample's fields that the map hands on, in the form of AssertMapped, separated by ';'.
         const string NoteFields = "OrderReference/ID=OC-2024-0458;Header/AdditionalInformation=VENDEDOR 07;Header/TotalTaxes=9.00;"
             + "Header/GeneralTotalDiscounts=0.00;AdditionalMonetaryTotal/ID=2005;TaxInclusiveAmount=59.00;ChargeTotalAmount=0.00;"
             + "DocumentReference/ID=CT-0042;DocumentReference/IssueDate=2024-01-15;StandardItemIdentification/ID=7751234567890;"
@@ -121,12 +133,7 @@ namespace Garreren.Tests
                 string text = Sample(sample);
                 var doc = AssertProofs(method => g.Call(method, text), g.Output, kind, fields);
                 Assert.Contains(">" + fromInput + "<", doc.OuterXml);
-                foreach (var f in handedOn.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var path = "//" + string.Join("/", f.Substring(0, f.IndexOf('=')).Split('/')
-                        .Select(n => n == "" || n.StartsWith("@") ? n : "*[local-name()='" + n + "']"));
-                    Assert.Contains(f.Substring(f.IndexOf('=') + 1), doc.SelectNodes(path).Cast<XmlNode>().Select(n => n.InnerText));
-                }
+                AssertMapped(doc, handedOn.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
             }
         }
         [Fact]
