@@ -263,7 +263,7 @@ namespace Common.Entities.Esquema
                         // callers can read repetitions past the last one.
                         try
                         {
-                                result = valor[cont];
+                                result = valor == null ? null : valor[cont];
                         } catch (ArgumentOutOfRangeException)
                         {
                                 result = null;
