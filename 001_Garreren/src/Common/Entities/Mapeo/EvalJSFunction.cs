@@ -46,7 +46,7 @@ namespace Common.Entities.Mapeo
                 else if (js == Constantes.FUNCIONES_MISCELANEAS._FECHA.ToString())
                     return DateTime.Now.ToString(Constantes.DATE_YYYY_MM_DD);
                 else if (js == Constantes.FUNCIONES_MISCELANEAS._HORA.ToString())
-                    return DateTime.Now.ToString("hh:mm:ss");
+                    return DateTime.Now.ToString("HH:mm:ss");
             }
             return string.Empty;
         }
