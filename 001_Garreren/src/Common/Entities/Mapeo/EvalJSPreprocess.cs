@@ -18,9 +18,10 @@ namespace Common.Entities.Mapeo
                 return origen;
             else
             {
-                // Empty lines are dropped and each line is trimmed. Every line is written back
-                // with "\r\n", so the script sees normalized text in the variable origen.
-                string[] lista = origen.Split(new string[] { Constantes.CSCRLF }, StringSplitOptions.RemoveEmptyEntries);
+                // Lines may end in CRLF, CR or LF, as in Parse. Empty lines are dropped and each line
+                // is trimmed. Every line is written back with "\r\n", so the script sees normalized
+                // text in the variable origen.
+                string[] lista = origen.Split(new string[] { Constantes.CSCRLF, Constantes.CSCR, Constantes.CSLF }, StringSplitOptions.RemoveEmptyEntries);
                 string source = "var origen = '';" + Constantes.CSCRLF;
                 foreach(string s in lista)
                 {
