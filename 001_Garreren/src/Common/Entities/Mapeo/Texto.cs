@@ -216,7 +216,7 @@ namespace Common.Entities.Mapeo
                                 campo.Valor.Add(valor);
                                 campos.Add(campo);
                             }
-                            else
+                            else if (cuenta < campos.Count)
                                 campos[cuenta++].Valor.Add(valor);
                         primero = false;
                     }
