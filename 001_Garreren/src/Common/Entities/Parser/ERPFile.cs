@@ -267,7 +267,7 @@ namespace Common.Entities.Parser
                         }
 
                         //si sigo en el mismo registro agrupador pero es diferente registro del anterior...
-                        if (registroAnt.Nivel == esq.Nivel && esq != registroAnt)
+                        if (registroAnt.Nivel == esq.Nivel && esq != registroAnt && pilaRegistroAnt.Count > 0)
                         {
                             //recupero el registro agrupador del que vengo
                             status statAnt = pilaRegistroAnt.Peek();
@@ -351,6 +351,7 @@ namespace Common.Entities.Parser
                             for (int j = posPadreAnt+1; j < regAgrupAnt.Subregistros.Count; j++)
                                 if (regAgrupAnt.Subregistros[j].Esquema.MinOccurs > 0)
                                     AddError(-1, "Falta un registro obligatorio", regAgrupAnt.Subregistros[j].Esquema);
+                        registroAnt = regAgrupAnt;
                     }
                     break;
                 }
