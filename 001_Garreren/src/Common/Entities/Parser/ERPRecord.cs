@@ -358,8 +358,8 @@ namespace Common.Entities.Parser
 
         /// <summary>
         /// Joins two lists of values. When lengths match, they join element by element: [a,b]+[x,y]
-        /// gives [ax,by]. When the second list is longer, the first value is crossed: [a]+[x,y,z]
-        /// gives [ax,axy,axz]. Note that valores[0] already includes x. When the first is longer,
+        /// gives [ax,by]. When the second list is longer, existing values join element by element
+        /// and the original first value is crossed with the rest: [a]+[x,y,z] gives [ax,ay,az]. When the first is longer,
         /// each element gets subValores[0] added: [a,b]+[x] gives [ax,bx].
         /// </summary>
         private void ConcatenarListas(System.Collections.Generic.List<String> valores, System.Collections.Generic.List<String> subValores)
@@ -372,9 +372,12 @@ namespace Common.Entities.Parser
             }
             else if (valores.Count < subValores.Count)
             {
-                valores[0] += subValores[0];
-                for (int i = 1; i < subValores.Count; i++)
-                    valores.Add(valores[0] + subValores[i]);
+                String primero = valores[0];
+                Int32 cantidadOriginal = valores.Count;
+                for (int i = 0; i < cantidadOriginal; i++)
+                    valores[i] += subValores[i];
+                for (int i = cantidadOriginal; i < subValores.Count; i++)
+                    valores.Add(primero + subValores[i]);
             }
             else if (valores.Count > subValores.Count)
             {
