@@ -1142,7 +1142,8 @@ namespace Common.Entities.UBL
                     if (!UtilsStrings.IsNullOrEmpty(valor))
                     {
                         nodoEmisor.Party.PartyLegalEntity[0] = nodoEmisor.Party.PartyLegalEntity[0] ?? new PartyLegalEntityType();
-                        nodoEmisor.Party.PartyLegalEntity[0].RegistrationAddress = new AddressType() { ID = new IDType() { Value = valor } };
+                        nodoEmisor.Party.PartyLegalEntity[0].RegistrationAddress = nodoEmisor.Party.PartyLegalEntity[0].RegistrationAddress ?? new AddressType();
+                        nodoEmisor.Party.PartyLegalEntity[0].RegistrationAddress.ID = new IDType() { Value = valor };
                     }
                     break;
                 case "EMISOR_DIRECCION_COMPLETA":
@@ -1267,10 +1268,10 @@ namespace Common.Entities.UBL
                     case "DOCUMENTO_IDENTIFICACION":
                         this.Hash.RUCEmisor = valor;
                         this.CDP.RUCemisor = valor;
-                        ((IdentifierType)nodoEmisor.PartyIdentification[1].ID).Value = valor;
+                        ((IdentifierType)nodoEmisor.PartyIdentification[0].ID).Value = valor;
                         break;
                     case "TIPO_IDENTIFICACION":
-                        ((IdentifierType)nodoEmisor.PartyIdentification[2].ID).schemeID = "6";
+                        ((IdentifierType)nodoEmisor.PartyIdentification[0].ID).schemeID = "6";
                         break;
                 }
             }
@@ -1297,7 +1298,7 @@ namespace Common.Entities.UBL
                 case "TIPO_IDENTIFICACION":
                     this.Hash.TipoDocumentoReceptor = valor;
                     this.CDP.CodDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.PartyIdentification[0].ID).Value = "6";
+                    ((IdentifierType)nodoReceptor.PartyIdentification[0].ID).schemeID = "6";
                     break;
                 case "NOMBRE":
                     this.CDP.RazonSocialReceptor = valor;
@@ -1577,6 +1578,7 @@ namespace Common.Entities.UBL
                     break;
                 case "CODIGO_MONEDA":
                     DocumentCurrencyCode = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    this.TipoMoneda = DocumentCurrencyCode;
                     break;
             }
         }
