@@ -809,8 +809,9 @@ namespace Common.Entities.UBL
                         case "TOTAL_SIN_IMPUESTOS":
                             if (!valorCampoSunat.IsNullOrEmpty())
                             {
-                                // This relies on LegalMonetaryTotal having been created by an
-                                // earlier total field in the same pass.
+                                // LegalMonetaryTotal is created here when no total field has
+                                // been processed before this one.
+                                if (creditNote.LegalMonetaryTotal == null) creditNote.LegalMonetaryTotal = new LegalMonetaryTotal();
                                 creditNote.LegalMonetaryTotal.TaxExclusiveAmount = creditNote.LegalMonetaryTotal.TaxExclusiveAmount ??
                                                                                                      new TaxExclusiveAmount();
                                 creditNote.LegalMonetaryTotal.TaxExclusiveAmount.Value = valorCampoSunat.ToDecimal();

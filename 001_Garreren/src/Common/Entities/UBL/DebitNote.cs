@@ -681,8 +681,10 @@ namespace Common.Entities.UBL
                         case "TOTAL_SIN_IMPUESTOS":
                             if (!valorStr.IsNullOrEmpty())
                             {
-                                // RequestedMonetaryTotal exists here only if a total field was
-                                // processed before this one in the same section.
+                                // RequestedMonetaryTotal is created here when no total field
+                                // has been processed before this one.
+                                if (debitNote.RequestedMonetaryTotal == null)
+                                    debitNote.RequestedMonetaryTotal = new UBL20.MonetaryTotalType();
                                 if (debitNote.RequestedMonetaryTotal.TaxInclusiveAmount == null)
                                     debitNote.RequestedMonetaryTotal.TaxInclusiveAmount = new UBL20.TaxInclusiveAmountType();
 
