@@ -307,6 +307,7 @@ namespace Common.Entities.UBL
                     continue;
                 }
 
+                bool placaAsignada = false;
                 for (int ii = 0; ii < cantidadRegistros; ii++)
                 {
                     // When a field gives fewer values than there are records, the first value is
@@ -318,6 +319,7 @@ namespace Common.Entities.UBL
                     {
                         case "NUMERO_PLACA_VEHICULO":
                             if (string.IsNullOrEmpty(data)) continue;
+                            if (!placaAsignada)
                             foreach (UBL20.InvoiceLineType invoiceLine in items)
                             {
                                 // A plate may come from the item segment or from this segment, not
@@ -334,6 +336,7 @@ namespace Common.Entities.UBL
                             if (itemInfo.Item.AdditionalItemIdentification[0].ID == null)
                                 itemInfo.Item.AdditionalItemIdentification[0].ID = new UBL20.IDType();
                             itemInfo.Item.AdditionalItemIdentification[0].ID.Value = data;
+                            placaAsignada = true;
                             break;
                     }
                 }
@@ -672,6 +675,7 @@ namespace Common.Entities.UBL
                     List<Entities.UBL.AdditionalDocumentInformationItemDiscountCharge> discountChargeItemList = new List<Entities.UBL.AdditionalDocumentInformationItemDiscountCharge>();
                     List<UBL20.AllowanceChargeType> allowanceChargeTypeTotalList = new List<UBL20.AllowanceChargeType>();
                     AdditionalDocumentInformationItem docItem = new Entities.UBL.AdditionalDocumentInformationItem();
+                    itemType = null;
 
                     // Taxes, discounts, charges and mortgage-interest data come from the item's
                     // own subrecords. An item without subrecords gets none of these.
@@ -682,8 +686,8 @@ namespace Common.Entities.UBL
                         subItemTaxTotalListVar.AddRange(FillSubRegistrosItemsImpuestos(Constantes.SECCIONES_SUNAT.ITEM_IMPUESTOS, subsegmento.Subregistros)); //Dentro de item ponia IMPUESTO_ITEM
                         discountChargeItemList.AddRange(CreateItemDiscountChargeElementsInGarrerenUblExtension(true, docItem, Constantes.SECCIONES_SUNAT.ITEM_DESCUENTOS_CARGOS, subsegmento.Subregistros));
                         allowanceChargeTypeTotalList.AddRange(CreateItemAllowanceChargeElements(docItem, Constantes.SECCIONES_SUNAT.ITEM_DESCUENTOS_CARGOS, subsegmento.Subregistros, currencyID));
-                        // itemType is declared outside the loop and is replaced only when the item
-                        // has subrecords.
+                        // itemType is declared outside the loop, cleared for each item, and is
+                        // replaced only when the item has subrecords.
                         itemType = FillDIHSecction(Constantes.SECCIONES_SUNAT.GASTOS_INTERESES_HIPOTECARIOS, subsegmento.Subregistros);
                     }
                     if (subItemTaxTotalListVar.Count > 0)
