@@ -65,9 +65,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "TIPO_DOCUMENTO_IDENTIDAD_OCA":
                                 // An empty type leaves the identification without scheme
                                 // attributes and keeps the previous hash and CDP values.
-                                if (string.IsNullOrEmpty(valueStr)) continue;
-                                // Needs the document-number field to have run already, because
-                                // slot 0 and its ID are dereferenced here.
+                                if (string.IsNullOrEmpty(valueStr) || dictActores["AccountingCustomerParty"].Party.PartyIdentification[0] == null) continue;
+                                // Is skipped unless the document-number field has already filled
+                                // slot 0, because slot 0 and its ID are dereferenced here.
                                 dictActores["AccountingCustomerParty"].Party.PartyIdentification[0].ID.schemeID = valueStr;
                                 dictActores["AccountingCustomerParty"].Party.PartyIdentification[0].ID.schemeName = "Documento de Identidad";
                                 dictActores["AccountingCustomerParty"].Party.PartyIdentification[0].ID.schemeAgencyName = "PE:SUNAT";
@@ -191,9 +191,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "TIPO_DOCUMENTO_IDENTIDAD_OTROS_PARTICIPANTES":
                                 if (!string.IsNullOrEmpty(valueStr))
                                 {
-                                    // Reads ShareholderParty[0] without a null check, so the
+                                    // Is skipped unless ShareholderParty[0] exists, so the
                                     // participant document field must be mapped before its type.
-                                    if (dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0].Party.PartyIdentification != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0].Party.PartyIdentification.Count() > 0)
+                                    if (dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0] != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0] != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0].Party.PartyIdentification != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0].Party.PartyIdentification.Count() > 0)
                                     {
                                         var _participanteIdentitySet = dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0].Party.PartyIdentification[0];
                                         _participanteIdentitySet.ID.schemeID = valueStr;
@@ -205,7 +205,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 break;
 
                             case "APELLIDOS_NOMBRES_OTROS_PARTICIPANTES":
-                                if (!string.IsNullOrEmpty(valueStr) && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0] != null)
+                                if (!string.IsNullOrEmpty(valueStr) && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0] != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty != null && dictActores["AccountingCustomerParty"].Party.PartyLegalEntity[0].ShareholderParty[0] != null)
                                 {
                                     // Also uses ShareholderParty[0], so the participant document
                                     // must come first here too.
@@ -380,10 +380,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "CODIGO_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
-                                // Creates a new delivery and drops anything earlier fields set for
-                                // this record. The code field must come before the other delivery
-                                // fields.
-                                deliveries[i] = new global::UBL21.DeliveryType();
+                                // Creates the delivery for this record unless an earlier field
+                                // already did.
+                                if (deliveries[i] == null) deliveries[i] = new global::UBL21.DeliveryType();
                                 if (deliveries[i].Shipment == null) deliveries[i].Shipment = new UBL21.ShipmentType();
                                 if (deliveries[i].Shipment.Delivery == null) deliveries[i].Shipment.Delivery = new UBL21.DeliveryType();
                                 if (deliveries[i].Shipment.Delivery.DeliveryAddress == null) deliveries[i].Shipment.Delivery.DeliveryAddress = new UBL21.AddressType();
@@ -399,6 +398,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             {
                                 // The line array is sized to the record count, and only index i is
                                 // filled. Record 2 of 3 gets a three-slot array with only [1] set.
+                                EnsureDeliveryAddressBGR(deliveries, i);
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.AddressLine = new UBL21.AddressLineType[cantidadRegistros];
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.AddressLine[i] = new UBL21.AddressLineType() { Line = new UBL21.LineType() };
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.AddressLine[i].Line.Value = valores[pos];
@@ -407,9 +407,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "URBANIZACION_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
-                                // Only urbanization builds the delivery chain itself. Province,
-                                // department, district, address and country expect the code field
-                                // to have created it.
+                                // Builds the delivery chain if no earlier field created it.
                                 if (deliveries[i] == null) deliveries[i] = new UBL21.DeliveryType();
                                 if (deliveries[i].Shipment == null) deliveries[i].Shipment = new UBL21.ShipmentType();
                                 if (deliveries[i].Shipment.Delivery == null) deliveries[i].Shipment.Delivery = new UBL21.DeliveryType();
@@ -422,24 +420,28 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "PROVINCIA_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
+                                EnsureDeliveryAddressBGR(deliveries, i);
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.CityName = new UBL21.CityNameType() { Value = valores[pos] };
                             }
                             break;
                         case "DEPARTAMENTO_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
+                                EnsureDeliveryAddressBGR(deliveries, i);
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.CountrySubentity = new UBL21.CountrySubentityType() { Value = valores[pos] };
                             }
                             break;
                         case "DISTRITO_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
+                                EnsureDeliveryAddressBGR(deliveries, i);
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.District = new UBL21.DistrictType() { Value = valores[pos] };
                             }
                             break;
                         case "CODIGO_PAIS_BGR":
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
+                                EnsureDeliveryAddressBGR(deliveries, i);
                                 if (deliveries[i].Shipment.Delivery.DeliveryAddress.Country == null) deliveries[i].Shipment.Delivery.DeliveryAddress.Country = new UBL21.CountryType();
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.Country.IdentificationCode = new UBL21.IdentificationCodeType();
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.Country.IdentificationCode.Value = valores[pos];
@@ -458,6 +460,14 @@ namespace Common.Entities.UBL.ParsersUBL21
 
 
             return deliveriesListReturn;
+        }
+
+        private static void EnsureDeliveryAddressBGR(UBL21.DeliveryType[] deliveries, int i)
+        {
+            if (deliveries[i] == null) deliveries[i] = new UBL21.DeliveryType();
+            if (deliveries[i].Shipment == null) deliveries[i].Shipment = new UBL21.ShipmentType();
+            if (deliveries[i].Shipment.Delivery == null) deliveries[i].Shipment.Delivery = new UBL21.DeliveryType();
+            if (deliveries[i].Shipment.Delivery.DeliveryAddress == null) deliveries[i].Shipment.Delivery.DeliveryAddress = new UBL21.AddressType();
         }
 
         /// <summary>
@@ -498,6 +508,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 FiltrarListas(seccion.ToString(), out mapeosSeccion, out camposSUNATSeccion);
 
                 List<UBL21.NoteType> rtn = null;
+                var notasPorIndice = new Dictionary<int, UBL21.NoteType>();
 
                 foreach (var campoSUNAT in camposSUNATSeccion)
                 {
@@ -519,16 +530,19 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     rtn = rtn ?? new List<UBL21.NoteType>();
                                     // The catalog code is stored in languageLocaleID, and the note
                                     // text comes from VALOR_CODIGO_SUNAT.
-                                    rtn.Add(new UBL21.NoteType() { languageLocaleID = valStrList[i] });
+                                    if (!notasPorIndice.ContainsKey(i)) notasPorIndice[i] = new UBL21.NoteType();
+                                    notasPorIndice[i].languageLocaleID = valStrList[i];
+                                    rtn.Add(notasPorIndice[i]);
                                 }
                                 break;
                             case "VALOR_CODIGO_SUNAT":
                                 if (!valStrList[i].IsNullOrEmpty())
                                 {
-                                    // Pairs by index with the i-th note created above. Legend
-                                    // codes must come before their values, and no earlier code may
-                                    // be empty, or the indexes shift.
-                                    rtn[i].Value = valStrList[i];
+                                    // Pairs by record index with the note of the same legend code,
+                                    // in either mapping order. A value whose code is empty is not
+                                    // returned.
+                                    if (!notasPorIndice.ContainsKey(i)) notasPorIndice[i] = new UBL21.NoteType();
+                                    notasPorIndice[i].Value = valStrList[i];
                                 }
                                 break;
                         }
