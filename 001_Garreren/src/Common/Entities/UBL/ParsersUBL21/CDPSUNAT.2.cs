@@ -107,7 +107,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxAmount = new UBL.TaxAmountType();
                                 TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxAmount.Value = valores[cr].ToDecimal(2);
                                 TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxAmount.currencyID = 0;
-                                TaxTotal[posicionArrayGeneral].TaxSubtotal[0].TaxAmount.currencyID = TipoMoneda;
+                                TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxAmount.currencyID = TipoMoneda;
                                 break;
                             }
                             // Creates the array and the slot if they are missing, so this field
@@ -152,6 +152,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 {
                                     if (TaxTotal[posicionArrayGeneral].TaxSubtotal == null)
                                         TaxTotal[posicionArrayGeneral].TaxSubtotal = new UBL.TaxSubtotalType[cantRegistros];
+                                    if (TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal] == null)
+                                        TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal] = new UBL.TaxSubtotalType();
 
                                     TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal]
                                         .TaxCategory = new UBL.TaxCategoryType();
@@ -223,6 +225,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     if (TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxCategory == null)
                                     {
                                         TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxCategory = new UBL.TaxCategoryType();
+                                        TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxCategory.TaxScheme = new UBL.TaxSchemeType();
                                     }
                                     TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxCategory.TaxScheme.Name = new UBL.NameType1();
                                     TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal].TaxCategory.TaxScheme.Name.Value = valores[cr];
@@ -401,6 +404,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                             {
                                 if (TaxTotal[posicionArrayGeneral].TaxSubtotal == null)
                                     TaxTotal[posicionArrayGeneral].TaxSubtotal = new UBL.TaxSubtotalType[cantRegistros];
+                                if (TaxTotal[posicionArrayGeneral].TaxSubtotal[0] == null)
+                                    TaxTotal[posicionArrayGeneral].TaxSubtotal[0] = new UBL.TaxSubtotalType();
 
                                 TaxTotal[posicionArrayGeneral].TaxSubtotal[0]
                                     .TaxCategory = new UBL.TaxCategoryType();
@@ -509,6 +514,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             }
                         case "SUBTOTAL":
                             {
+                                taxSubtotal = GetOrCreateTaxSubtotal(TaxTotal[posicionArrayGeneral], cantidadTaxSubTotal, cantRegistros);
                                 if (taxSubtotal.TaxAmount == null)
                                     taxSubtotal.TaxAmount = new UBL.TaxAmountType();
                                 taxSubtotal.TaxAmount.Value = valores[cr].ToDecimal(2);
@@ -516,6 +522,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             }
                         case "SUBTOTAL_MONEDA":
                             {
+                                taxSubtotal = GetOrCreateTaxSubtotal(TaxTotal[posicionArrayGeneral], cantidadTaxSubTotal, cantRegistros);
                                 if (taxSubtotal.TaxAmount == null)
                                     taxSubtotal.TaxAmount = new UBL.TaxAmountType();
                                 taxSubtotal.TaxAmount.currencyID = TipoMoneda;
@@ -538,6 +545,15 @@ namespace Common.Entities.UBL.ParsersUBL21
             }
 
             return TaxTotal;
+        }
+
+        private UBL.TaxSubtotalType GetOrCreateTaxSubtotal(UBL.TaxTotalType taxTotal, int indice, int cantRegistros)
+        {
+            if (taxTotal.TaxSubtotal == null)
+                taxTotal.TaxSubtotal = new UBL.TaxSubtotalType[cantRegistros];
+            if (taxTotal.TaxSubtotal[indice] == null)
+                taxTotal.TaxSubtotal[indice] = new UBL.TaxSubtotalType();
+            return taxTotal.TaxSubtotal[indice];
         }
 
         /// <summary>
@@ -757,7 +773,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                         // while 1234567890123.45 has 16 and is reported. Code 2003
                                         // is exempt. The amount is still kept after the error is
                                         // added.
-                                        if (Detalle[cantidadTaxTotal].ID.Value != "2003" && Detalle[cantidadTaxTotal].PayableAmount.Value.ToString().Length > 15)
+                                        if (Detalle[cantidadTaxTotal].ID != null && Detalle[cantidadTaxTotal].ID.Value != "2003" && Detalle[cantidadTaxTotal].PayableAmount.Value.ToString().Length > 15)
                                         {
                                             Errores.Add(campoSUNAT,
                                                 string.Format(
