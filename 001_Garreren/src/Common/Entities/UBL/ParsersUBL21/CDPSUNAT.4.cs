@@ -169,8 +169,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 LegalMonetaryTotal.ChargeTotalAmount.Value = 0.00M;
             }
             // The allowance total is pre-created only for a non-empty value, so
-            // MONEDA_DESCUENTO_GLOBAL relies on MONTO_DESCUENTO_GLOBAL having arrived non-empty
-            // first.
+            // MONEDA_DESCUENTO_GLOBAL sets the currency only when the allowance total exists.
             if (campoSUNAT.IndexOf("DESCUENTO_GLOBAL") != -1 && (!String.IsNullOrEmpty(valor)
                 && LegalMonetaryTotal.AllowanceTotalAmount == null))
             {
@@ -234,7 +233,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                     break;
 
                 case "MONEDA_DESCUENTO_GLOBAL":
-                    LegalMonetaryTotal.AllowanceTotalAmount.currencyID = TipoMoneda;
+                    if (LegalMonetaryTotal.AllowanceTotalAmount != null)
+                        LegalMonetaryTotal.AllowanceTotalAmount.currencyID = TipoMoneda;
                     break;
 
                 case "TOTAL_ACUMULADO_CON_IMPUESTOS":
@@ -583,6 +583,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     break;
                                 case "RAZON_SOCIAL_TRANSPORTISTA":
                                     embededDespatchAdvice.SUNATCarrierParty.Party.PartyLegalEntity[0] = new UBL21.PartyLegalEntityType();
+                                    embededDespatchAdvice.SUNATCarrierParty.Party.PartyLegalEntity[0].RegistrationName =
+                                        new UBL21.RegistrationNameType { Value = valor };
                                     break;
                                 case "CODIGO_MODALIDAD_TRANSPORTE":
                                     if (!string.IsNullOrEmpty(valor))
