@@ -489,10 +489,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                             // TipoMoneda holds.
                             case "MONTO_UNITARIO":
                                 if (itemsImpuesto[index].TaxSubtotal == null) itemsImpuesto[index].TaxSubtotal = new TaxSubtotalType[cantidad];
-                                // A new TaxCategory is created here, so anything set before for
-                                // this row's category is dropped. Ordering MONTO_UNITARIO ahead of
-                                // the scheme fields keeps them.
-                                itemsImpuesto[index].TaxSubtotal[i].TaxCategory = new TaxCategoryType();
+                                // An existing TaxCategory for this row is kept, so scheme data set
+                                // before MONTO_UNITARIO survives.
+                                if (itemsImpuesto[index].TaxSubtotal[i].TaxCategory == null) itemsImpuesto[index].TaxSubtotal[i].TaxCategory = new TaxCategoryType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.PerUnitAmount = new PerUnitAmountType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.PerUnitAmount.Value = valoresCampo[ind].ToDecimal(2);
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.PerUnitAmount.currencyID = CurrencyCodeContentType.PEN;
@@ -503,10 +502,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 itemsImpuesto[index].TaxSubtotal[i].TaxAmount.currencyID = TipoMoneda;
                                 break;
                             case "CATEGORIA_TRIBUTO_IMP":
-                                // This also replaces the TaxCategory, so it wipes out a
-                                // PerUnitAmount set by MONTO_UNITARIO if it comes later in the
-                                // field order.
-                                itemsImpuesto[index].TaxSubtotal[i].TaxCategory = new TaxCategoryType();
+                                // An existing TaxCategory is kept, so a PerUnitAmount set by
+                                // MONTO_UNITARIO survives whatever the field order.
+                                if (itemsImpuesto[index].TaxSubtotal[i].TaxCategory == null) itemsImpuesto[index].TaxSubtotal[i].TaxCategory = new TaxCategoryType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.TaxScheme = new TaxSchemeType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.TaxScheme.ID = new IDType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.TaxScheme.ID.Value = valoresCampo[ind];
