@@ -75,7 +75,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             if (n < itemsImpuesto.Length)
                             {
                                 if (itemsImpuesto[n] != null)
-                                    if (itemsImpuesto[n].TaxAmount.Value != decimal.Zero)
+                                    if (itemsImpuesto[n].TaxAmount != null && itemsImpuesto[n].TaxAmount.Value != decimal.Zero)
                                         if (n != 0) i = n;
                             }
                             switch (campoSUNAT.Campo)
@@ -165,10 +165,10 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     if (itemsImpuesto[i].TaxSubtotal[n].TaxCategory == null)
                                     {
                                         itemsImpuesto[i].TaxSubtotal[n].TaxCategory = new TaxCategoryType();
+                                        itemsImpuesto[i].TaxSubtotal[n].TaxCategory.TaxScheme = new TaxSchemeType();
                                     }
-                                    // This relies on TaxScheme having been created by an earlier
-                                    // category field. Only the NOMBRE_TRIBUTO_IMP case creates the
-                                    // scheme itself.
+                                    // When the category already exists, this relies on TaxScheme
+                                    // having been created by an earlier category field.
                                     itemsImpuesto[i].TaxSubtotal[n].TaxCategory.TaxScheme.Name = new NameType1();
                                     itemsImpuesto[i].TaxSubtotal[n].TaxCategory.TaxScheme.Name.Value = list[z];
                                     break;
@@ -547,11 +547,12 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 case "BVME_OTR":
                                     if (!string.IsNullOrEmpty(list1[z]))
                                     {
-                                        // A new identity is appended only when the list is too
-                                        // short. This assumes that records reach this field in
-                                        // order, so that the appended item ends up at index l.
-                                        if (list == null || list.Count <= l || list[l] == null)
-                                            list.Add(new PartyIdentificationType());
+                                        // The list is padded up to index l, so that each record
+                                        // keeps its identity at its own index.
+                                        while (list.Count <= l)
+                                            list.Add(null);
+                                        if (list[l] == null)
+                                            list[l] = new PartyIdentificationType();
                                         list[l].ID = new IDType();
                                         list[l].ID.Value = list1[z];
                                     }
@@ -561,7 +562,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                     {
                                         // The scheme is set only on an identity that already has
                                         // an ID, so BVME_OTR must come before this field.
-                                        if (list[l].ID != null)
+                                        if (list.Count > l && list[l] != null && list[l].ID != null)
                                         {
                                             list[l].ID.schemeID = list1[z];
                                             list[l].ID.schemeName = "Documento de Identidad";
@@ -576,7 +577,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 }
                 // This adds to a shared field rather than to the return value, so calling the
                 // method again accumulates more identities.
-                _partyIdentification.AddRange(list.ToArray());
+                _partyIdentification.AddRange(list.Where(p => p != null).ToArray());
                 list2.AddRange(deliveryTermsList.ToArray());
                 for (int m = 0; m < count; ++m)
                     listDeliver[m].DeliveryTerms = list2.ToArray();
