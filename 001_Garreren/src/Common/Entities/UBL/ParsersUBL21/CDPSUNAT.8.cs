@@ -54,11 +54,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                         int j = i;
                         if (valoresCampoSUNAT.Count < cantidadRegistros) j = 0;
 
-                        // Only PUNTO_ORIGEN_TTR, IDENTIFICADOR_SERVICIO_TTR and CANTIDAD_TTR
-                        // create the shipment. DESCRIPCION_TTR, IDENTIFICADOR_TTR and
-                        // PUNTO_DESTINO_TTR dereference response[i].Consignment without creating
-                        // it, so for those records the fields that create it must be processed
-                        // first, in camposSUNATSeccion order.
+                        // Each field creates the shipment and consignment it needs when they are
+                        // missing, so the fields can be processed in any camposSUNATSeccion order.
                         switch (campoSUNAT.Campo)
                         {
                             case "PUNTO_ORIGEN_TTR":
@@ -96,6 +93,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "PUNTO_DESTINO_TTR":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
+                                    if (response[i] == null) response[i] = new ShipmentType();
+                                    if (response[i].Consignment == null) response[i].Consignment = new ConsignmentType();
                                     if (response[i].Consignment.PlannedDeliveryTransportEvent == null)
                                         response[i].Consignment.PlannedDeliveryTransportEvent = new TransportEventType();
                                     if (response[i].Consignment.PlannedDeliveryTransportEvent.Location == null)
@@ -112,12 +111,12 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "DESCRIPCION_TTR":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
-                                    // The array is sized to the record count, not one per
-                                    // shipment, and record i writes only slot i. With 3 records,
-                                    // shipment 2 holds a 3-slot array in which only index 2 is
-                                    // set.
-                                    if (response[i].Consignment.CarrierServiceInstructions == null) response[i].Consignment.CarrierServiceInstructions = new CarrierServiceInstructionsType[cantidadRegistros];
-                                    response[i].Consignment.CarrierServiceInstructions[i] = new CarrierServiceInstructionsType()
+                                    // Each shipment holds a one-slot array with its own
+                                    // description.
+                                    if (response[i] == null) response[i] = new ShipmentType();
+                                    if (response[i].Consignment == null) response[i].Consignment = new ConsignmentType();
+                                    if (response[i].Consignment.CarrierServiceInstructions == null) response[i].Consignment.CarrierServiceInstructions = new CarrierServiceInstructionsType[1];
+                                    response[i].Consignment.CarrierServiceInstructions[0] = new CarrierServiceInstructionsType()
                                     {
                                         Value = valoresCampoSUNAT[j]
                                     };
@@ -127,6 +126,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "IDENTIFICADOR_TTR":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
+                                    if (response[i] == null) response[i] = new ShipmentType();
+                                    if (response[i].Consignment == null) response[i].Consignment = new ConsignmentType();
                                     response[i].Consignment.ID = new IDType()
                                     {
                                         Value = valoresCampoSUNAT[j]
@@ -156,9 +157,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "TIPO_MONEDA_TTR":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
-                                    // The new consignment is given DeliveryTerms.Amount only when
-                                    // the consignment itself is missing. If the consignment exists
-                                    // without DeliveryTerms, the next line dereferences null.
+                                    // A missing shipment, consignment, DeliveryTerms or Amount is
+                                    // created before the currency is set.
+                                    if (response[i] == null) response[i] = new ShipmentType();
                                     if (response[i].Consignment == null)
                                         response[i].Consignment = new ConsignmentType()
                                         {
@@ -167,6 +168,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                                                 Amount = new AmountType1()
                                             }
                                         };
+                                    if (response[i].Consignment.DeliveryTerms == null) response[i].Consignment.DeliveryTerms = new DeliveryTermsType();
+                                    if (response[i].Consignment.DeliveryTerms.Amount == null) response[i].Consignment.DeliveryTerms.Amount = new AmountType1();
                                     response[i].Consignment.DeliveryTerms.Amount.currencyID = GetMonedaCurrencyCode(valoresCampoSUNAT[j]);
                                 }
                                 break;
@@ -200,22 +203,22 @@ namespace Common.Entities.UBL.ParsersUBL21
 
             for (int j = 0; j < cantidadRegistros; j++)
             {
-                if (invoiceLines[k].Delivery == null)
+                if (invoiceLines[k].Delivery == null || invoiceLines[k].Delivery.Length <= j)
                 {
-                    // The Delivery array is created with one slot only when it is missing.
-                    // Indexing Delivery[j] for j > 0 therefore needs a line that already carries
-                    // enough deliveries.
-                    invoiceLines[k].Delivery = new DeliveryType[1];
-                    invoiceLines[k].Delivery[j] = new DeliveryType();
+                    // The Delivery array is given one slot per record when it is missing or
+                    // shorter, keeping the deliveries the line already carries.
+                    var deliveries = invoiceLines[k].Delivery;
+                    Array.Resize(ref deliveries, cantidadRegistros);
+                    invoiceLines[k].Delivery = deliveries;
                 }
+                if (invoiceLines[k].Delivery[j] == null) invoiceLines[k].Delivery[j] = new DeliveryType();
 
                 if (invoiceLines[k].Delivery[j].Shipment == null) invoiceLines[k].Delivery[j].Shipment = new ShipmentType();
                 if (invoiceLines[k].Delivery[j].Shipment.Consignment == null) invoiceLines[k].Delivery[j].Shipment.Consignment = new ConsignmentType();
 
-                // The TransportEquipment array is recreated on every pass, so after the loop only
-                // the last index holds a TransportEquipmentType. Field cases that write
-                // TransportEquipment[i1] for earlier indexes find null there.
-                transportHandling.TransportEquipment = new TransportEquipmentType[cantidadRegistros];
+                // The TransportEquipment array is created once, and each pass fills its own index
+                // with a TransportEquipmentType.
+                if (transportHandling.TransportEquipment == null) transportHandling.TransportEquipment = new TransportEquipmentType[cantidadRegistros];
                 transportHandling.TransportEquipment[j] = new TransportEquipmentType();
             }
             // Index 0 holds the load attribute and its value, index 1 the effective-load attribute
@@ -307,13 +310,13 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "VALOR_REFERECIAL_TM_DTV":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
-                                    // These guards index invoiceLines and Delivery with the record
-                                    // index, not with k. The equipment data itself is stored in
+                                    // These guards index the Delivery of line k with the record
+                                    // index. The equipment data itself is stored in
                                     // transportHandling regardless.
-                                    if (invoiceLines[i1].Delivery[i1].Shipment == null)
+                                    if (invoiceLines[k].Delivery[i1].Shipment == null)
                                     {
-                                        invoiceLines[i1].Delivery[i1].Shipment = new ShipmentType();
-                                        invoiceLines[i1].Delivery[i1].Shipment.Consignment = new ConsignmentType();
+                                        invoiceLines[k].Delivery[i1].Shipment = new ShipmentType();
+                                        invoiceLines[k].Delivery[i1].Shipment.Consignment = new ConsignmentType();
                                     }
                                     transportHandling.TransportEquipment[i1].Delivery = new DeliveryType();
                                     // DeliveryTerms is sized to the record count and only slot i1
@@ -346,10 +349,10 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "FACTOR_RETORNO_DTV":
                                 if (!string.IsNullOrEmpty(valoresCampoSUNAT[j]))
                                 {
-                                    if (invoiceLines[i1].Delivery[i1].Shipment == null)
+                                    if (invoiceLines[k].Delivery[i1].Shipment == null)
                                     {
-                                        invoiceLines[i1].Delivery[i1].Shipment = new ShipmentType();
-                                        invoiceLines[i1].Delivery[i1].Shipment.Consignment = new ConsignmentType();
+                                        invoiceLines[k].Delivery[i1].Shipment = new ShipmentType();
+                                        invoiceLines[k].Delivery[i1].Shipment.Consignment = new ConsignmentType();
                                     }
                                     transportHandling.TransportEquipment[i1].ReturnabilityIndicator = new ReturnabilityIndicatorType()
                                     {
