@@ -234,6 +234,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "SUBTOTAL_ID_TRIBUTO":
                         case "SUBTOTAL_DESCRIPCION_TRIBUTO":
                         case "SUBTOTAL_CODIGO_TRIBUTO":
+                        case "TASA_IGV_IIM":
                             if (taxTotal[i].TaxSubtotal == null)
                                 taxTotal[i].TaxSubtotal = new List<UBL21.TaxSubtotalType>() { new UBL21.TaxSubtotalType() }.ToArray();
                             
@@ -326,7 +327,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             }
 
                             // A category created here carries only Percent; a category that
-                            // earlier SUBTOTAL_* fields created is reused as it is.
+                            // earlier SUBTOTAL_* fields created is reused and given a Percent if it lacks one.
                             if (taxTotal[i].TaxSubtotal[0].TaxCategory == null)
                             {
                                 taxTotal[i].TaxSubtotal[0].TaxCategory = new UBL21.TaxCategoryType()
@@ -335,6 +336,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 };
                             }
                             
+                            if (taxTotal[i].TaxSubtotal[0].TaxCategory.Percent == null)
+                                taxTotal[i].TaxSubtotal[0].TaxCategory.Percent = new UBL21.PercentType();
                             taxTotal[i].TaxSubtotal[0].TaxCategory.Percent.Value = item.ToDecimal();
 
                             break;
@@ -483,7 +486,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                             break;
 
                         case "MONEDA":
-                            allowanceCharges[i].Amount.currencyID = this.TipoMoneda;
+                            if (allowanceCharges[i].Amount != null)
+                                allowanceCharges[i].Amount.currencyID = this.TipoMoneda;
                             break;
                         case "MONTO_BASE_CYD":
                             if (!string.IsNullOrEmpty(values[j]))
@@ -496,12 +500,12 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "BASE_CANTIDAD_CYD":
                             allowanceCharges[i].BaseAmount.currencyID = this.TipoMoneda;
                             break;
-                        // A non-empty total replaces any term already stored for this record,
-                        // dropping an amount set for it by an earlier field.
+                        // A non-empty total sets the ID of the term already stored for this
+                        // record, creating the term only when none exists yet.
                         case "IMPORTE_TOTAL_CYD":
                             if (!string.IsNullOrEmpty(values[j]))
                             {
-                                paymentTerm = new UBL21.PaymentTermsType();
+                                paymentTerm = pairsPaymentTermsAmount.ContainsKey(i) ? pairsPaymentTermsAmount[i] : new UBL21.PaymentTermsType();
                                 paymentTerm.ID = new UBL21.IDType();
                                 paymentTerm.ID.Value = values[j];
                                 pairsPaymentTermsAmount[i] = paymentTerm;
