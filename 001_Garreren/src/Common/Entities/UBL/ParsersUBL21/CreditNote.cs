@@ -116,11 +116,14 @@ namespace Common.Entities.UBL.ParsersUBL21
             if (listaOtrosDocumentos.Count > 0)
             {
                 // Only the first related document with a type code gets the catalogue 12
-                // attributes. First throws if none of the references has a type code.
-                var referenceAux = listaOtrosDocumentos.First(x => x.DocumentTypeCode != null);
-                referenceAux.DocumentTypeCode.listAgencyName = "PE:SUNAT";
-                referenceAux.DocumentTypeCode.listName = "Documento Relacionado";
-                referenceAux.DocumentTypeCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo12";
+                // attributes. Nothing is set if none of the references has a type code.
+                var referenceAux = listaOtrosDocumentos.FirstOrDefault(x => x.DocumentTypeCode != null);
+                if (referenceAux != null)
+                {
+                    referenceAux.DocumentTypeCode.listAgencyName = "PE:SUNAT";
+                    referenceAux.DocumentTypeCode.listName = "Documento Relacionado";
+                    referenceAux.DocumentTypeCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo12";
+                }
             }
 
             creditNote.AdditionalDocumentReference = listaOtrosDocumentos.ToArray();
@@ -140,7 +143,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 
             // When the first collected total has no subtotals, TaxTotal keeps whatever
             // IMPORTE_TOTAL_TRIBUTO in the header may have set.
-            if (impuestos[0].TaxSubtotal != null)
+            if (impuestos.Count > 0 && impuestos[0].TaxSubtotal != null)
                 creditNote.TaxTotal = impuestos.ToArray();
 
             // The hash IGV value is formatted with two decimals and a dot separator (e.g. 18.5
@@ -431,7 +434,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 lineasFactura[i].Price = new PriceType();
                             if (lineasFactura[i].Price.PriceAmount == null)
                                 lineasFactura[i].Price.PriceAmount = new PriceAmountType();
-                            lineasFactura[i].Price.PriceAmount.Value = UtilsStrings.ToDecimal(valor);
                             lineasFactura[i].Price.PriceAmount.currencyID = TipoMoneda;
                             break;
                         //Precio bruto
@@ -445,7 +447,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "PRECIO_BRUTO_MONEDA":
                             if (lineasFactura[i].LineExtensionAmount == null)
                                 lineasFactura[i].LineExtensionAmount = new LineExtensionAmountType();
-                            lineasFactura[i].LineExtensionAmount.Value = Common.Support.UtilsStrings.ToDecimal(valor);
                             lineasFactura[i].LineExtensionAmount.currencyID = TipoMoneda;
                             break;
                     }
