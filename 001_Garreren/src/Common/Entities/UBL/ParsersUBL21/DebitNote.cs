@@ -143,7 +143,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             ReferenceAdditionalTestimony = FillRegistroReferencias(Constantes.SECCIONES_SUNAT.OTRO_DOCUMENTO_RELACIONADO);
             debitNote.AdditionalDocumentReference = ReferenceAdditionalTestimony.ToArray();
 
-            if (ReferenceAdditionalTestimony.Count() > 0)
+            if (ReferenceAdditionalTestimony.Any(x => x.DocumentTypeCode != null))
             {
                 // Catalogue 12 attributes are set only on the first related document that has a
                 // type code.
@@ -476,9 +476,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                             if (listItems[index].Price == null) listItems[index].Price = new UBL21.PriceType();
                             if (listItems[index].Price.PriceAmount == null)
                                 listItems[index].Price.PriceAmount = new UBL21.PriceAmountType();
-                            // The currency field also writes the amount, so whichever of the two
-                            // fields comes last decides the price.
-                            listItems[index].Price.PriceAmount.Value = UtilsStrings.ToDecimal(valorAux);
                             listItems[index].Price.PriceAmount.currencyID = TipoMoneda;
                             break;
                         case "PRECIO_BRUTO":
@@ -490,9 +487,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                         case "PRECIO_BRUTO_MONEDA":
                             if (listItems[index].LineExtensionAmount == null)
                                 listItems[index].LineExtensionAmount = new UBL21.LineExtensionAmountType();
-                            // As with the unit price, the currency field also sets the amount from
-                            // its own value.
-                            listItems[index].LineExtensionAmount.Value = UtilsStrings.ToDecimal(valorAux);
                             listItems[index].LineExtensionAmount.currencyID = TipoMoneda;
                             break;
                     }
