@@ -59,6 +59,8 @@ namespace Common.Entities.UBL.ParsersUBL21
         private UBL21.DespatchAdviceType GetXMLDespatchAdvice()
         {
             var despatchAdvice = new UBL21.DespatchAdviceType();
+            additionalDocumentInformation = null;
+            ublExtensionsList.Clear();
             // Cabecera Documento de Transporte (CAB)
             CreateSectionCAB(despatchAdvice);
             // Nota (NOT)
