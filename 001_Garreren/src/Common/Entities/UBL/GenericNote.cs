@@ -26,11 +26,7 @@ namespace Common.Entities.UBL
                     this.Hash.TipoComprobante = valor;
                     this.CDP.IdTipoComprobante = valor;
                     break;
-                // Sets the same type fields as CDP_TIPO and also the response code, so whichever
-                // of the two fields comes later wins.
                 case "TIPO_NOTA": //Tipo de Nota NC ND
-                    this.Hash.TipoComprobante = valor;
-                    this.CDP.IdTipoComprobante = valor;
                     DiscrepancyResponse.ResponseCode = new UBL20.ResponseCodeType(){ Value = valor };
                     break;
                 case "CDP_AFECTADO": //CDP que se esta afectando

@@ -31,11 +31,8 @@ namespace Common.Entities.UBL.ParsersUBL21
           CDP.IdTipoComprobante = valor;
           break;
         case "TIPO_NOTA":
-          Hash.TipoComprobante = valor;
-          CDP.IdTipoComprobante = valor;
           // "07" takes the credit-note reason list (catalogo09) and "08" the debit-note list
-          // (catalogo10); any other type leaves ResponseCode unset while CDP and Hash still take
-          // the value.
+          // (catalogo10); any other type leaves ResponseCode unset.
           if (tipoComprobante == "07")
           {
             discrepancyResponse.ResponseCode = new UBL21.ResponseCodeType();
@@ -238,6 +235,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                     debitNote.PaymentMeans = new UBL21.PaymentMeansType[1];
                     debitNote.PaymentMeans[0] = new UBL21.PaymentMeansType();
                   }
+                  debitNote.PaymentMeans[i] = debitNote.PaymentMeans[i] ?? new UBL21.PaymentMeansType();
                   debitNote.PaymentMeans[i].ID = new UBL21.IDType();
                   debitNote.PaymentMeans[i].ID.Value = valores[j];
                 }
@@ -250,6 +248,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                     debitNote.PaymentMeans = new UBL21.PaymentMeansType[1];
                     debitNote.PaymentMeans[0] = new UBL21.PaymentMeansType();
                   }
+                  debitNote.PaymentMeans[i] = debitNote.PaymentMeans[i] ?? new UBL21.PaymentMeansType();
                   debitNote.PaymentMeans[i].PaymentMeansCode = new UBL21.PaymentMeansCodeType1();
                   debitNote.PaymentMeans[i].PaymentMeansCode.Value = valores[j];
                   debitNote.PaymentMeans[i].PaymentMeansCode.listName = "Medio de pago";
