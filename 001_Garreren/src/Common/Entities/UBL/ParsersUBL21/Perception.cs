@@ -78,17 +78,18 @@ namespace Common.Entities.UBL.ParsersUBL21
                 }
             }
 
-            // Writes name j into slot j, then grows the array by one. For one document without an
-            // exchange rate, three names are written and the length goes 4 to 7. Slots 0 to 2 get
-            // the names, slot 3 keeps its initial exchange-rate name, and slots 4 to 6 are null.
-            // The array always ends one slot longer than the number of names written plus three.
+            // Writes name j into slot j, growing the array only when it is full. When any names
+            // were written, the array is then trimmed to exactly those names.
             int j = 0;
             foreach (var item in seccionesaValidar2)
             {
+                if (j == seccionesaValidar.Length)
+                    Array.Resize(ref seccionesaValidar, seccionesaValidar.Length + 1);
                 seccionesaValidar[j] = item;
-                Array.Resize(ref seccionesaValidar, seccionesaValidar.Length + 1);
                 j++;
             }
+            if (j > 0)
+                Array.Resize(ref seccionesaValidar, j);
 
             // Validation runs after the whole document is built, so the list of sections depends
             // on what the related documents actually contained.
@@ -915,7 +916,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                             if (!US.IsNullOrEmpty(valorCampoSUNAT))
                             {
                                 
-                                perception.PayableRoundingAmount = new PayableRoundingAmountType();
+                                if (perception.PayableRoundingAmount == null)
+                                    perception.PayableRoundingAmount = new PayableRoundingAmountType();
                                 perception.PayableRoundingAmount.Value = US.ToDecimal(valorCampoSUNAT);
                             }
                             break;
@@ -925,10 +927,10 @@ namespace Common.Entities.UBL.ParsersUBL21
                             if (!US.IsNullOrEmpty(valorCampoSUNAT))
                             {
                                 
-                                // Relies on MONTO_REDONDEO_IMPORTE_TOTAL having created
-                                // PayableRoundingAmount earlier in the field order. Otherwise this
-                                // line throws and the whole section fails.
-                                perception.PayableRoundingAmount.currencyID = CurrencyCodeContentType.PEN;
+                                // Without a rounding amount from MONTO_REDONDEO_IMPORTE_TOTAL no
+                                // currency is set.
+                                if (perception.PayableRoundingAmount != null)
+                                    perception.PayableRoundingAmount.currencyID = CurrencyCodeContentType.PEN;
                             }
                             break;
                         
