@@ -426,11 +426,11 @@ namespace Common.Entities.UBL.ParsersUBL21
 							}
 							break;
 						case "TIPO_MONEDA_MONTO_REDONDEO":
-							if (!valor.IsNullOrEmpty())
+							if (!valor.IsNullOrEmpty() && retention.PayableRoundingAmount != null)
 							{
 								// This needs PayableRoundingAmount to exist already. If the schema
 								// lists this field before MONTO_REDONDEO_IMPORTE_TOTAL, or the
-								// rounding amount is empty, this throws.
+								// rounding amount is empty, no currency is set.
 								retention.PayableRoundingAmount.currencyID = CurrencyCodeContentType.PEN;
 							}
 							break;
