@@ -68,14 +68,13 @@ namespace Common.Entities.UBL
             }
 
             
-            // Each name is written into the current slot, and then the array grows by one. For
-            // example, three names leave a four-slot array whose last slot holds no name. A list
-            // shorter than four leaves the trailing default names in place.
+            // The array is resized to the number of names, and each name is written into its own
+            // slot. With no names the default array stays as it is.
             int cont = 0;
             foreach (string el in lista)
             {
+                if (cont == 0) Array.Resize(ref seccionesaValidar, lista.Count);
                 seccionesaValidar[cont] = el;
-                Array.Resize(ref seccionesaValidar, seccionesaValidar.Length + 1);                
                 cont++;
             }
 
@@ -432,7 +431,7 @@ namespace Common.Entities.UBL
                     {
                         if (campoSUNAT.Campo == "NOMBRE")
                         {
-                            if (valorCampoSUNAT.IsNullOrEmpty()) perception.AgentParty.PartyLegalEntity = new PartyLegalEntityType[1];
+                            if (perception.AgentParty.PartyLegalEntity == null) perception.AgentParty.PartyLegalEntity = new PartyLegalEntityType[1];
                             perception.AgentParty.PartyLegalEntity[0] = new PartyLegalEntityType();
                             perception.AgentParty.PartyLegalEntity[0].RegistrationName = new RegistrationNameType();
                             (perception.AgentParty.PartyLegalEntity[0].RegistrationName).Value = valorCampoSUNAT;                          
