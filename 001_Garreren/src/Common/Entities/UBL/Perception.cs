@@ -146,12 +146,11 @@ namespace Common.Entities.UBL
             spdrtList.AddRange(FillRegistrosItemsComprobanteRelacionado(perception));
             perception.SUNATPerceptionDocumentReference = spdrtList.ToArray();
 
-            // The signature uses the issuer's RUC and legal name. This requires
-            // DOCUMENTO_IDENTIFICACION and a PartyLegalEntity from the NOMBRE field, otherwise the
-            // casts and the [0] index fail.
+            // The signature uses the issuer's RUC and legal name. PartyLegalEntity comes from the
+            // NOMBRE field; without it the name stays empty.
             perception.Signature = GetSignature(
                                 (perception.AgentParty.PartyIdentification[0].ID as IdentifierType).Value,
-                                (perception.AgentParty.PartyLegalEntity[0].RegistrationName as NameType).Value);
+                                perception.AgentParty.PartyLegalEntity == null ? null : (perception.AgentParty.PartyLegalEntity[0].RegistrationName as NameType).Value);
 
             return perception;
         }

@@ -26,8 +26,8 @@ namespace Common.Entities.UBL
         private List<UBL20.UBLExtensionType> ublExtensionsList = new List<UBL20.UBLExtensionType>();
 
         /// <summary>
-        /// These four entries are the starting content. GetXMLSUNAT overwrites them from position 0
-        /// and grows the array by one slot per section.
+        /// These four entries are the starting content. GetXMLSUNAT replaces them with exactly one
+        /// slot per section.
         /// </summary>
         private string[] seccionesaValidarRetenc = new string[]
         {
@@ -76,14 +76,15 @@ namespace Common.Entities.UBL
                 }
             }
 
-            // Each section is written at the current position and the array then grows by one.
-            // With 4 sections, positions 0 to 3 are written and the length ends at 8. Array.Resize
-            // fills the new slots with null.
+            // The array starts empty and grows by one before each section is written at the
+            // current position. With 4 sections, positions 0 to 3 are written and the length
+            // ends at 4.
             int posicion = 0;
+            seccionesaValidarRetenc = new string[0];
             foreach (string seccion in secciones)
             {
-                seccionesaValidarRetenc[posicion] = seccion;
                 Array.Resize(ref seccionesaValidarRetenc, seccionesaValidarRetenc.Length + 1);
+                seccionesaValidarRetenc[posicion] = seccion;
                 posicion++;
             }
 
@@ -148,8 +149,8 @@ namespace Common.Entities.UBL
             retention.SUNATRetentionDocumentReference = listCRE.ToArray();
 
             // The signature needs the issuer ID and registration name. PartyLegalEntity is only
-            // created when the issuer NOMBRE field is non-empty, so without it this line throws.
-            retention.Signature = GetSignature(((UBL20.IdentifierType)retention.AgentParty.PartyIdentification[0].ID).Value, ((UBL20.NameType)retention.AgentParty.PartyLegalEntity[0].RegistrationName).Value);
+            // created when the issuer NOMBRE field is non-empty; without it the name stays empty.
+            retention.Signature = GetSignature(((UBL20.IdentifierType)retention.AgentParty.PartyIdentification[0].ID).Value, retention.AgentParty.PartyLegalEntity == null ? null : ((UBL20.NameType)retention.AgentParty.PartyLegalEntity[0].RegistrationName).Value);
 
             return retention;
         }
@@ -719,8 +720,8 @@ namespace Common.Entities.UBL
                                 retention.AgentParty.PartyIdentification[0].ID.schemeID = "6";
                                 break;
 
-                            // Only a non-empty name creates PartyLegalEntity, and GetSignature
-                            // needs PartyLegalEntity.
+                            // Only a non-empty name creates PartyLegalEntity, whose name GetSignature
+                            // uses.
                             case "NOMBRE":
                                 if (!valor.IsNullOrEmpty())
                                 {

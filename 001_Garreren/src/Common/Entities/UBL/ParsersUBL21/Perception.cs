@@ -140,9 +140,9 @@ namespace Common.Entities.UBL.ParsersUBL21
             cpeListaItems.AddRange(FillRegistrosItemsComprobanteRelacionado(perception));
             perception.SUNATPerceptionDocumentReference = cpeListaItems.ToArray();
 
-            // Needs AgentParty.PartyLegalEntity, which exists only if the issuer section filled
-            // NOMBRE. When that name was absent, PartyLegalEntity is null and indexing it throws.
-            perception.Signature = GetSignature(perception.AgentParty.PartyIdentification[0].ID.Value, perception.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
+            // AgentParty.PartyLegalEntity exists only if the issuer section filled NOMBRE; without
+            // it the name stays empty.
+            perception.Signature = GetSignature(perception.AgentParty.PartyIdentification[0].ID.Value, perception.AgentParty.PartyLegalEntity == null ? null : perception.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
             return perception;
         }
         

@@ -75,9 +75,9 @@ namespace Common.Entities.UBL.ParsersUBL21
 			Retention.SUNATRetentionDocumentReference = relatedDocumentReferences.ToArray();
 
 			// Runs last because it reads the agent's RUC and registration name set by the issuer
-			// section. If the mapping gives no issuer NOMBRE, PartyLegalEntity stays null and this
-			// line throws NullReferenceException.
-			Retention.Signature = GetSignature(Retention.AgentParty.PartyIdentification[0].ID.Value, Retention.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
+			// section. If the mapping gives no issuer NOMBRE, PartyLegalEntity stays null and the
+			// name stays empty.
+			Retention.Signature = GetSignature(Retention.AgentParty.PartyIdentification[0].ID.Value, Retention.AgentParty.PartyLegalEntity == null ? null : Retention.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
 			return Retention;
 		}
 
