@@ -285,6 +285,19 @@ namespace Common.PDF
             this.Tipo = tipo;
         }
 
+        [OnDeserializing]
+        private void AntesDeDeserializar(StreamingContext context)
+        {
+            this.Parametros = new List<string>();
+        }
+
+        [OnDeserialized]
+        private void DespuesDeDeserializar(StreamingContext context)
+        {
+            if (!string.IsNullOrEmpty(this.Funcion))
+                this.nombre = "*" + this.orden.ToString();
+        }
+
         /// <summary>
         /// Merges several source lists into one value per row, where the row count is the length of
         /// the longest list. For each row, the first source that qualifies under Funcion wins;
