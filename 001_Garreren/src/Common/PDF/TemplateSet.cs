@@ -164,9 +164,9 @@ namespace Common.PDF
             
             foreach (string file in fileMatches)
             {
-                // Path.Combine returns file unchanged when it is already rooted, so default-folder
-                // files still load. Encoding.Default is the system ANSI code page.
-                string fileContent = File.ReadAllText(Path.Combine(pathClientRUC, file), Encoding.Default);
+                // Each listed file already carries its folder, so default-folder files load as
+                // well. Encoding.Default is the system ANSI code page.
+                string fileContent = File.ReadAllText(file, Encoding.Default);
                 TemplatePart part = new TemplatePart();
                 part.SetSeccionFromFileName(Path.GetFileName(file));
                 part.SnippetOriginal = fileContent;
