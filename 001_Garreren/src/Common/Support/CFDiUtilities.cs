@@ -110,7 +110,7 @@ namespace Common.Support
         List<T> lista;
         public Queue()
         {
-            lista = new List<T>();
+            lista = this;
         }
 
         public void Enqueue(T elemento)
