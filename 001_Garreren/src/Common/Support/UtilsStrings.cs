@@ -407,7 +407,7 @@ namespace Common.Support
             decimal valAux1 = System.Math.Floor(totalDigitoValidador % 11);
             decimal valAux2 = 11 - valAux1;
             if (valAux2 == 10) digitoValidador = decimal.Zero;
-            if (valAux2 == 11) digitoValidador = decimal.One;
+            if (valAux2 == 11) digitoValidador = decimal.Zero;
             if (valAux2 < 10) digitoValidador = valAux2;
             if (digitoValidador != digitoControl)
                 return false;
@@ -540,7 +540,7 @@ namespace Common.Support
             // recognised byte order mark changes the result. Otherwise Encoding.Default, the
             // system ANSI code page, is returned.
             byte[] buffer = new byte[5];
-            FileStream file = new FileStream(srcFile, FileMode.Open);
+            FileStream file = new FileStream(srcFile, FileMode.Open, FileAccess.Read);
             file.Read(buffer, 0, 5);
             file.Close();
 
