@@ -874,25 +874,28 @@ namespace Common.Support
         private static XmlSchema getSchema(string schemaUrl)
         {
             XmlSchema schema = null;
-            foreach (XmlSchema existingSchema in schemaSet.Schemas())
+            lock (SchmaSetLock)
             {
-                if (existingSchema != null && !string.IsNullOrEmpty(existingSchema.Id))
+                foreach (XmlSchema existingSchema in schemaSet.Schemas())
                 {
-                    // Cached by upper-cased file name alone. "C:\a\Invoice.xsd" and
-                    // "D:\b\invoice.xsd" both map to "INVOICE.XSD", and the first one loaded is
-                    // reused for both.
-                    if (existingSchema.Id.Equals(getSchemaFileName(schemaUrl))) return existingSchema;
+                    if (existingSchema != null && !string.IsNullOrEmpty(existingSchema.Id))
+                    {
+                        // Cached by upper-cased file name alone. "C:\a\Invoice.xsd" and
+                        // "D:\b\invoice.xsd" both map to "INVOICE.XSD", and the first one loaded is
+                        // reused for both.
+                        if (existingSchema.Id.Equals(getSchemaFileName(schemaUrl))) return existingSchema;
+                    }
                 }
-            }
 
-            // Loads and parses the file plus the schemas it includes or imports. Throws if the
-            // file is unreadable or invalid. The null target namespace means the one declared in
-            // the file is used.
-            schema = schemaSet.Add(null, schemaUrl);
-            schema.Id = getSchemaFileName(schemaUrl);
-            // The whole set is recompiled each time a new file is added.
-            schemaSet.Compile();
-            return schema;
+                // Loads and parses the file plus the schemas it includes or imports. Throws if the
+                // file is unreadable or invalid. The null target namespace means the one declared in
+                // the file is used.
+                schema = schemaSet.Add(null, schemaUrl);
+                schema.Id = getSchemaFileName(schemaUrl);
+                // The whole set is recompiled each time a new file is added.
+                schemaSet.Compile();
+                return schema;
+            }
         }
 
         /// <summary>
@@ -934,7 +937,11 @@ namespace Common.Support
         {
             XslCompiledTransform xsltCompiledTransform;
             // Fast path: a transform that is already cached skips LoadXslt.
-            bool xsltTransform = XsltCache.TryGetValue(xsltPath, out xsltCompiledTransform);
+            bool xsltTransform;
+            lock (OriginalStringLock)
+            {
+                xsltTransform = XsltCache.TryGetValue(xsltPath, out xsltCompiledTransform);
+            }
             if (!xsltTransform)
                 xsltCompiledTransform = LoadXslt(xsltPath);
 
