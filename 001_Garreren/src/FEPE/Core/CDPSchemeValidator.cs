@@ -171,7 +171,7 @@ namespace FEPE.Core
         {
             try
             {
-                var strXpathVersion = "//*[local-name()='" + xmlDoc.DocumentElement.Name + "']/*[local-name()='UBLVersionID']";
+                var strXpathVersion = "//*[local-name()='" + xmlDoc.DocumentElement.LocalName + "']/*[local-name()='UBLVersionID']";
                 string version = XmlUtils.GetValueNode(xmlDoc, strXpathVersion);
                 return version;
             }
