@@ -54,32 +54,43 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents
             UNB2.HoraEmisionFactura.Visible = false;
             UNB2.CodigoLocalAnexoFactura.Visible = false;
 
-            // Any exception from these loops, such as a null element, is swallowed, so later lists
-            // may stay visible and the header changes above still stand.
+            // Null elements are skipped; any other exception from these loops is swallowed, so later
+            // lists may stay visible and the header changes above still stand.
             try
             {
                 for (int i = 1; i <= Items.Count; i++)
                 {
-                    // Unlike the invoice, there is no null check, so one missing item stops every
-                    // loop that follows.
-                    Items.GetElement(i).Item.NumeroPlacaVehiculo.Visible = false;
+                    // As in the invoice, a missing item is skipped so the loops that follow still run.
+                    var itemNota = Items.GetElement(i);
+                    if (itemNota != null && itemNota.Item != null && itemNota.Item.NumeroPlacaVehiculo != null)
+                        itemNota.Item.NumeroPlacaVehiculo.Visible = false;
                 }
 
                 for (int i = 1; i <= ReferenciasAdicionales.Count; i++)
                 {
-                    ReferenciasAdicionales.GetElement(i).FechaEmision.Visible = false;
+                    var referencia = ReferenciasAdicionales.GetElement(i);
+                    if (referencia != null && referencia.FechaEmision != null)
+                        referencia.FechaEmision.Visible = false;
                 }
 
                 for (int i = 1; i <= Guias.Count; i++)
                 {
-                    Guias.GetElement(i).FechaEmision.Visible = false;
+                    var guia = Guias.GetElement(i);
+                    if (guia != null && guia.FechaEmision != null)
+                        guia.FechaEmision.Visible = false;
                 }
 
                 for (int i = 1; i <= Tributos.Count; i++)
                 {
-                    Tributos.GetElement(i).BaseImponiblePercepcion.Visible = false;
-                    Tributos.GetElement(i).PorcentajeDetraccion.Visible = false;
-                    Tributos.GetElement(i).CodigoRegimenPercepcion.Visible = false;
+                    var tributo = Tributos.GetElement(i);
+                    if (tributo == null)
+                        continue;
+                    if (tributo.BaseImponiblePercepcion != null)
+                        tributo.BaseImponiblePercepcion.Visible = false;
+                    if (tributo.PorcentajeDetraccion != null)
+                        tributo.PorcentajeDetraccion.Visible = false;
+                    if (tributo.CodigoRegimenPercepcion != null)
+                        tributo.CodigoRegimenPercepcion.Visible = false;
                 }
             }
             catch
