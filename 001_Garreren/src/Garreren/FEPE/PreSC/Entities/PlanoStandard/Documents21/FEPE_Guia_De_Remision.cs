@@ -137,7 +137,8 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21
 
             // When every provider field is empty, PRO is dropped so no empty provider section is
             // written. Later calls then find PRO null.
-            if (string.IsNullOrEmpty(PRO.NumeroDocumentoIdentidad.Value) &&
+            if (PRO != null &&
+                string.IsNullOrEmpty(PRO.NumeroDocumentoIdentidad.Value) &&
                 string.IsNullOrEmpty(PRO.TipoDocumentoIdentidad.Value) &&
                 string.IsNullOrEmpty(PRO.Denominacion.Value) &&
                 string.IsNullOrEmpty(PRO.CorreoElectronico.Value) &&
