@@ -56,9 +56,9 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
                     IFEPE_Standard_Item TheProperty = (IFEPE_Standard_Item)OwnPropertyInfos[i].GetValue(this, null);
                     if (TheProperty != null)
                     {
-                        // This cast throws if a property implementing the interface is not a
-                        // FEPE_Standard_Base, such as a plain element.
-                        if (((FEPE_Standard_Base)TheProperty).IsRequired && !TheProperty.HasData())
+                        // Only properties that are a FEPE_Standard_Base are checked; others,
+                        // such as a plain element, are skipped.
+                        if (TheProperty is FEPE_Standard_Base && ((FEPE_Standard_Base)TheProperty).IsRequired && !TheProperty.HasData())
                         {
                             string ErrorMessage = "La sección " + OwnPropertyInfos[i].Name + " es obligatoria.";
                             throw new EntityMappingException(ErrorMessage);
