@@ -67,7 +67,7 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
         public T GetElement(int index)
         {
             T retVal;
-            if (segmentLst.TryGetValue(index, out retVal))
+            if (segmentLst != null && segmentLst.TryGetValue(index, out retVal))
                 return retVal;
             else
                 return default(T);
