@@ -84,9 +84,8 @@ namespace Garreren_dll_dos
                 // the handler below reports only that inner message.
                 object resultobject = methodInfo.Invoke(generatorObject, new object[] { jsonString });
 
-                // The result and error text are inserted without escaping, so quotes in them yield
-                // invalid JSON.
-                Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ resultobject + "\"}");
+                // The result and error text are escaped before being inserted into the JSON reply.
+                Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ JsonEscape("" + resultobject) + "\"}");
                 // Waits for one character of input before exiting.
                 Console.Read();
 
@@ -99,10 +98,32 @@ namespace Garreren_dll_dos
                 {
                     String msg = e.InnerException.Message;
 
-                    Console.WriteLine("{\"Code\":\"400\",\"data\":\"" + msg + "\"}");
+                    Console.WriteLine("{\"Code\":\"400\",\"data\":\"" + JsonEscape(msg) + "\"}");
                     Console.Read();
                 }
             }
+        }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null) return "";
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ') sb.Append("\\u" + ((int)c).ToString("x4"));
+                        else sb.Append(c);
+                        break;
+                }
+            }
+            return sb.ToString();
         }
     }
 }
