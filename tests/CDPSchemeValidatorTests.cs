@@ -32,6 +32,9 @@ namespace Garreren.Tests
             var validator = new CDPSchemeValidator();
             Assert.Equal("2.0", validator.GetVersionUBLXMLFile(Invoice("2.0")));
             Assert.Equal("2.1", validator.GetVersionUBLXMLFile(Invoice("2.1")));
+            var prefixed = new XmlDocument();
+            prefixed.LoadXml("<inv:Invoice xmlns:inv=\"" + Constantes.UBL_NS_INVOICE + "\" xmlns:cbc=\"" + Cbc + "\"><cbc:UBLVersionID>2.0</cbc:UBLVersionID></inv:Invoice>");
+            Assert.Equal("2.0", validator.GetVersionUBLXMLFile(prefixed));
             Assert.Equal(string.Empty, validator.GetVersionUBLXMLFile(Doc("Retention", Constantes.UBL_NS_RETENTION, "<cbc:ID>R001-1</cbc:ID>")));
 
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas21", Constantes.GetSchemaFileNameToNameSpace21(Constantes.UBL_NS_INVOICE_21));

@@ -40,6 +40,7 @@ namespace Garreren.Tests
                     Map("HEADER.CDP_TIPO", "CAB.CAB002"), Map("HEADER.NUMERACION", "CAB.CAB001"),
                     Map("ITEMS.DESCRIPCION_DETALLADA_ITEM", "DET.DET001", Constantes.REGISTRO_USUARIO_PREFIJO + ".GUION", "DET.DET002"),
                     Map("HEADER.CODIGO_PLANTILLA_PDF", Constantes.REGISTRO_USUARIO_PREFIJO + ".SERIE_MIN"),
+                    Map("ITEMS.CODIGO", "CAB.CAB001", "DET.DET001"),
                 }
             };
 
@@ -58,6 +59,14 @@ namespace Garreren.Tests
             Assert.Equal(new[] { "1-ITEM A", "2-ITEM B" }, extract.GetValuesOfSUNATField(Constantes.SECCIONES_SUNAT.ITEMS, "DESCRIPCION_DETALLADA_ITEM"));
             Assert.Equal(new[] { "f001" }, extract.GetValuesOfSUNATField("HEADER.CODIGO_PLANTILLA_PDF"));
             Assert.Empty(extract.GetValuesOfSUNATField("NO_SECCION.CAMPO"));
+            // One header value joins each item value.
+            Assert.Equal(new[] { "F0011", "F0012" }, extract.GetValuesOfSUNATField(Constantes.SECCIONES_SUNAT.ITEMS, "CODIGO"));
+
+            // A second top-level record parses; a required record missing after the last nested one is reported.
+            texto.Registros.InsertRange(2, new[] { Record("SUB", "DET", false, 2), Record("TOT", "CAB", false, 2), Record("FIN", "", false, 2) });
+            Assert.True(new ERPFile { Mapa = mapa, File = "CAB|F001|01\r\nDET|1|A\r\nSUB|1\r\nTOT|1\r\nFIN|1\r\n" }.Parse(out errs));
+            Assert.False(new ERPFile { Mapa = mapa, File = "CAB|F001|01\r\nDET|1|A\r\nSUB|1\r\n" }.Parse(out errs));
+            Assert.EndsWith("EOF - Registro TOT: Falta un registro obligatorio\r\n", Assert.Single(errs).ToString());
         }
     }
 }

@@ -69,6 +69,7 @@ namespace Garreren.Tests
             // Lines come to the script trimmed, without empty ones, each ended by \r\n.
             Assert.Equal("CAB;O'Brien \\x\r\nITE;1\r\n", pre.PreProcess("origen.replace(/\\|/g, ';');", file));
             Assert.Equal(file, pre.PreProcess("", file));
+            Assert.Equal("CAB;1\r\nITE;1\r\n", pre.PreProcess("origen.replace(/\\|/g, ';');", "CAB|1\nITE|1\n"));
         }
 
         /// <summary>Decodes a QR code PNG with zbarimg (Debian zbar-tools).</summary>

@@ -64,6 +64,7 @@ namespace Garreren.Tests
             Assert.Equal("", UtilsStrings.EAN13("4006381333932"));
             Assert.True(UtilsStrings.ValidarCUIT("20123456786"));
             Assert.False(UtilsStrings.ValidarCUIT("20123456787"));
+            Assert.True(UtilsStrings.ValidarCUIT("20000000060")); // sum % 11 == 0: check digit 0
             Assert.True(UtilsStrings.ValidarEMail("facturas@empresa.com.pe"));
             Assert.False(UtilsStrings.ValidarEMail("facturas.empresa"));
         }
