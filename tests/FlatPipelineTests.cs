@@ -126,11 +126,16 @@ namespace Garreren.Tests
         [InlineData("Note", "nota_debito.txt", "20100000001|08|FD01|00000046|9.00|59.00|2024-05-12|6|20987654321|", "INTERESES POR MORA", NoteFields)]
         [InlineData("Retention", "retencion.txt", "20100000001|20|R001|00000001||970.00|2024-05-15|6|20987654321|", "PROVEEDOR DEMO S.A.")]
         [InlineData("Perception", "percepcion.txt", "20100000001|40|P001|00000001||1020.00|2024-05-15|6|20987654321|", "F001-00000088")]
-        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string fromInput, string handedOn = "")
+        // Without the issuer's optional legal name
+        [InlineData("Retention", "retencion.txt", "20100000001|20|R001|00000001||970.00|2024-05-15|6|20987654321|", "PROVEEDOR DEMO S.A.",
+            "Signature/SignatoryParty/PartyIdentification/ID=20100000001", "GARREREN DEMO S.A.C.")]
+        [InlineData("Perception", "percepcion.txt", "20100000001|40|P001|00000001||1020.00|2024-05-15|6|20987654321|", "F001-00000088",
+            "Signature/SignatoryParty/PartyIdentification/ID=20100000001", "GARREREN DEMO S.A.C.")]
+        public void EachKindGivesDigestCodesImagesAndAVerifiedSignedFile(string kind, string sample, string fields, string fromInput, string handedOn = "", string without = null)
         {
             using (var g = new Generator())
             {
-                string text = Sample(sample);
+                string text = without == null ? Sample(sample) : Sample(sample).Replace(without, "");
                 var doc = AssertProofs(method => g.Call(method, text), g.Output, kind, fields);
                 Assert.Contains(">" + fromInput + "<", doc.OuterXml);
                 AssertMapped(doc, handedOn.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));

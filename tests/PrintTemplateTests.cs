@@ -73,6 +73,10 @@ namespace Garreren.Tests
             var ts = TemplateSet.CreateTemplateSet(Plantillas, "20999999999", "1");
             Assert.StartsWith("<html><body>Default set", ts.GetHTMLSnippet());
             Assert.Equal("<div><h1><!--##HEADER.EMISOR_RAZON_SOCIAL##--></h1></div>", ts.GetSnippetOfPart(Constantes.SECCIONES_SUNAT.HEADER).Trim());
+            // A templates folder given relative to the working folder
+            string relative = Uri.UnescapeDataString(new Uri(Environment.CurrentDirectory + "/").MakeRelativeUri(new Uri(Plantillas)).ToString());
+            Assert.Equal(4, TemplateSet.CreateTemplateSet(relative, Ruc, "01").Partes.Count);
+            Assert.StartsWith("<html><body>Default set", TemplateSet.CreateTemplateSet(relative, "20999999999", "1").GetHTMLSnippet());
 
             Assert.Equal(20, CompiledTemplate.GetCompiledTemplate(Plantillas, Ruc, "1", "").LINEAS_DETALLES);
             Assert.Throws<PdfTemplateNotFoundException>(() => CompiledTemplate.GetCompiledTemplate(Plantillas, Ruc, "1", "P9"));
