@@ -181,6 +181,26 @@ namespace Garreren.Tests
         }
 
         [Fact]
+        public void OptionalFieldsAndRepeatedTransportRecordsMayBeLeftOutOrAdded()
+        {
+            string f = Sample("factura21.txt"), dtv = "DTV|T3S3|01|30.00|02|25.00|300.00|150.00|false";
+            // The vehicles on the second item (two of them, one leg without its value), the first without transport data;
+            // an arrival address and a leg without ubigeo, a second transport record, another participant's name only.
+            foreach (var (text, mapped) in new[] {
+                (f.Replace("ITE|1|", "ITE|1|NIU|1|50.00|PRODUCTO DEMO|50.00|P001||||01|59.00\nIIM|9.00|50.00|9.00|18.00|10||1000|IGV|VAT\nITE|2|")
+                    .Replace("OTR|150101|AV. LIMA 123|040101|AV. EJERCITO 710|CARGA GENERAL|01|300.00|02|150.00|03|30.00||\n", "")
+                    .Replace("|1|150.00|PEN", "|1||PEN").Replace(dtv, dtv + "\n" + dtv.Replace("T3S3", "C2")), "TransportEquipment/SizeTypeCode=C2"),
+                (f.Replace("BGR|040101|", "BGR||").Replace("TTR|150101|", "TTR||").Replace("compras@cliente.pe|||", "compras@cliente.pe|||JUAN PEREZ")
+                    .Replace("|03|30.00||", "|03|30.00||\nOTR|150101|AV. LIMA 123|040101|AV. EJERCITO 710|CARGA GENERAL|01|300.00|02|150.00|03|30.00|20111111111|6"),
+                    "DeliveryAddress/CitySubdivisionName=URB. SAN LAZARO") })
+                using (var g = Generator21())
+                {
+                    g.Create<Host21>().Call("GetHashForInvoiceCdp", text);
+                    FlatPipelineTests.AssertMapped(VerifiedFile(g, "20100000001-01-F001-00000123", "2.1"), new[] { mapped });
+                }
+        }
+
+        [Fact]
         public void RefusesATypeOfAnotherKindAndGeneratorCdpRefusesADespatchAdvice()
         {
             using (var g = Generator21())
