@@ -245,6 +245,12 @@ namespace Garreren.Tests
 
                 File.WriteAllText(Path.Combine(dir, "vacio.txt"), "");
                 Assert.Equal("{\"Code\":\"400\",\"data\":\"El archivo de entrada esta vacio\"}\n", RunConsole(dir, "-t", "invoice", "-f", "vacio.txt"));
+                // A record with a field too many: the multi-line message stays one JSON string.
+                File.WriteAllText(Path.Combine(dir, "campos.txt"), File.ReadAllText(factura).Replace("IMP,1000,IGV,VAT,18.00", "IMP,1000,IGV,VAT,18.00,1"));
+                reply = RunConsole(dir, "-t", "invoice", "-f", "campos.txt");
+                Assert.StartsWith("{\"Code\":\"400\",\"data\":\"El archivo de entrada tiene errores: Error en la estructura del archivo\\r\\n", reply);
+                Assert.EndsWith("\"}\n", reply);
+                Assert.Single(reply.Split('\n'), l => l != "");
             }
             finally
             {

@@ -110,6 +110,13 @@ namespace Garreren.Tests
                 "DOC,F001-00000123,01,,",
                 "IMP,1000,IGV,VAT,1.80",
                 "ITE,1,ZZ,1,10.00,Intereses,Marzo,10.00,INT,01,11.80,84121500,C1,,7751234567890,GTIN-13"), n.GetText());
+            // References numbered 1 and 3: the guide that follows them still drops its date.
+            n = Nota();
+            n.ReferenciasAdicionales.AddElement(Set(new ReferenciaAdicional { Order = 3 }, "NumeroDocumento=OC-78", "TipoDocumento=99"));
+            var guia = Set(new GuiaRemision { Order = 1 }, "NumeroGuia=T001-00000001", "TipoDocumentoReferencia=09");
+            guia.FechaEmision.Value = new DateTime(2024, 3, 2);
+            n.Guias.AddElement(guia);
+            Assert.Contains("\r\nREM,T001-00000001,09\r\n", n.GetText());
         }
 
         internal static FEPE_Retention Retention()
@@ -255,6 +262,9 @@ namespace Garreren.Tests
                 "DDP|150101|AV. LIMA 123|150102|JR. CUSCO 456|",
                 "TPV|20100000001|6|EMISOR SAC|ABC123|12345678|1||",
                 "ITE|1|1|5|NIU|Cajas||"), Guia(true).GetText());
+            // A guía without provider data writes the same text when asked again.
+            var g = Guia(true);
+            Assert.Equal(g.GetText(), g.GetText());
         }
 
         [Fact]
