@@ -21,40 +21,40 @@ namespace Garreren.FEPE.PreSC.Configuration
 
         public object Create(Object parent, Object configContext, XmlNode section)
         {
-            var csc = new Configuration();
+            var certificates = new Configuration();
 
-            var xDocCertifiates = section as XmlElement;
+            var sectionElement = section as XmlElement;
 
-            var xElementCertifiates = ToXElement(xDocCertifiates);
+            var sectionXml = ToXElement(sectionElement);
 
-            var xCertifiates = from certifiate in xElementCertifiates.Elements("Certificado")
-                                select certifiate;
+            var certificateNodes = from certificateElement in sectionXml.Elements("Certificado")
+                                select certificateElement;
 
-            foreach (var nodeCertificate in xCertifiates)
+            foreach (var nodeCertificate in certificateNodes)
             {
-                var csce = new CertificateConfiguration();
+                var certificate = new CertificateConfiguration();
 
                 try
                 {
                     // The RUC element is required. Element() returns null when it is missing, and
                     // the resulting exception is wrapped below.
-                    csce.Ruc = nodeCertificate.Element(Constantes.PRESC_KEY_SENDER_RUC).Value;
+                    certificate.Ruc = nodeCertificate.Element(Constantes.PRESC_KEY_SENDER_RUC).Value;
 
                     // File mode applies only when the element exists and its value equals
                     // Constantes.SI, compared case-insensitively. A missing element or any other
                     // value selects the certificate store.
-                    csce.IsCertificateFromFile = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_FROM_FILE) != null &&
+                    certificate.IsCertificateFromFile = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_FROM_FILE) != null &&
                         nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_FROM_FILE).Value != null &&
                         nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_FROM_FILE).Value.ToLower().Equals(Constantes.SI.ToLower());
 
                     // File mode requires a path and a password, while store mode requires only a
                     // thumbprint. A missing element for the chosen mode fails the whole section.
-                    if(csce.IsCertificateFromFile) {
-                         csce.CertificatePath = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_PATH).Value;
-                         csce.CertificatePwd = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_PWD).Value;
+                    if(certificate.IsCertificateFromFile) {
+                         certificate.CertificatePath = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_PATH).Value;
+                         certificate.CertificatePwd = nodeCertificate.Element(Constantes.PRESC_KEY_CERTIFICATE_PWD).Value;
                     }
                     else {
-                        csce.Thumbprint = nodeCertificate.Element(Constantes.PRESC_KEY_THUMBPRINT).Value;
+                        certificate.Thumbprint = nodeCertificate.Element(Constantes.PRESC_KEY_THUMBPRINT).Value;
                     }
                     
                 }
@@ -64,10 +64,10 @@ namespace Garreren.FEPE.PreSC.Configuration
                 }
                 
                 // Duplicate RUCs are all added. The lookup by RUC returns the first one.
-                csc.AddCertificateConfiguration(csce);
+                certificates.AddCertificateConfiguration(certificate);
             }
 
-            return csc;
+            return certificates;
         }
 
         #endregion
