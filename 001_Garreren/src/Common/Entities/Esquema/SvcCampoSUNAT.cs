@@ -12,12 +12,12 @@ namespace Common.Entities.Esquema
         /// Both methods share the same SchemeManager call. The version suffix does not change which
         /// scheme is loaded.
         /// </summary>
-        public CamposSUNAT GetEsquemaFromDB(Constantes.ESQUEMAS tipoEsquema)
+        public CamposSUNAT GetEsquema(Constantes.ESQUEMAS tipoEsquema)
         {
             SchemeManager manager = new SchemeManager();
             return manager.GetScheme(tipoEsquema);
         }
-        public CamposSUNAT GetEsquemaFromDB21(Constantes.ESQUEMAS tipoEsquema)
+        public CamposSUNAT GetEsquema21(Constantes.ESQUEMAS tipoEsquema)
         {
             SchemeManager manager = new SchemeManager();
             return manager.GetScheme(tipoEsquema);

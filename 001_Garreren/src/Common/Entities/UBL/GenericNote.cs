@@ -12,7 +12,7 @@ namespace Common.Entities.UBL
             //Llenar el arreglo de campos 
             Esquema.SvcCampoSUNAT campos = new Esquema.SvcCampoSUNAT();
             // The field list for notes comes from the database schema when the object is built.
-            Campos = campos.GetEsquemaFromDB(Constantes.ESQUEMAS.NOTAS);
+            Campos = campos.GetEsquema(Constantes.ESQUEMAS.NOTAS);
         }
         /// <summary>
         /// Copies one schema field into the note's type or into the discrepancy response; unknown

@@ -12,7 +12,7 @@ namespace Common.Entities.UBL
         {
             //Campos
             Esquema.SvcCampoSUNAT SvcCampoSUNAT = new Esquema.SvcCampoSUNAT();
-            Campos = SvcCampoSUNAT.GetEsquemaFromDB(Constantes.ESQUEMAS.FACTURA_BOLETA);
+            Campos = SvcCampoSUNAT.GetEsquema(Constantes.ESQUEMAS.FACTURA_BOLETA);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Common.Entities.UBL
         public Perception()
         {
             SvcCampoSUNAT svc = new SvcCampoSUNAT();
-            Campos = svc.GetEsquemaFromDB(Constantes.ESQUEMAS.COMPROBANTE_PERCEPCION);
+            Campos = svc.GetEsquema(Constantes.ESQUEMAS.COMPROBANTE_PERCEPCION);
         }
         /// <summary>
         /// Fills the receipt and then validates the sections found in it. Any errors are appended

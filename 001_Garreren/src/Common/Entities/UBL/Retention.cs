@@ -44,7 +44,7 @@ namespace Common.Entities.UBL
         public Retention()
         {
             SvcCampoSUNAT campoSUNATService = new SvcCampoSUNAT();
-            this.Campos = campoSUNATService.GetEsquemaFromDB(Constantes.ESQUEMAS.COMPROBANTE_RETENCION);          
+            this.Campos = campoSUNATService.GetEsquema(Constantes.ESQUEMAS.COMPROBANTE_RETENCION);          
         }
         /// <summary>
         /// Builds the full document, then works out which sections to validate from the related

@@ -38,7 +38,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         public DespatchAdvice()
         {
             var svcCampoSUNAT = new SvcCampoSUNAT();
-            Campos = svcCampoSUNAT.GetEsquemaFromDB21(Constantes.ESQUEMAS.GUIA_DE_REMISION);
+            Campos = svcCampoSUNAT.GetEsquema21(Constantes.ESQUEMAS.GUIA_DE_REMISION);
             ublExtensionsList = new List<UBL21.UBLExtensionType>();
         }
         #endregion

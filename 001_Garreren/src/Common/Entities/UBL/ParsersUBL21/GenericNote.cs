@@ -15,7 +15,7 @@ namespace Common.Entities.UBL.ParsersUBL21
     public GenericNote()
     {
       var svcCampoSUNAT = new SvcCampoSUNAT();
-      Campos = svcCampoSUNAT.GetEsquemaFromDB(Constantes.ESQUEMAS.NOTAS);
+      Campos = svcCampoSUNAT.GetEsquema(Constantes.ESQUEMAS.NOTAS);
     }
 
     /// <summary>

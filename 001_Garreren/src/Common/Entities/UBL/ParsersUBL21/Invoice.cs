@@ -24,7 +24,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         public Invoice()
         {
             var svcCampoSUNAT = new SvcCampoSUNAT();
-            Campos = svcCampoSUNAT.GetEsquemaFromDB21(Constantes.ESQUEMAS.FACTURA_BOLETA);
+            Campos = svcCampoSUNAT.GetEsquema21(Constantes.ESQUEMAS.FACTURA_BOLETA);
         }
 
         public UBL21.InvoiceType GetXMLSUNAT(ERPFile fileData, ref CampoSUNATErrores errores)

@@ -48,7 +48,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         public Perception()
         {
             SvcCampoSUNAT campoSunatTrx = new SvcCampoSUNAT();
-            Campos = campoSunatTrx.GetEsquemaFromDB(Constantes.ESQUEMAS.COMPROBANTE_PERCEPCION);
+            Campos = campoSunatTrx.GetEsquema(Constantes.ESQUEMAS.COMPROBANTE_PERCEPCION);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 			// The field schema for retention certificates is loaded once per instance. Every
 			// section filter relies on Campos.
 			SvcCampoSUNAT CamposServices = new SvcCampoSUNAT();
-			Campos = CamposServices.GetEsquemaFromDB(Constantes.ESQUEMAS.COMPROBANTE_RETENCION);
+			Campos = CamposServices.GetEsquema(Constantes.ESQUEMAS.COMPROBANTE_RETENCION);
 		}
 
 		public UBL20.RetentionType GetXMLSUNAT(ERPFile fileData, ref CampoSUNATErrores errores)
