@@ -396,7 +396,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// Same grouping scheme as CreateItemTaxElements, for the per-unit plastic bag tax. Amounts
         /// are parsed through ToDecimal(2).
         /// </summary>
-        protected void CreateItemBPI2(Constantes.SECCIONES_SUNAT seccion, ERPRecords erpSubrecords, TaxTotalType[] itemsImpuesto)
+        protected void CreateItemBolsaPlastica(Constantes.SECCIONES_SUNAT seccion, ERPRecords erpSubrecords, TaxTotalType[] itemsImpuesto)
         {
             FiltrarListas(seccion.ToString(), out mapeosSeccion, out camposSUNATSeccion);
             int cantidad = GetCantidadRegistros(mapeosSeccion, camposSUNATSeccion, erpSubrecords);

@@ -18,7 +18,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// to null, so the caller must accept null entries. itemsImpuesto must have at least one
         /// element, or the fallback in the loop cannot store a new total.
         /// </summary>
-        protected void CreateItemBPI(Constantes.SECCIONES_SUNAT seccion, ERPRecords erpSubrecords, TaxTotalType[] itemsImpuesto)
+        protected void CreateItemImpuestos(Constantes.SECCIONES_SUNAT seccion, ERPRecords erpSubrecords, TaxTotalType[] itemsImpuesto)
         {
             FiltrarListas(seccion.ToString(), out mapeosSeccion, out camposSUNATSeccion);
             int count = GetCantidadRegistros(mapeosSeccion, camposSUNATSeccion, erpSubrecords);

@@ -271,9 +271,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                     CreateItemTaxElements(Constantes.SECCIONES_SUNAT.ITEM_IGV, subregistros, impuestos);
                     CreateItemTaxElements(Constantes.SECCIONES_SUNAT.ITEM_ISC, subregistros, impuestos);
                     var otrosImpuestos = new UBL21.TaxTotalType[1];
-                    CreateItemBPI(Constantes.SECCIONES_SUNAT.ITEM_IMPUESTOS, subregistros, otrosImpuestos);
+                    CreateItemImpuestos(Constantes.SECCIONES_SUNAT.ITEM_IMPUESTOS, subregistros, otrosImpuestos);
                     var bolsas = new UBL21.TaxTotalType[1];
-                    CreateItemBPI2(Constantes.SECCIONES_SUNAT.BOLSA_PLASTICA_ITEM, subregistros, bolsas);
+                    CreateItemBolsaPlastica(Constantes.SECCIONES_SUNAT.BOLSA_PLASTICA_ITEM, subregistros, bolsas);
                     var lineTaxes = impuestos.Concat(otrosImpuestos).Concat(bolsas).Where(t => t != null).ToArray();
                     if (lineTaxes.Length > 0)
                         line.TaxTotal = lineTaxes;
