@@ -237,7 +237,7 @@ namespace Common.Entities.Esquema
                         return result;
                 }
 
-                internal string GetValorERP2(IEnumerable<Mapeo.Mapeo> mapeos
+                internal string GetValorERPPorIndice(IEnumerable<Mapeo.Mapeo> mapeos
                                                         , ERPFile fileData, int cont)
                 {
                         var result = string.Empty;

@@ -651,7 +651,7 @@ namespace Common.Entities.UBL
         /// Obtiene el valor de un campo SUNAT dado. Considerando el tema del indice que se esta utilizando.
         /// Con esto se evita los valores que son string.empty
         /// </summary>
-        protected string GetValorCampoSUNAT2(CampoSUNAT campoSUNAT, ref CampoSUNATErrores erroresCampo, int cont)
+        protected string GetValorCampoSUNATPorIndice(CampoSUNAT campoSUNAT, ref CampoSUNATErrores erroresCampo, int cont)
         {
             string valor = string.Empty;
             if (campoSUNAT.Valor == "*" || campoSUNAT.Valor == "#" || campoSUNAT.Valor.StartsWith("=(T:"))
@@ -663,7 +663,7 @@ namespace Common.Entities.UBL
                 {
                     try
                     {
-                        valor = campoSUNAT.GetValorERP2(mapeosSeccion, this.FileData, cont).Trim();
+                        valor = campoSUNAT.GetValorERPPorIndice(mapeosSeccion, this.FileData, cont).Trim();
                     }
                     catch (NullReferenceException)
                     {
@@ -673,7 +673,7 @@ namespace Common.Entities.UBL
                 }
                 else
                 {
-                    valor = campoSUNAT.GetValorERP2(mapeosSeccion, this.FileData, cont).Trim();
+                    valor = campoSUNAT.GetValorERPPorIndice(mapeosSeccion, this.FileData, cont).Trim();
                     erroresCampo.Add(campoSUNAT.IsValid(valor));
                 }
             }
@@ -696,7 +696,7 @@ namespace Common.Entities.UBL
                 {
                     try
                     {
-                        valor = campoSUNAT.GetValorERP2(mapeosSeccion, this.FileData, cont);
+                        valor = campoSUNAT.GetValorERPPorIndice(mapeosSeccion, this.FileData, cont);
                         valor = valor.Trim();
                         erroresCampo.Add(campoSUNAT.IsValid(valor));
                     }
@@ -708,7 +708,7 @@ namespace Common.Entities.UBL
                 }
                 else
                 {
-                    valor = campoSUNAT.GetValorERP2(mapeosSeccion, this.FileData, cont);
+                    valor = campoSUNAT.GetValorERPPorIndice(mapeosSeccion, this.FileData, cont);
                     valor = valor.Trim();
                     erroresCampo.Add(campoSUNAT.IsValid(valor));
                 }
@@ -2763,19 +2763,19 @@ namespace Common.Entities.UBL
         /// moves to the next occurrence. Sections listed before the first of those are read at
         /// index -1.
         /// </summary>
-        protected void ValidarDatosDeEntrada2(string[] secciones)
+        protected void ValidarDatosDeEntradaPorComprobante(string[] secciones)
         {
-            int CONTADOR_ARREGLO = 0;
+            int indiceComprobante = 0;
             foreach (string t in secciones)
             {
                 if (t == "COMPROBANTE_RELACIONADO")
                 {
-                    CONTADOR_ARREGLO++;
+                    indiceComprobante++;
                 }
 
                 if (t == "COMPROBANTE_RELACIONADO_ITEM")
                 {
-                    CONTADOR_ARREGLO++;
+                    indiceComprobante++;
                 }
 
                 this.FiltrarListas(t, out this.mapeosSeccion, out this.camposSUNATSeccion);
@@ -2783,7 +2783,7 @@ namespace Common.Entities.UBL
                 foreach (CampoSUNAT campoSUNAT in this.camposSUNATSeccion)
                 {
                     CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
-                    GetValorCampoSUNAT2(campoSUNAT, ref erroresCampo, CONTADOR_ARREGLO - 1);
+                    GetValorCampoSUNATPorIndice(campoSUNAT, ref erroresCampo, indiceComprobante - 1);
                     if (erroresCampo.Count != 0)
                     {
                         this.Errores.AddRange(erroresCampo);

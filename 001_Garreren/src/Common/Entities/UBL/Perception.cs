@@ -80,7 +80,7 @@ namespace Common.Entities.UBL
 
                   
             // Validation runs on the finished receipt, after all fields have been filled.
-            ValidarDatosDeEntrada2(seccionesaValidar);
+            ValidarDatosDeEntradaPorComprobante(seccionesaValidar);
             errores.AddRange(Errores);
             
             return perception;

@@ -89,7 +89,7 @@ namespace Common.Entities.UBL
             }
 
             // Validation runs on the field-level array, which this method has just rewritten.
-            ValidarDatosDeEntrada2(seccionesaValidarRetenc);
+            ValidarDatosDeEntradaPorComprobante(seccionesaValidarRetenc);
             errores.AddRange(this.Errores);
 
             return retention;

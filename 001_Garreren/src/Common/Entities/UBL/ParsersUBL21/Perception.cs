@@ -93,7 +93,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 
             // Validation runs after the whole document is built, so the list of sections depends
             // on what the related documents actually contained.
-            ValidarDatosDeEntrada2(seccionesaValidar);
+            ValidarDatosDeEntradaPorComprobante(seccionesaValidar);
             errores.AddRange(this.Errores);
             return xmlPercepcionPreSC;
         }
