@@ -289,7 +289,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// are dropped at the end. When the section yields no records it returns an empty list and
         /// reports no errors.
         /// </summary>
-        protected IEnumerable<UBL.TaxTotalType> FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT seccion)
+        protected IEnumerable<UBL.TaxTotalType> FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT seccion)
         {
             List<UBL.TaxTotalType> TaxTotal = new List<UBL.TaxTotalType>();
             FiltrarListas(seccion.ToString(),out mapeosSeccion,out camposSUNATSeccion);

@@ -188,7 +188,7 @@ namespace Common.Entities.UBL.ParsersUBL21
 
 
             var items = new List<UBL21.DebitNoteLineType>();
-            items.AddRange(FillRegistrosItemsNew(Constantes.SECCIONES_SUNAT.ITEMS, garrerenAdditionalDocumentInformation));
+            items.AddRange(FillRegistrosItemsConImpuestos(Constantes.SECCIONES_SUNAT.ITEMS, garrerenAdditionalDocumentInformation));
             debitNote.DebitNoteLine = items.ToArray();
 
             // Detractions are passed the note and the collected payment terms, so they can set the
@@ -225,7 +225,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         /// Builds one debit note line per record of the items section, then attaches per-line
         /// taxes, charges and goods-transfer properties from the item subrecords.
         /// </summary>
-        protected IEnumerable<UBL21.DebitNoteLineType> FillRegistrosItemsNew(
+        protected IEnumerable<UBL21.DebitNoteLineType> FillRegistrosItemsConImpuestos(
             Constantes.SECCIONES_SUNAT seccion,
             AdditionalDocumentInformation garrerenAdditionalDocumentInformation)
         {
@@ -511,7 +511,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
-                    List<UBL21.AllowanceChargeType> itemDiscountCharges_OLD = new List<UBL21.AllowanceChargeType>();
+                    List<UBL21.AllowanceChargeType> itemAllowanceCharges = new List<UBL21.AllowanceChargeType>();
                     AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 
@@ -573,7 +573,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         }
 
         /// <summary>
-        /// Same line building as FillRegistrosItemsNew, but without per-line taxes. Quantity is
+        /// Same line building as FillRegistrosItemsConImpuestos, but without per-line taxes. Quantity is
         /// read with 10 decimals, and empty item codes still create their nodes.
         /// </summary>
         protected IEnumerable<UBL21.DebitNoteLineType> FillRegistrosItems(Constantes.SECCIONES_SUNAT seccion,
@@ -829,7 +829,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
-                    List<UBL21.AllowanceChargeType> itemDiscountCharges_OLD = new List<UBL21.AllowanceChargeType>();
+                    List<UBL21.AllowanceChargeType> itemAllowanceCharges = new List<UBL21.AllowanceChargeType>();
                     AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 

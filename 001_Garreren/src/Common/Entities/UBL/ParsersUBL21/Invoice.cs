@@ -108,12 +108,12 @@ namespace Common.Entities.UBL.ParsersUBL21
             var igv = FillRegistroImpuestos(Constantes.SECCIONES_SUNAT.TOTAL_IGV).ToList();
             if (igv[0].TaxSubtotal != null)
                 taxTotal.AddRange(igv);
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_ISC));
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_OTROS_TRIBUTOS));
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_EXONERADO));
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_INAFECTO));
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_EXPORTACION));
-            taxTotal.AddRange(FillRegistroImpuestos_(Constantes.SECCIONES_SUNAT.TOTAL_OPERACIONES_GRATUITAS));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_ISC));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_OTROS_TRIBUTOS));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_EXONERADO));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_INAFECTO));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_EXPORTACION));
+            taxTotal.AddRange(FillRegistroImpuestosPorRegistro(Constantes.SECCIONES_SUNAT.TOTAL_OPERACIONES_GRATUITAS));
             invoice.TaxTotal = taxTotal.ToArray();
             if (invoice.TaxTotal.Length > 0 && invoice.TaxTotal[0].TaxAmount != null)
                 Hash.IGV = invoice.TaxTotal[0].TaxAmount.Value.ToString("F02", new CultureInfo("en-us"));
