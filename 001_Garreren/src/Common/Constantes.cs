@@ -238,12 +238,12 @@ namespace Common
 
         public const string ADDITIONALDOCUMENTINFORMATION = "AdditionalDocumentInformation";
         public const string ADDITIONALINFORMATION = "AdditionalInformation";
-        public const string TAG_HAEDER_ADDITIONALDOCUMENTINFORMATION = "<cts:AdditionalDocumentInformation xmlns:cts=\"" + UBL_NS_GARREREN_AGGREGATE_COMPONENTS + "\">";
+        public const string TAG_HEADER_ADDITIONALDOCUMENTINFORMATION = "<cts:AdditionalDocumentInformation xmlns:cts=\"" + UBL_NS_GARREREN_AGGREGATE_COMPONENTS + "\">";
         public const string TAG_FOOTER_ADDITIONALDOCUMENTINFORMATION = "</cts:AdditionalDocumentInformation>";
         public const string TAG_HEADER_ADDITIONALINFORMATION = "<sac:AdditionalInformation xmlns:sac=\"" + UBL_NS_SUNAT_AGGREGATE_COMPONENTS + "\">";
         public const string TAG_FOOTER_ADDITIONALINFORMATION = "</sac:AdditionalInformation>";
         public const string TAG_SIGNATURE = "ds:Signature";
-        public const string XPAHT_SIGNATURE = "//*[local-name()='Signature' and namespace-uri()='http://www.w3.org/2000/09/xmldsig#']";
+        public const string XPATH_SIGNATURE = "//*[local-name()='Signature' and namespace-uri()='http://www.w3.org/2000/09/xmldsig#']";
         public const string UBL_SIGNATURE_ID = "SignatureSP";
 
         #endregion

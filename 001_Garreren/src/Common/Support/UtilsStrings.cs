@@ -899,9 +899,9 @@ namespace Common.Support
                 int[] factores = { 5, 4, 3, 2, 7, 6, 5, 4, 3, 2 };
                 int len = numero.Length;
                 // Obtiene los números como tal, elimina el último número.
-                string strsasinUltimoNumero = numero.Substring(0, len - 1);
+                string sinDigitoVerificador = numero.Substring(0, len - 1);
                 // Obtiene la cantidad de elementos en los factores.
-                int tamanoFactores = strsasinUltimoNumero.Length;
+                int tamanoFactores = sinDigitoVerificador.Length;
                 // Obtiene la diferencia con el primer factor,
                 // Sirve para después poder comenzar en el último número para multiplicar
                 // correctamente, ej. finalRUC = 10612516134, check = 4, factores = 5432765432
@@ -911,7 +911,7 @@ namespace Common.Support
                 // the last eight factors, 3,2,7,6,5,4,3,2.
                 for (int i = tamanoFactores - 1; i >= 0; i--)
                 {
-                    total += ((strsasinUltimoNumero[i] - '0') * factores[i + diferenciaFactor]);
+                    total += ((sinDigitoVerificador[i] - '0') * factores[i + diferenciaFactor]);
                 }
 
                 // Módulo 11

@@ -808,7 +808,7 @@ namespace Common.Support
         /// <param name="type">The type of the object</param>
         /// <param name="objSerialize">The object to be serialized</param>
         /// <returns>An XmlDocument containing the object</returns>
-        public static XmlDocument SeserializeObject(Type type, object objSerialize)
+        public static XmlDocument SerializeToXmlDocument(Type type, object objSerialize)
         {
             try
             {
@@ -862,7 +862,7 @@ namespace Common.Support
             XmlToValidate.Validate(ValidationHandler);
         }
 
-        private static readonly object SchmaSetLock = new object();
+        private static readonly object SchemaSetLock = new object();
         /// <summary>
         /// Loaded schemas are kept here for the life of the process and shared by all callers.
         /// </summary>
@@ -874,7 +874,7 @@ namespace Common.Support
         private static XmlSchema getSchema(string schemaUrl)
         {
             XmlSchema schema = null;
-            lock (SchmaSetLock)
+            lock (SchemaSetLock)
             {
                 foreach (XmlSchema existingSchema in schemaSet.Schemas())
                 {

@@ -539,7 +539,7 @@ namespace FEPE.Core
             if (extensionContent.OwnerDocument != null && UtilsStrings.IsNullOrEmpty(extensionContent.OwnerDocument.InnerXml) == false)
                 return extensionContent.OwnerDocument.InnerXml;
             else
-                return Constantes.TAG_HAEDER_ADDITIONALDOCUMENTINFORMATION +
+                return Constantes.TAG_HEADER_ADDITIONALDOCUMENTINFORMATION +
                 extensionContent.InnerXml +
                 Constantes.TAG_FOOTER_ADDITIONALDOCUMENTINFORMATION;
         }

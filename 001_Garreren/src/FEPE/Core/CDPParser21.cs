@@ -565,7 +565,7 @@ namespace FEPE.Core
             if (extensionContent.OwnerDocument != null && !UtilsStrings.IsNullOrEmpty(extensionContent.OwnerDocument.InnerXml))
                 return extensionContent.OwnerDocument.InnerXml;
 
-            return string.Format("{0}{1}{2}", Constantes.TAG_HAEDER_ADDITIONALDOCUMENTINFORMATION, extensionContent.InnerXml, Constantes.TAG_FOOTER_ADDITIONALDOCUMENTINFORMATION);
+            return string.Format("{0}{1}{2}", Constantes.TAG_HEADER_ADDITIONALDOCUMENTINFORMATION, extensionContent.InnerXml, Constantes.TAG_FOOTER_ADDITIONALDOCUMENTINFORMATION);
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace FEPE.Core
             xmlDoc.LoadXml(xmlDocOriginal.OuterXml);
 
             // check signature elements
-            XmlNodeList signatureNodePath = xmlDoc.SelectNodes(Common.Constantes.XPAHT_SIGNATURE);
+            XmlNodeList signatureNodePath = xmlDoc.SelectNodes(Common.Constantes.XPATH_SIGNATURE);
             if (signatureNodePath.Count <= 0)
                 throw new CryptographicException("No se encontró un elemento Signature en el documento.");
             if (signatureNodePath.Count >= 2)

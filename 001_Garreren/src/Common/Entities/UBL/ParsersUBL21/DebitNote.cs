@@ -194,7 +194,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             // Detractions are passed the note and the collected payment terms, so they can set the
             // note's PaymentTerms before the payment method terms are appended.
             var detracciones = new Base.List<UBL21.PaymentTermsType>();
-            detracciones.AddRange(FillRegistrosDetraccionesDebiteNote(Constantes.SECCIONES_SUNAT.INFORMACION_ADICIONAL_DETRACCIONES, ref debitNote, _paymentTerms));
+            detracciones.AddRange(FillRegistrosDetraccionesDebitNote(Constantes.SECCIONES_SUNAT.INFORMACION_ADICIONAL_DETRACCIONES, ref debitNote, _paymentTerms));
 
             var formaDePagoDatos = FillDatosFormaDePago(garrerenAdditionalDocumentInformation, Constantes.SECCIONES_SUNAT.FORMA_DE_PAGO);
             if (formaDePagoDatos != null)

@@ -128,7 +128,7 @@ namespace Common.Entities.UBL.ParsersUBL21
     /// record of the section. The terms go into the shared paymentTerms list, which replaces
     /// debitNote.PaymentTerms at the end; the returned list only holds one empty term per record.
     /// </summary>
-    protected List<UBL21.PaymentTermsType> FillRegistrosDetraccionesDebiteNote(Constantes.SECCIONES_SUNAT seccion, ref UBL21.DebitNoteType debitNote, List<UBL21.PaymentTermsType> paymentTerms)
+    protected List<UBL21.PaymentTermsType> FillRegistrosDetraccionesDebitNote(Constantes.SECCIONES_SUNAT seccion, ref UBL21.DebitNoteType debitNote, List<UBL21.PaymentTermsType> paymentTerms)
     {
       var paymentMean = new UBL21.PaymentMeansType();
       var paymentTerm = new UBL21.PaymentTermsType();
