@@ -389,18 +389,18 @@ namespace Common.Support
         /// <summary>
         /// This function get a secuence of bytes and load it in a XmlDocument object  
         /// </summary>
-        /// <param name="fileName">File bytes</param>
+        /// <param name="stream">File bytes</param>
         /// <param name="preserveWhitespace">If this parameter is true the XmlDocument object will
         /// preserve the white spaces.</param>
         /// <returns>XmlDocument</returns>
-        public static XmlDocument GetXmlDocumentFromFile(Stream fileName, bool preserveWhitespace)
+        public static XmlDocument GetXmlDocumentFromFile(Stream stream, bool preserveWhitespace)
         {
             //Create a new xml document
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.PreserveWhitespace = preserveWhitespace;
             // Reads from the stream's current position. The stream is neither rewound nor closed
             // here.
-            xmlDoc.Load(fileName);
+            xmlDoc.Load(stream);
             return xmlDoc;
         }
 

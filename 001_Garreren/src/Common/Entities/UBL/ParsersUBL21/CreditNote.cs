@@ -792,13 +792,13 @@ namespace Common.Entities.UBL.ParsersUBL21
         {
             try
             {
-                BillingReferenceType[] billinRefreence = base.GetDocumentoRelacionado();
+                BillingReferenceType[] billingReferences = base.GetDocumentoRelacionado();
 
-                if (billinRefreence != null)
+                if (billingReferences != null)
                 {
                     // Only the first billing reference with a type code gets the catalogue 01
                     // attributes. First throws if none of the references has a type code.
-                    var referenceAux = billinRefreence.First(x => x.InvoiceDocumentReference.DocumentTypeCode != null);
+                    var referenceAux = billingReferences.First(x => x.InvoiceDocumentReference.DocumentTypeCode != null);
                     referenceAux.InvoiceDocumentReference.DocumentTypeCode.listAgencyName = "PE:SUNAT";
                     referenceAux.InvoiceDocumentReference.DocumentTypeCode.listName = "Tipo de Documento";
                     referenceAux.InvoiceDocumentReference.DocumentTypeCode.listURI =
@@ -806,7 +806,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 }
 
 
-                return billinRefreence;
+                return billingReferences;
             }
             catch (Exception ex)
             {

@@ -496,9 +496,9 @@ namespace Common.Entities.UBL.ParsersUBL21
             // Per-line taxes, charges and transfer properties are only attached when the number of
             // item subrecords equals the number of lines built above. They are matched by order,
             // so the n-th item subrecord feeds the n-th line.
-            var campsoSUNATItems = FileData.Registros[0].Subregistros.Where(h => h.Esquema.EsItem);
+            var subregistrosItems = FileData.Registros[0].Subregistros.Where(h => h.Esquema.EsItem);
 
-            if (campsoSUNATItems.Count() == cantidadRegistros)
+            if (subregistrosItems.Count() == cantidadRegistros)
             {
                 //Crear objetos TAXTOTAL POR ITEM DEL SEGMENTO ITEM del parameters file, en caso de que el tipo de impuesto se mergee con el resto, se debe separar en subproductos.
 
@@ -507,7 +507,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 //Añadir Segmento de Información Adicional
                 List<AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<AdditionalDocumentInformationItem>();
 
-                foreach (var item in campsoSUNATItems)
+                foreach (var item in subregistrosItems)
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
@@ -815,9 +815,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                 }
             }
 
-            var campsoSUNATItems = FileData.Registros[0].Subregistros.Where(h => h.Esquema.EsItem);
+            var subregistrosItems = FileData.Registros[0].Subregistros.Where(h => h.Esquema.EsItem);
 
-            if (campsoSUNATItems.Count() == cantidadRegistros)
+            if (subregistrosItems.Count() == cantidadRegistros)
             {
                 int index = 0;
                 int tagItemNum = 0;
@@ -825,7 +825,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 //Añadir Segmento de Información Adicional
                 List<AdditionalDocumentInformationItem> additionalDocumentInformationItems = new List<AdditionalDocumentInformationItem>();
 
-                foreach (var item in campsoSUNATItems)
+                foreach (var item in subregistrosItems)
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
