@@ -22,20 +22,18 @@ namespace Common.Entities.UBL.ParsersUBL21
             // values than that count has its first value copied into every entry. For example,
             // with 3 records and a single CODIGO_PROPIO value, all three properties get that same
             // ID.
-            List<UBL21.UBLExtensionType> ret = new List<UBL21.UBLExtensionType>();
-
             FiltrarListas(seccion.ToString(), out mapeosSeccion, out camposSUNATSeccion);
             int cantRegs = GetCantidadRegistros(mapeosSeccion, camposSUNATSeccion);
 
-            List<UBL21.AdditionalPropertyType> err = new List<UBL21.AdditionalPropertyType>();
+            List<UBL21.AdditionalPropertyType> properties = new List<UBL21.AdditionalPropertyType>();
             // A section with no records returns an empty list, not null, so callers can iterate
             // without a check.
-            if (cantRegs == 0) return err;
+            if (cantRegs == 0) return properties;
 
-            // Entries are created up front so each field below can write into err[aux] by index
+            // Entries are created up front so each field below can write into properties[aux] by index
             // without checking whether the entry exists.
             for (int i = 0; i < cantRegs; i++)
-                err.Add(new UBL21.AdditionalPropertyType());
+                properties.Add(new UBL21.AdditionalPropertyType());
 
             foreach (CampoSUNAT campoSUNAT in camposSUNATSeccion)
             {
@@ -67,8 +65,8 @@ namespace Common.Entities.UBL.ParsersUBL21
                     switch (campoSUNAT.Campo)
                     {
                         case "CODIGO_PROPIO":
-                            err[aux].ID = new UBL21.IDType();
-                            err[aux].ID.Value = valoresCampoSUNAT[valorIndex];
+                            properties[aux].ID = new UBL21.IDType();
+                            properties[aux].ID.Value = valoresCampoSUNAT[valorIndex];
                             break;
                         case "VALOR_CODIGO_PROPIO":
                             break;
@@ -78,7 +76,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                 }
             }
 
-            return err;
+            return properties;
         }
 
         /// <summary>

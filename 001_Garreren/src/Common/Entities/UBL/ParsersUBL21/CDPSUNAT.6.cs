@@ -27,15 +27,15 @@ namespace Common.Entities.UBL.ParsersUBL21
                 additionalDocumentInformation.Header = new AdditionalDocumentInformationHeader();
                 foreach (var campoSUNAT in camposSUNATSeccion)
                 {
-                    CampoSUNATErrores cse = new CampoSUNATErrores();
-                    List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, ref cse, false);
+                    CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
+                    List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, ref erroresCampo, false);
 
                     // Fields with no values, or with mapping errors, are skipped. Errors are
                     // gathered in Errores and do not stop the section.
                     if (valoresCampo.Count == 0) continue;
-                    if (cse.Count != 0)
+                    if (erroresCampo.Count != 0)
                     {
-                        Errores.AddRange(cse);
+                        Errores.AddRange(erroresCampo);
                         continue;
                     }
 
@@ -95,13 +95,13 @@ namespace Common.Entities.UBL.ParsersUBL21
 
             foreach (var campoSUNAT in camposSUNATSeccion)
             {
-                CampoSUNATErrores cse = new CampoSUNATErrores();
-                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref cse, false);
+                CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
+                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref erroresCampo, false);
 
                 if (valoresCampo.Count == 0) continue;
-                if (cse.Count != 0)
+                if (erroresCampo.Count != 0)
                 {
-                    Errores.AddRange(cse);
+                    Errores.AddRange(erroresCampo);
                     continue;
                 }
 
@@ -187,13 +187,13 @@ namespace Common.Entities.UBL.ParsersUBL21
 
             foreach (var campoSUNAT in camposSUNATSeccion)
             {
-                CampoSUNATErrores cse = new CampoSUNATErrores();
-                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref cse, false);
+                CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
+                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref erroresCampo, false);
 
                 if (valoresCampo.Count == 0) continue;
-                if (cse.Count != 0)
+                if (erroresCampo.Count != 0)
                 {
-                    Errores.AddRange(cse);
+                    Errores.AddRange(erroresCampo);
                     continue;
                 }
 
@@ -247,25 +247,25 @@ namespace Common.Entities.UBL.ParsersUBL21
                 // index is reset for every SUNAT field, so each field walks the rows again and
                 // lands on the same TaxTotal slots as the field before it.
                 int index = 0;
-                CampoSUNATErrores cse = new CampoSUNATErrores();
-                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref cse, false);
+                CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
+                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref erroresCampo, false);
                 if (valoresCampo.Count == 0) continue;
-                if (cse.Count != 0)
+                if (erroresCampo.Count != 0)
                 {
-                    Errores.AddRange(cse);
+                    Errores.AddRange(erroresCampo);
                     continue;
                 }
 
-                TaxTotalType tit = new TaxTotalType();
+                TaxTotalType taxTotal = new TaxTotalType();
                 // MONTO always replaces slot 0 with a fresh TaxTotal that holds only the amount,
                 // dropping any subtotals built before it, so it must come before the subtotal
                 // fields in camposSUNATSeccion.
                 if (campoSUNAT.Campo.Equals("MONTO"))
                 {
-                    if (tit.TaxAmount == null) tit.TaxAmount = new TaxAmountType();
-                    tit.TaxAmount.Value = valoresCampo[0].ToDecimal();
-                    tit.TaxAmount.currencyID = TipoMoneda;
-                    itemsImpuesto[0] = tit;
+                    if (taxTotal.TaxAmount == null) taxTotal.TaxAmount = new TaxAmountType();
+                    taxTotal.TaxAmount.Value = valoresCampo[0].ToDecimal();
+                    taxTotal.TaxAmount.currencyID = TipoMoneda;
+                    itemsImpuesto[0] = taxTotal;
                 }
                 else
                 {
@@ -273,7 +273,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                     // to write into.
                     if (itemsImpuesto[0] == null)
                     {
-                        itemsImpuesto[0] = tit;
+                        itemsImpuesto[0] = taxTotal;
                     }
 
                     for (int i = 0; i < cantidad; i++)
@@ -405,30 +405,30 @@ namespace Common.Entities.UBL.ParsersUBL21
             foreach (var campoSUNAT in camposSUNATSeccion)
             {
                 int index = 0;
-                CampoSUNATErrores cse = new CampoSUNATErrores();
-                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref cse, false);
+                CampoSUNATErrores erroresCampo = new CampoSUNATErrores();
+                List<string> valoresCampo = GetValoresCampoSUNAT(cantidad, mapeosSeccion, campoSUNAT, erpSubrecords, ref erroresCampo, false);
                 if (valoresCampo.Count == 0) continue;
-                if (cse.Count != 0)
+                if (erroresCampo.Count != 0)
                 {
-                    Errores.AddRange(cse);
+                    Errores.AddRange(erroresCampo);
                     continue;
                 }
 
-                TaxTotalType tit = new TaxTotalType();
+                TaxTotalType taxTotal = new TaxTotalType();
                 // MONTO_TRIBUTO_LINEA replaces slot 0 with a new total in the same way as MONTO,
                 // so it must come before the other fields.
                 if (campoSUNAT.Campo.Equals("MONTO_TRIBUTO_LINEA"))
                 {
-                    if (tit.TaxAmount == null) tit.TaxAmount = new TaxAmountType();
-                    tit.TaxAmount.Value = valoresCampo[0].ToDecimal(2);
-                    tit.TaxAmount.currencyID = TipoMoneda;
-                    itemsImpuesto[0] = tit;
+                    if (taxTotal.TaxAmount == null) taxTotal.TaxAmount = new TaxAmountType();
+                    taxTotal.TaxAmount.Value = valoresCampo[0].ToDecimal(2);
+                    taxTotal.TaxAmount.currencyID = TipoMoneda;
+                    itemsImpuesto[0] = taxTotal;
                 }
                 else
                 {
                     if (itemsImpuesto[0] == null)
                     {
-                        itemsImpuesto[0] = tit;
+                        itemsImpuesto[0] = taxTotal;
                     }
 
                     for (int i = 0; i < cantidad; i++)

@@ -154,13 +154,13 @@ namespace Common.Entities.UBL.ParsersUBL21
             signatureCertificado.ID.Value = Constantes.UBL_SIGNATURE_ID;
             signatureCertificado.SignatoryParty = new UBL21.PartyType();
 
-            UBL21.PartyIdentificationType siparty_re_pagadorPartyIdentificationType = new UBL21.PartyIdentificationType() { ID = new UBL21.IDType() };
-            siparty_re_pagadorPartyIdentificationType.ID.Value = RUC;
-            signatureCertificado.SignatoryParty.PartyIdentification = new UBL21.PartyIdentificationType[] { siparty_re_pagadorPartyIdentificationType };
+            UBL21.PartyIdentificationType signatoryIdentification = new UBL21.PartyIdentificationType() { ID = new UBL21.IDType() };
+            signatoryIdentification.ID.Value = RUC;
+            signatureCertificado.SignatoryParty.PartyIdentification = new UBL21.PartyIdentificationType[] { signatoryIdentification };
 
-            UBL21.PartyNameType siparty_re_pagadorSignatoryParty = new UBL21.PartyNameType() { Name = new UBL21.NameType1() };
-            siparty_re_pagadorSignatoryParty.Name.Value = RazonSocial;
-            signatureCertificado.SignatoryParty.PartyName = new UBL21.PartyNameType[] { siparty_re_pagadorSignatoryParty };
+            UBL21.PartyNameType signatoryName = new UBL21.PartyNameType() { Name = new UBL21.NameType1() };
+            signatoryName.Name.Value = RazonSocial;
+            signatureCertificado.SignatoryParty.PartyName = new UBL21.PartyNameType[] { signatoryName };
 
             signatureCertificado.DigitalSignatureAttachment = new UBL21.AttachmentType();
             signatureCertificado.DigitalSignatureAttachment.ExternalReference = new UBL21.ExternalReferenceType();
