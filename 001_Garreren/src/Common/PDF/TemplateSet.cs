@@ -143,23 +143,23 @@ namespace Common.PDF
 
             // "AL" files are shared sections. Each one is added only if no type-specific file ends
             // with the same "_suffix", so type-specific files override shared ones.
-            List<string> templateHeaderCommon = filesInDir.Where(file => file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar + "AL") + 1).ToUpper().StartsWith("AL")).ToList<string>();
-            List<string> headerNoEncontrados = new List<string>();
+            List<string> sharedParts = filesInDir.Where(file => file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar + "AL") + 1).ToUpper().StartsWith("AL")).ToList<string>();
+            List<string> sharedPartsToAdd = new List<string>();
 
-            foreach (string thc in templateHeaderCommon)
+            foreach (string sharedPart in sharedParts)
             {
-                bool encontrado = true;
-                string thcs = thc.Substring(thc.LastIndexOf('_') + 1);
-                foreach (string fm in fileMatches)
-                    if (fm.EndsWith(thcs))
+                bool notOverridden = true;
+                string sectionSuffix = sharedPart.Substring(sharedPart.LastIndexOf('_') + 1);
+                foreach (string typePart in fileMatches)
+                    if (typePart.EndsWith(sectionSuffix))
                     {
-                        encontrado = false;
+                        notOverridden = false;
                         break;
                     }
-                if (encontrado)
-                    headerNoEncontrados.Add(thc);
+                if (notOverridden)
+                    sharedPartsToAdd.Add(sharedPart);
             }
-            fileMatches.AddRange(headerNoEncontrados);
+            fileMatches.AddRange(sharedPartsToAdd);
             
             
             foreach (string file in fileMatches)
