@@ -80,9 +80,9 @@ namespace Common.Entities.UBL
                     if (tipoCDP == TIPO_BOLETA) this.CDP.EsNotaBoleta = true;
 
                     //Padre - Si es BOLETA o FACTURA - - - - - - - - -
-                    foreach (UBL20.DocumentReferenceType cdp_aux in listDocumentoReferencia)
+                    foreach (UBL20.DocumentReferenceType documentoReferencia in listDocumentoReferencia)
                     {
-                        tipoCDP = cdp_aux.DocumentTypeCode.Value;
+                        tipoCDP = documentoReferencia.DocumentTypeCode.Value;
                         List<string> tiposComprobantes = new List<string>() { TIPO_BOLETA, TIPO_FACTURA };
 
                         // Only invoices and receipts are registered as referenced documents; other
@@ -90,13 +90,13 @@ namespace Common.Entities.UBL
                         if (tiposComprobantes.Contains(tipoCDP))
                         {
                             //Extraer numero de serie y consecutivo
-                            string Serie = cdp_aux.ID.Value.Substring(0, cdp_aux.ID.Value.IndexOf('-'));
-                            string DiCDP = cdp_aux.ID.Value.Substring(cdp_aux.ID.Value.IndexOf('-') + 1);
+                            string Serie = documentoReferencia.ID.Value.Substring(0, documentoReferencia.ID.Value.IndexOf('-'));
+                            string numeroTexto = documentoReferencia.ID.Value.Substring(documentoReferencia.ID.Value.IndexOf('-') + 1);
 
                             int Consecutivo = 0;
                             // A number that fails to parse is recorded as 0 rather than rejected,
                             // e.g. "F001-ABC" gives series "F001" and number 0.
-                            int.TryParse(DiCDP, out Consecutivo);
+                            int.TryParse(numeroTexto, out Consecutivo);
 
                             //Esta funcion forma parte de las clase base CDPSUNAT
                             this.CDP.AdicionarDocumentoReferencia(tipoCDP, Serie, Consecutivo);
