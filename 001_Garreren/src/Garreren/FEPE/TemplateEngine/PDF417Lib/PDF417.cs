@@ -8,10 +8,10 @@ namespace Garreren.FEPE.TemplateEngine.PDF417Lib
         /// Encodes the text as a PDF417 symbol and draws it with each module 3 pixels wide and 6
         /// pixels tall.
         /// </summary>
-        public static System.Drawing.Image GetPdf417(string hash)
+        public static System.Drawing.Image GetPdf417(string text)
         {
             var pd = new PDF417Lib();
-            pd.setText(hash);
+            pd.setText(text);
             pd.CodeColumns = 12;
             pd.Options = 146;
             pd.ErrorLevel = 5;
@@ -24,26 +24,26 @@ namespace Garreren.FEPE.TemplateEngine.PDF417Lib
         {
             System.Drawing.Bitmap bitmap;
             sbyte[] bts;
-            int bytes_per_colum;
-            int ctr_of_y = 0;
-            int ctr_of_x = -1;
+            int bytesPerRow;
+            int column = 0;
+            int row = -1;
             bts = pd.OutBits;
             // Bytes per row, rounded up. For example, 20 bit columns gives (19 / 8) + 1 = 3 bytes.
-            bytes_per_colum = (pd.BitColumns - 1) / 8 + 1; //number of bytes needed for each line.
+            bytesPerRow = (pd.BitColumns - 1) / 8 + 1; //number of bytes needed for each line.
             // The width is bit columns times scale_x, and the height is the number of rows times
             // scale_y.
-            bitmap = new System.Drawing.Bitmap(pd.BitColumns * scale_x, (pd.OutBits.Length / bytes_per_colum) * scale_y);
+            bitmap = new System.Drawing.Bitmap(pd.BitColumns * scale_x, (pd.OutBits.Length / bytesPerRow) * scale_y);
 
             System.Drawing.Color color;
             for (int i = 0; i < bts.Length; i++)
             {
 
-                // At each new row's first byte, ctr_of_x moves to the next row and ctr_of_y goes
+                // At each new row's first byte, row moves to the next row and column goes
                 // back to column 0.
-                if ((i % bytes_per_colum) == 0)
+                if ((i % bytesPerRow) == 0)
                 {
-                    ctr_of_x = ctr_of_x + 1;
-                    ctr_of_y = 0;
+                    row = row + 1;
+                    column = 0;
 
                 }
                 // The & 255 turns the signed byte into 0 to 255, so -1 becomes 255. Only the low 8
@@ -67,15 +67,15 @@ namespace Garreren.FEPE.TemplateEngine.PDF417Lib
                     {
                         for (int k = 0; k < scale_y; k++)
                         {
-                            bitmap.SetPixel(ctr_of_y * scale_x + j, ctr_of_x * scale_y + k, color);
+                            bitmap.SetPixel(column * scale_x + j, row * scale_y + k, color);
 
                         }
                     }
-                    ctr_of_y = ctr_of_y + 1;
+                    column = column + 1;
 
                     // The loop stops at the row width, so padding bits in a row's last byte are
                     // not drawn.
-                    if (ctr_of_y == pd.BitColumns)
+                    if (column == pd.BitColumns)
                     {
                         break;
                     }
