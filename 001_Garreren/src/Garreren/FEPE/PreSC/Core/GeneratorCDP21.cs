@@ -469,8 +469,8 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetStringBarCodeForCdp(string content, ESQUEMAS schemeType)
         {
             var generated = this.ProcessFlat(content, schemeType);
-            var digestValueResult = generated.GetPipeSeparated();
-            return digestValueResult;
+            var barcodeText = generated.GetPipeSeparated();
+            return barcodeText;
         }
 
         /// <summary>
@@ -479,8 +479,8 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetStringQrCodeForCdp(string content, ESQUEMAS schemeType)
         {
             var generated = this.ProcessFlat(content, schemeType);
-            var digestValueResult = generated.GetQrCodeTextPipeSeparated();
-            return digestValueResult;
+            var qrText = generated.GetQrCodeTextPipeSeparated();
+            return qrText;
         }
 
         public string GetStringBarCodeForInvoiceCdp(XmlDocument xmlDocument)

@@ -831,12 +831,12 @@ namespace Garreren.FEPE.PreSC.Core {
                 if (certificate == null)
                     throw new Exception("cert sin memoria");
                 
-                var xemXml = XMLSigner.FirmarXML(xmlUnsigned, certificate);
-                var extensionXemXml = new UBL20.UBLExtensionType();
-                extensionXemXml.ExtensionContent = xemXml;
-                extensiones.Add(extensionXemXml);
+                var signature = XMLSigner.FirmarXML(xmlUnsigned, certificate);
+                var signatureExtension = new UBL20.UBLExtensionType();
+                signatureExtension.ExtensionContent = signature;
+                extensiones.Add(signatureExtension);
                 
-                return xemXml;
+                return signature;
             }
             catch (Exception e) {
                 throw new Exception("Error firmando el xml: " + e.Message + "InnerException: " + e.InnerException?.ToString());
