@@ -14,7 +14,7 @@ namespace Garreren_dll_dos
              
              string file = "";
              string type = "";
-             string jsonString = "";
+             string content = "";
              for (int i = 0; i < args.Length; i++)
              {
 
@@ -40,16 +40,16 @@ namespace Garreren_dll_dos
                  if (args[i].ToString() == "-c")
                  {
 
-                     jsonString = args[i+1];
-                     byte[] data = System.Convert.FromBase64String(jsonString);
-                     jsonString = System.Text.Encoding.UTF8.GetString(data);
+                     content = args[i+1];
+                     byte[] data = System.Convert.FromBase64String(content);
+                     content = System.Text.Encoding.UTF8.GetString(data);
                  }
              }
 
             // A base64 argument given with -c takes precedence, and then -f is never read.
-            if (jsonString == "")
+            if (content == "")
             {
-                jsonString = File.ReadAllText(file);
+                content = File.ReadAllText(file);
             }
 
             string typeName = "Garreren.FEPE.PreSC.Core.GeneratorCdp";
@@ -82,10 +82,10 @@ namespace Garreren_dll_dos
             {
                 // TargetInvocationException wraps any exception thrown inside the invoked method;
                 // the handler below reports only that inner message.
-                object resultobject = methodInfo.Invoke(generatorObject, new object[] { jsonString });
+                object qrText = methodInfo.Invoke(generatorObject, new object[] { content });
 
                 // The result and error text are escaped before being inserted into the JSON reply.
-                Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ JsonEscape("" + resultobject) + "\"}");
+                Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ JsonEscape("" + qrText) + "\"}");
                 // Waits for one character of input before exiting.
                 Console.Read();
 
