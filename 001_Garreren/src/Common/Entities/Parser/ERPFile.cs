@@ -193,7 +193,7 @@ namespace Common.Entities.Parser
         {
             // Each entry holds the grouping record being left and its occurrence count, which are
             // restored when the file goes back up to that level.
-            Stack<status> pilaRegistroAnt = new Stack<status>();
+            Stack<NivelAgrupacion> pilaRegistroAnt = new Stack<NivelAgrupacion>();
             ERPRecord registroAnt = null;
             int occurs = 0;
             //primero busco la línea cabecera del archivo (identificada según el prefijo del primer registro)
@@ -248,7 +248,7 @@ namespace Common.Entities.Parser
                         if (registroAnt.Nivel < esq.Nivel)
                         {
                             //meto en la pila el registro agrupador del que salgo
-                            pilaRegistroAnt.Push(new status(registroAnt, occurs));
+                            pilaRegistroAnt.Push(new NivelAgrupacion(registroAnt, occurs));
                             //si el prefijo del registro nuevo no corresponde que sea un SubRegistro de registroAnt -> Error
                             if (esq.Nivel - registroAnt.Nivel >= 2)
                                 AddError(i, "Se ha omitido registros en la cadena jeráquica de registros", esq.Esquema);
@@ -270,8 +270,8 @@ namespace Common.Entities.Parser
                         if (registroAnt.Nivel == esq.Nivel && esq != registroAnt && pilaRegistroAnt.Count > 0)
                         {
                             //recupero el registro agrupador del que vengo
-                            status statAnt = pilaRegistroAnt.Peek();
-                            ERPRecord regAgrupAnt = statAnt.esquemaAnt;
+                            NivelAgrupacion nivelAnt = pilaRegistroAnt.Peek();
+                            ERPRecord regAgrupAnt = nivelAnt.registroAgrupador;
                             int posPadreAnt = regAgrupAnt.IndexOfSon(registroAnt.Esquema.Prefijo);
                             int posPadreAct = regAgrupAnt.IndexOfSon(esq.Esquema.Prefijo);
                             //si el registro actual va antes que el anterior -> Error
@@ -294,7 +294,7 @@ namespace Common.Entities.Parser
                         {
                             //restauro desde la cima de la pila el estado del registro al que vuelvo. No importa cuantos pops de pila
                             //me queden por hacer...
-                            status statAnt= null;
+                            NivelAgrupacion nivelAnt= null;
                             // Pop until the stack reaches a record at the current line's level.
                             // That record then becomes the previous one, so sibling order is
                             // checked against the record being returned to.
@@ -303,27 +303,27 @@ namespace Common.Entities.Parser
                                 //si la pila está vacía, el registro actual es un hijo directo del registro principal del archivo -> salgo del for
                                 if (pilaRegistroAnt.Count == 0)
                                 {
-                                    statAnt = null;
+                                    nivelAnt = null;
                                     break;
                                 }
 
                                 //en caso contrario, sigo salteando...
-                                statAnt = pilaRegistroAnt.Pop();
+                                nivelAnt = pilaRegistroAnt.Pop();
                                 //si el elemento al que saltee es de nivel menor -> Error. 
-                                if (statAnt.esquemaAnt.Nivel < esq.Nivel)
+                                if (nivelAnt.registroAgrupador.Nivel < esq.Nivel)
                                 {
                                     AddError(i, "Registros fuera del orden de la estructura definida", esq.Esquema);
                                     break;
                                 }
                                 //si llegué a un registro de igual nivel al que estoy accediendo, termino.
-                                if (statAnt.esquemaAnt.Nivel == esq.Nivel)
+                                if (nivelAnt.registroAgrupador.Nivel == esq.Nivel)
                                 {
                                     break;
                                 }
                             }
                             //tengo que volver a analizar el registro actual. Lo pongo como nuevo anterior
-                            esq = registroAnt = statAnt.esquemaAnt;
-                            occurs = statAnt.occurs;
+                            esq = registroAnt = nivelAnt.registroAgrupador;
+                            occurs = nivelAnt.occurs;
                             // This cancels the i++ below, so the same line is read again against
                             // the restored state.
                             i--; //hago un step back para no saltearme la línea actual
@@ -343,8 +343,8 @@ namespace Common.Entities.Parser
                     {
                         // For each grouping record still open at the end, required siblings after
                         // the last record seen are reported with "EOF".
-                        status statAnt = pilaRegistroAnt.Pop();
-                        ERPRecord regAgrupAnt = statAnt.esquemaAnt;
+                        NivelAgrupacion nivelAnt = pilaRegistroAnt.Pop();
+                        ERPRecord regAgrupAnt = nivelAnt.registroAgrupador;
                         int posPadreAnt = regAgrupAnt.IndexOfSon(registroAnt.Esquema.Prefijo);
                         if (posPadreAnt != -1)
                             //si hay uno o más hermanos mayores que estén incompletos en cuanto a su cantidad mínima -> Error
@@ -512,13 +512,13 @@ namespace Common.Entities.Parser
         /// A snapshot of a grouping record and its occurrence count, kept on the stack while deeper
         /// levels are validated.
         /// </summary>
-        private class status
+        private class NivelAgrupacion
         {
-            public ERPRecord esquemaAnt;
+            public ERPRecord registroAgrupador;
             public int occurs;
-            public status(ERPRecord registroAnt, int occurs)
+            public NivelAgrupacion(ERPRecord registroAnt, int occurs)
             {
-                this.esquemaAnt = registroAnt;
+                this.registroAgrupador = registroAnt;
                 this.occurs = occurs;
             }
         }
