@@ -4,10 +4,11 @@ using System.Collections.Generic;
 namespace Common.Entities.Base
 {
     /// <summary>
-    /// The type parameter is named Type and hides System.Type inside this class.
+    /// A generic list that also gives untyped access to an item by index. An index out of range
+    /// throws.
     /// </summary>
     [Serializable]
-    public class List<Type> : System.Collections.Generic.List<Type>
+    public class List<T> : System.Collections.Generic.List<T>
     {
         public object GetObjectByIndex(int index)
         {
