@@ -1,5 +1,6 @@
 using Common.Entities;
 using Common.Entities.UBL;
+using Common.Enumeradores;
 using Common.Support;
 using FEPE.Core.Commons.Interface;
 using System;
@@ -9,7 +10,6 @@ using UBL20;
 using UBL21;
 
 using Constantes = Common.Constantes;
-using TipodeComprobante = Common.Enumeradores.Comprobantes;
 
 namespace FEPE.Core
 {
@@ -272,7 +272,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaCredito).ToString("00");
+                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaCredito).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     if (creditNote.AccountingSupplierParty.Party.PartyIdentification.Count() > 0
@@ -319,9 +319,9 @@ namespace FEPE.Core
                                 // A non-numeric DocumentTypeCode throws here and surfaces as the
                                 // generic message.
                                 int intTipoDocReferencia = int.Parse(billingReference.InvoiceDocumentReference.DocumentTypeCode.Value);
-                                if ((intTipoDocReferencia == (int)TipodeComprobante.Factura) || (intTipoDocReferencia == (int)TipodeComprobante.Boleta))
+                                if ((intTipoDocReferencia == (int)Comprobantes.Factura) || (intTipoDocReferencia == (int)Comprobantes.Boleta))
                                 {
-                                    cdp.EsNotaBoleta = intTipoDocReferencia == (int)TipodeComprobante.Boleta;
+                                    cdp.EsNotaBoleta = intTipoDocReferencia == (int)Comprobantes.Boleta;
                                     string strSerieDocRef = billingReference.InvoiceDocumentReference.ID.Value.Substring(0, billingReference.InvoiceDocumentReference.ID.Value.IndexOf('-'));
                                     string strNumDocRef = billingReference.InvoiceDocumentReference.ID.Value.Substring(billingReference.InvoiceDocumentReference.ID.Value.IndexOf('-') + 1);
                                     int iNroDocRel = 0;
@@ -370,7 +370,7 @@ namespace FEPE.Core
                 try
                 {
                     Common.Entities.CDP cdp = new Common.Entities.CDP();
-                    cdp.IdTipoComprobante = ((int)TipodeComprobante.NotaDebito).ToString("00");
+                    cdp.IdTipoComprobante = ((int)Comprobantes.NotaDebito).ToString("00");
                     cdp.EsNotaBoleta = false;
 
                     // The issuer and receiver are read without specific checks. Any missing
@@ -396,9 +396,9 @@ namespace FEPE.Core
                                 // A non-numeric reference type code throws and ends in the generic
                                 // message.
                                 int intTipoDocReferencia = int.Parse(billingReference.InvoiceDocumentReference.DocumentTypeCode.Value);
-                                if ((intTipoDocReferencia == (int)TipodeComprobante.Factura) || (intTipoDocReferencia == (int)TipodeComprobante.Boleta))
+                                if ((intTipoDocReferencia == (int)Comprobantes.Factura) || (intTipoDocReferencia == (int)Comprobantes.Boleta))
                                 {
-                                    cdp.EsNotaBoleta = intTipoDocReferencia == (int)TipodeComprobante.Boleta;
+                                    cdp.EsNotaBoleta = intTipoDocReferencia == (int)Comprobantes.Boleta;
                                     string strSerieDocRef = billingReference.InvoiceDocumentReference.ID.Value.Substring(0, billingReference.InvoiceDocumentReference.ID.Value.IndexOf('-'));
                                     string strNumDocRef = billingReference.InvoiceDocumentReference.ID.Value.Substring(billingReference.InvoiceDocumentReference.ID.Value.IndexOf('-') + 1);
                                     int iNroDocRel = 0;
