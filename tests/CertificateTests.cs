@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Garreren.Tests
 {
-    // J13: the signing certificate of a RUC, from the "Certificados" section of tests/App.config.
+    // The signing certificate of a RUC, from the "Certificados" section of tests/App.config.
     public class CertificateTests
     {
         const string Thumbprint = "379CA781C44B41BD5ABE69BA71E47C6514EB3BE9";

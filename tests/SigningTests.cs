@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Garreren.Tests
 {
-    // J18: sign a UBL document with a certificate file and verify the XML-DSig signature.
+    // Sign a UBL document with a certificate file and verify the XML-DSig signature.
     public class SigningTests
     {
         const string Pfx = "Data/Certificados/firma-prueba.pfx";
