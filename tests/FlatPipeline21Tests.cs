@@ -219,7 +219,7 @@ namespace Garreren.Tests
         }
 
         [Fact]
-        public void A20TypedInvoiceGoesThroughTheMapOfItsLayout()
+        public void Ubl20TypedInvoiceGoesThroughTheMapOfItsLayout()
         {
             // The settings of GeneratorCdp21.config for invoices and notes, with the maps and schemes that read the 2.0 layout into
             // the UBL 2.1 fields; UBL 2.1 wants each item tax's taxable amount.
