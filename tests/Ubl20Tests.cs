@@ -103,7 +103,7 @@ namespace Garreren.Tests
             Assert.Equal(xml, UBLSerializer.Serialize(back, typeof(InvoiceType)));
             Assert.Equal(2, back.UBLExtensions.Length);
             Assert.Equal("AdditionalDocumentInformation", back.UBLExtensions[1].ExtensionContent.LocalName);
-            Assert.Equal(CurrencyCodeContentType.PEN, ((AmountType)back.LegalMonetaryTotal.PayableAmount).currencyID);
+            Assert.Equal(CurrencyCodeContentType.PEN, back.LegalMonetaryTotal.PayableAmount.currencyID);
             Assert.Equal("118.00", back.LegalMonetaryTotal.PayableAmount.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Assert.Equal(Day, back.IssueDate.Value);
 
@@ -147,7 +147,7 @@ namespace Garreren.Tests
                 LegalMonetaryTotal = new MonetaryTotalType { PayableAmount = new PayableAmountType { Value = 59.00m, currencyID = CurrencyCodeContentType.USD } },
             }, "CreditNote");
 
-            Assert.Equal("01", ((UBL20.CodeType)note.DiscrepancyResponse[0].ResponseCode).Value);
+            Assert.Equal("01", note.DiscrepancyResponse[0].ResponseCode.Value);
             Assert.Equal(CurrencyCodeContentType.USD, note.LegalMonetaryTotal.PayableAmount.currencyID);
             var parser = new CDPParser();
             var cdp = parser.GetCDPToCreditNote(note);

@@ -449,7 +449,7 @@ namespace Common.Entities.Parser
             foreach (Mapeo.Mapeo m in mapa.Mapeos)
                 if (m.OutField == CampoSerie)
                     CampoOrigen = new CampoID(m.InFields[0].Prefijo, m.InFields[0].Nombre);
-            if (CampoOrigen == (CampoID)null)
+            if (CampoOrigen == null)
                 return string.Empty;
             foreach (ERPField e in registros[0].Campos)
                 if (CampoOrigen == e.CampoID)
@@ -500,7 +500,7 @@ namespace Common.Entities.Parser
             foreach (Mapeo.Mapeo m in mapa.Mapeos)
                 if (m.OutField == CampoSerie)
                     CampoOrigen = new CampoID(m.InFields[0].Prefijo,m.InFields[0].Nombre);
-            if (CampoOrigen == (CampoID)null)
+            if (CampoOrigen == null)
                 return string.Empty;
             foreach (ERPField e in registros[0].Campos)
                 if (CampoOrigen == e.CampoID)

@@ -292,7 +292,7 @@ namespace Common.Entities.UBL
                         switch (campoSUNAT.Campo)
                         {
                             // Rounded to 2 decimals.
-                            case "MONTO": ((AmountType)listaGenerada[i].TaxAmount).Value = UtilsStrings.ToDecimal(valor, 2); break;
+                            case "MONTO": listaGenerada[i].TaxAmount.Value = UtilsStrings.ToDecimal(valor, 2); break;
                             case "BASE_IMPONIBLE":
                                 // An empty base removes TaxableAmount, so no empty element is
                                 // serialized.
@@ -302,7 +302,7 @@ namespace Common.Entities.UBL
                                 }
                                 else
                                 {
-                                    ((AmountType)listaGenerada[i].TaxSubtotal[0].TaxableAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                                    listaGenerada[i].TaxSubtotal[0].TaxableAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                                 }
                                 break;
                             case "PORCENTAJE_BASE_IMPONIBLE":
@@ -319,17 +319,17 @@ namespace Common.Entities.UBL
                             // exists, so BASE_IMPONIBLE must come before MONEDA in the schema;
                             // otherwise the base is left without a currency.
                             case "MONEDA":
-                                ((AmountType)listaGenerada[i].TaxAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                                listaGenerada[i].TaxAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                                 if (listaGenerada[i].TaxSubtotal != null)
                                 {
                                     if (listaGenerada[i].TaxSubtotal[0].TaxableAmount != null)
                                     {
-                                        ((AmountType)listaGenerada[i].TaxSubtotal[0].TaxableAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                                        listaGenerada[i].TaxSubtotal[0].TaxableAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                                     }
                                 }
                                 break;
-                            case "SUBTOTAL": ((AmountType)listaGenerada[i].TaxSubtotal[0].TaxAmount).Value = UtilsStrings.ToDecimal(valor, 2); break;
-                            case "SUBTOTAL_MONEDA": ((AmountType)listaGenerada[i].TaxSubtotal[0].TaxAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
+                            case "SUBTOTAL": listaGenerada[i].TaxSubtotal[0].TaxAmount.Value = UtilsStrings.ToDecimal(valor, 2); break;
+                            case "SUBTOTAL_MONEDA": listaGenerada[i].TaxSubtotal[0].TaxAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
                             case "SUBTOTAL_TIPO_AFECTACION":
                                 listaGenerada[i].TaxSubtotal[0].TaxCategory.TaxExemptionReasonCode = new TaxExemptionReasonCodeType();
                                 listaGenerada[i].TaxSubtotal[0].TaxCategory.TaxExemptionReasonCode.Value = valor;
@@ -397,11 +397,11 @@ namespace Common.Entities.UBL
                         {
                             case "MONTO":
                                 if (listaGenerada[i].Amount == null) listaGenerada[i].Amount = new AmountType1();
-                                ((AmountType)listaGenerada[i].Amount).Value = UtilsStrings.ToDecimal(valor, 2);
+                                listaGenerada[i].Amount.Value = UtilsStrings.ToDecimal(valor, 2);
                                 break;
                             case "MONEDA":
                                 if (listaGenerada[i].Amount == null) listaGenerada[i].Amount = new AmountType1();
-                                ((AmountType)listaGenerada[i].Amount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                                listaGenerada[i].Amount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                                 break;
                             // Boolean.Parse takes only "True" or "False" (case is ignored). Other
                             // text such as "1" throws and stops the whole build.
@@ -469,19 +469,19 @@ namespace Common.Entities.UBL
                         {
                             case "TOTAL":
                                 if (listaGenerada[i].TaxAmount == null) listaGenerada[i].TaxAmount = new TaxAmountType();
-                                ((AmountType)listaGenerada[i].TaxAmount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                listaGenerada[i].TaxAmount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 break;
                             case "MONEDA":
                                 if (listaGenerada[i].TaxAmount == null) listaGenerada[i].TaxAmount = new TaxAmountType();
-                                ((AmountType)listaGenerada[i].TaxAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
+                                listaGenerada[i].TaxAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
                                 break;
                             case "SUBTOTAL":
                                 if (subtotalRegistro.TaxAmount == null) subtotalRegistro.TaxAmount = new TaxAmountType();
-                                ((AmountType)subtotalRegistro.TaxAmount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                subtotalRegistro.TaxAmount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 break;
                             case "SUBTOTAL_MONEDA":
                                 if (subtotalRegistro.TaxAmount == null) subtotalRegistro.TaxAmount = new TaxAmountType();
-                                ((AmountType)subtotalRegistro.TaxAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
+                                subtotalRegistro.TaxAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
                                 break;
                             case "SUBTOTAL_ID":
                             case "SUBTOTAL_NOMBRE":
@@ -510,16 +510,16 @@ namespace Common.Entities.UBL
                                             // The hash takes the amount with two decimals and a
                                             // dot separator whatever the machine culture; for
                                             // example, 180.5 becomes "180.50".
-                                            Hash.IGV = ((AmountType)listaGenerada[i].TaxAmount).Value.ToString("F02", new System.Globalization.CultureInfo("en-us"));
-                                            CDPTotales.TotalIGV = ((AmountType)listaGenerada[i].TaxAmount).Value;
+                                            Hash.IGV = listaGenerada[i].TaxAmount.Value.ToString("F02", new System.Globalization.CultureInfo("en-us"));
+                                            CDPTotales.TotalIGV = listaGenerada[i].TaxAmount.Value;
                                         }
                                         else if (subtotalRegistro.TaxCategory.TaxScheme.ID.Value.Trim() == Constantes.IMPUESTOS_SUNAT_ID_ISC && subtotalRegistro.TaxCategory.TaxScheme.Name.Value.Trim().ToUpper() == Constantes.IMPUESTOS_SUNAT_NAME_ISC && subtotalRegistro.TaxCategory.TaxScheme.TaxTypeCode.Value.Trim().ToUpper() == Constantes.IMPUESTOS_SUNAT_TAX_TYPE_CODE_ISC)
                                         {
-                                            CDPTotales.TotalISC = ((AmountType)listaGenerada[i].TaxAmount).Value;
+                                            CDPTotales.TotalISC = listaGenerada[i].TaxAmount.Value;
                                         }
                                         else if (subtotalRegistro.TaxCategory.TaxScheme.ID.Value.Trim() == Constantes.IMPUESTOS_SUNAT_ID_OTH && subtotalRegistro.TaxCategory.TaxScheme.Name.Value.Trim().ToUpper() == Constantes.IMPUESTOS_SUNAT_NAME_OTH && subtotalRegistro.TaxCategory.TaxScheme.TaxTypeCode.Value.Trim().ToUpper() == Constantes.IMPUESTOS_SUNAT_TAX_TYPE_CODE_OTH)
                                         {
-                                            CDPTotales.TotalOtrosTributos = ((AmountType)listaGenerada[i].TaxAmount).Value;
+                                            CDPTotales.TotalOtrosTributos = listaGenerada[i].TaxAmount.Value;
                                         }
                                         break;
                                 }
@@ -807,24 +807,24 @@ namespace Common.Entities.UBL
                             case "VALOR_REFERENCIAL_CODIGO":
                             case "CODIGO_FISE":
                                 listaGenerada[i].ID = new IDType();
-                                ((IdentifierType)listaGenerada[i].ID).Value = valoresCampoSUNAT[r];
+                                listaGenerada[i].ID.Value = valoresCampoSUNAT[r];
                                 break;
                             case "IMPORTE":
                             case "VALOR_TOTAL_DESCUENTOS":
                             case "VALOR_FISE":
                                 if (listaGenerada[i].PayableAmount == null) listaGenerada[i].PayableAmount = new PayableAmountType();
-                                ((AmountType)listaGenerada[i].PayableAmount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
+                                listaGenerada[i].PayableAmount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
                                 // CDPTotales can only be fed when ID was set first, so the code
                                 // field must come before the amount field in the schema.
                                 if (listaGenerada[i].ID != null)
                                 {
-                                    switch (((IdentifierType)listaGenerada[i].ID).Value)
+                                    switch (listaGenerada[i].ID.Value)
                                     {
-                                        case "1000": this.CDPTotales.TotalExp = ((AmountType)listaGenerada[i].PayableAmount).Value; break;
-                                        case "1001": this.CDPTotales.TotalGravado = ((AmountType)listaGenerada[i].PayableAmount).Value; break;
-                                        case "1002": this.CDPTotales.TotalInafecto = ((AmountType)listaGenerada[i].PayableAmount).Value; break;
-                                        case "1003": this.CDPTotales.TotalExonerado = ((AmountType)listaGenerada[i].PayableAmount).Value; break;
-                                        case "1004": this.CDPTotales.TotalGratuitas = ((AmountType)listaGenerada[i].PayableAmount).Value; break;
+                                        case "1000": this.CDPTotales.TotalExp = listaGenerada[i].PayableAmount.Value; break;
+                                        case "1001": this.CDPTotales.TotalGravado = listaGenerada[i].PayableAmount.Value; break;
+                                        case "1002": this.CDPTotales.TotalInafecto = listaGenerada[i].PayableAmount.Value; break;
+                                        case "1003": this.CDPTotales.TotalExonerado = listaGenerada[i].PayableAmount.Value; break;
+                                        case "1004": this.CDPTotales.TotalGratuitas = listaGenerada[i].PayableAmount.Value; break;
                                     }
                                 }
                                 /* Validacion según el anexo V Catálogo 06 del 5.1
@@ -837,9 +837,9 @@ namespace Common.Entities.UBL
                                     // (15 characters) passes, and "1234567890123.45" (16
                                     // characters) gets an error. The length check is skipped for
                                     // code 2003.
-                                    if (((IdentifierType)listaGenerada[i].ID).Value != "2003" && ((AmountType)listaGenerada[i].PayableAmount).Value.ToString().Length > 15)
+                                    if (listaGenerada[i].ID.Value != "2003" && listaGenerada[i].PayableAmount.Value.ToString().Length > 15)
                                     {
-                                        Errores.Add(campoSUNAT, String.Format(InvalidConceptsErrorMessage, ((AmountType)listaGenerada[i].PayableAmount).Value, ((IdentifierType)listaGenerada[i].ID).Value));
+                                        Errores.Add(campoSUNAT, String.Format(InvalidConceptsErrorMessage, listaGenerada[i].PayableAmount.Value, listaGenerada[i].ID.Value));
                                     }
 
                                 }
@@ -850,9 +850,9 @@ namespace Common.Entities.UBL
                                 // in PEN, whatever currency was mapped.
                                 if (listaGenerada[i].PayableAmount != null)
                                 {
-                                    ((AmountType)listaGenerada[i].PayableAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
+                                    listaGenerada[i].PayableAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
                                     if (listaGenerada[i].ID != null && listaGenerada[i].ID.Value.Equals("2001")) {
-                                        ((AmountType)listaGenerada[i].PayableAmount).currencyID = CurrencyCodeContentType.PEN;
+                                        listaGenerada[i].PayableAmount.currencyID = CurrencyCodeContentType.PEN;
                                     }
                                 }
                                 break;
@@ -863,19 +863,19 @@ namespace Common.Entities.UBL
                                 if (Decimal.TryParse(valoresCampoSUNAT[r], out r2) && r2 > 0)
                                 {
                                     if (listaGenerada[i].TotalAmount == null) listaGenerada[i].TotalAmount = new AmountType1();
-                                    ((AmountType)listaGenerada[i].TotalAmount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
+                                    listaGenerada[i].TotalAmount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
                                 }
                                 break;
                             case "MONTO_MONEDA":
-                                if (listaGenerada[i].TotalAmount != null) ((AmountType)listaGenerada[i].TotalAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
+                                if (listaGenerada[i].TotalAmount != null) listaGenerada[i].TotalAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
                                 break;
                             //VALOR REFERENCIAL
                             case "VALOR_REFERENCIAL_MONTO":
                                 if (listaGenerada[i].ReferenceAmount == null) listaGenerada[i].ReferenceAmount = new AmountType1();
-                                ((AmountType)listaGenerada[i].ReferenceAmount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
+                                listaGenerada[i].ReferenceAmount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r]);
                                 break;
                             case "VALOR_REFERENCIAL_MONEDA":
-                                if (listaGenerada[i].ReferenceAmount != null) ((AmountType)listaGenerada[i].ReferenceAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
+                                if (listaGenerada[i].ReferenceAmount != null) listaGenerada[i].ReferenceAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valoresCampoSUNAT[r]);
                                 break;
                             case "PORCENTAJE_DETRACCION":
                                 if (listaGenerada[i].Percent == null) listaGenerada[i].Percent = new PercentType();
@@ -968,24 +968,24 @@ namespace Common.Entities.UBL
                         {
                             case "NUMERO":
                                 listaGenerada[i].ID = new IDType();
-                                ((IdentifierType)listaGenerada[i].ID).Value = valoresCampoSUNAT[r];
+                                listaGenerada[i].ID.Value = valoresCampoSUNAT[r];
                                 break;
                             case "TIPO":
                                 listaGenerada[i].DocumentTypeCode = new DocumentTypeCodeType();
-                                ((CodeType)listaGenerada[i].DocumentTypeCode).Value = valoresCampoSUNAT[r];
+                                listaGenerada[i].DocumentTypeCode.Value = valoresCampoSUNAT[r];
                                 // GUIAS use SUNAT catalog 01 (document types); every other section
                                 // uses catalog 12 (related documents).
                                 if (seccion == Constantes.SECCIONES_SUNAT.GUIAS)
                                 {
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listAgencyName = "PE:SUNAT";
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listName = "Tipo de Documento";
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo01";
+                                    listaGenerada[i].DocumentTypeCode.listAgencyName = "PE:SUNAT";
+                                    listaGenerada[i].DocumentTypeCode.listName = "Tipo de Documento";
+                                    listaGenerada[i].DocumentTypeCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo01";
                                 }
                                 else
                                 {
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listAgencyName = "PE:SUNAT";
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listName = "Documento Relacionado";
-                                    ((CodeType)listaGenerada[i].DocumentTypeCode).listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo12";
+                                    listaGenerada[i].DocumentTypeCode.listAgencyName = "PE:SUNAT";
+                                    listaGenerada[i].DocumentTypeCode.listName = "Documento Relacionado";
+                                    listaGenerada[i].DocumentTypeCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo12";
                                 }
                                 break;
                             case "FECHA":
@@ -1003,7 +1003,7 @@ namespace Common.Entities.UBL
                                 if (!string.IsNullOrWhiteSpace(valoresCampoSUNAT[r]))
                                 {
                                     listaGenerada[i].DocumentType = new DocumentTypeType();
-                                    ((TextType)listaGenerada[i].DocumentType).Value = valoresCampoSUNAT[r];
+                                    listaGenerada[i].DocumentType.Value = valoresCampoSUNAT[r];
                                 }
                                 break;
                         }
@@ -1055,21 +1055,21 @@ namespace Common.Entities.UBL
                         {
                             case "CODIGO":
                                 caractAdicionales[i].ID = new IDType();
-                                ((IdentifierType)caractAdicionales[i].ID).Value = valoresCampoSUNAT[r];
+                                caractAdicionales[i].ID.Value = valoresCampoSUNAT[r];
                                 break;
                             case "DESCRIPCION":
                                 caractAdicionales[i].Value = new UBL20.ValueType();
-                                ((TextType)caractAdicionales[i].Value).Value = valoresCampoSUNAT[r];
+                                caractAdicionales[i].Value.Value = valoresCampoSUNAT[r];
                                 break;
                             case "NOMBRE":
                                 caractAdicionales[i].Name = new NameType1();
-                                ((NameType)caractAdicionales[i].Name).Value = valoresCampoSUNAT[r];
+                                caractAdicionales[i].Name.Value = valoresCampoSUNAT[r];
                                 break;
                             // Writes the same Name element as NOMBRE; whichever of the two comes
                             // later in the schema wins.
                             case "DESCRIPCION_VIAJE":
                                 caractAdicionales[i].Name = new NameType1();
-                                ((NameType)caractAdicionales[i].Name).Value = valoresCampoSUNAT[r];
+                                caractAdicionales[i].Name.Value = valoresCampoSUNAT[r];
                                 break;
                         }
                     }
@@ -1135,8 +1135,8 @@ namespace Common.Entities.UBL
         {
             switch (campoSUNAT)
             {
-                case "EMISOR_RAZON_SOCIAL": ((NameType)nodoEmisor.Party.PartyLegalEntity[0].RegistrationName).Value = valor; break;
-                case "EMISOR_NOMBRE_COMERCIAL": ((NameType)nodoEmisor.Party.PartyName[0].Name).Value = valor; break;
+                case "EMISOR_RAZON_SOCIAL": nodoEmisor.Party.PartyLegalEntity[0].RegistrationName.Value = valor; break;
+                case "EMISOR_NOMBRE_COMERCIAL": nodoEmisor.Party.PartyName[0].Name.Value = valor; break;
                 /* Direccion completa del emisor */
                 case "EMISOR_CODIGO_UBIGEO":
                     if (!UtilsStrings.IsNullOrEmpty(valor))
@@ -1200,10 +1200,10 @@ namespace Common.Entities.UBL
                 case "EMISOR_RUC":
                     this.Hash.RUCEmisor = valor;
                     this.CDP.RUCemisor = valor;
-                    ((IdentifierType)nodoEmisor.CustomerAssignedAccountID).Value = valor;
+                    nodoEmisor.CustomerAssignedAccountID.Value = valor;
                     break;
                 case "EMISOR_TIPO":
-                    ((IdentifierType)nodoEmisor.AdditionalAccountID[0]).Value = valor;
+                    nodoEmisor.AdditionalAccountID[0].Value = valor;
                     break;
             }
         }
@@ -1221,10 +1221,10 @@ namespace Common.Entities.UBL
                 switch (campoSUNAT)
                 {
                     case "NOMBRE":
-                        ((NameType)nodoEmisor.AgentParty.PartyLegalEntity[0].RegistrationName).Value = valor;
+                        nodoEmisor.AgentParty.PartyLegalEntity[0].RegistrationName.Value = valor;
                         break;
                     case "NOMBRE_COMERCIAL":
-                        ((NameType)nodoEmisor.AgentParty.PartyName[0].Name).Value = valor;
+                        nodoEmisor.AgentParty.PartyName[0].Name.Value = valor;
                         break;
                     /* Direccion completa del emisor */
                     case "CODIGO_UBICACION":
@@ -1268,10 +1268,10 @@ namespace Common.Entities.UBL
                     case "DOCUMENTO_IDENTIFICACION":
                         this.Hash.RUCEmisor = valor;
                         this.CDP.RUCemisor = valor;
-                        ((IdentifierType)nodoEmisor.PartyIdentification[0].ID).Value = valor;
+                        nodoEmisor.PartyIdentification[0].ID.Value = valor;
                         break;
                     case "TIPO_IDENTIFICACION":
-                        ((IdentifierType)nodoEmisor.PartyIdentification[0].ID).schemeID = "6";
+                        nodoEmisor.PartyIdentification[0].ID.schemeID = "6";
                         break;
                 }
             }
@@ -1293,23 +1293,23 @@ namespace Common.Entities.UBL
                 case "DOCUMENTO_IDENTIFICACION":
                     this.Hash.NumeroDocumentoReceptor = valor;
                     this.CDP.NroDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.PartyIdentification[0].ID).Value = valor;
+                    nodoReceptor.PartyIdentification[0].ID.Value = valor;
                     break;
                 case "TIPO_IDENTIFICACION":
                     this.Hash.TipoDocumentoReceptor = valor;
                     this.CDP.CodDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.PartyIdentification[0].ID).schemeID = "6";
+                    nodoReceptor.PartyIdentification[0].ID.schemeID = "6";
                     break;
                 case "NOMBRE":
                     this.CDP.RazonSocialReceptor = valor;
-                    ((NameType)nodoReceptor.AgentParty.PartyLegalEntity[0].RegistrationName).Value = valor;
+                    nodoReceptor.AgentParty.PartyLegalEntity[0].RegistrationName.Value = valor;
                     break;
                 case "NOMBRE_COMERCIAL":
                     // Returning here leaves the other receiver data untouched; it only skips this
                     // field.
                     if (UtilsStrings.IsNullOrEmpty(valor)) return;
                     if(nodoReceptor.AgentParty.PartyName == null) nodoReceptor.AgentParty.PartyName = new PartyNameType[] { new PartyNameType() { Name = new NameType1() } };
-                    ((NameType)nodoReceptor.AgentParty.PartyName[0].Name).Value = valor;
+                    nodoReceptor.AgentParty.PartyName[0].Name.Value = valor;
                     break;
                 /* Direccion completa del receptor */
                 case "CODIGO_UBICACION":
@@ -1356,7 +1356,7 @@ namespace Common.Entities.UBL
                         // it before.
                         nodoReceptor.AgentParty.Contact = new ContactType();
                         nodoReceptor.AgentParty.Contact.ElectronicMail = new ElectronicMailType();
-                        ((TextType)nodoReceptor.AgentParty.Contact.ElectronicMail).Value = valor;
+                        nodoReceptor.AgentParty.Contact.ElectronicMail.Value = valor;
                     }
                     break;
             }
@@ -1375,24 +1375,24 @@ namespace Common.Entities.UBL
                 case "RECEPTOR_DOCUMENTO":
                     this.Hash.NumeroDocumentoReceptor = valor;
                     this.CDP.NroDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.CustomerAssignedAccountID).Value = valor;
+                    nodoReceptor.CustomerAssignedAccountID.Value = valor;
                     break;
                 case "RECEPTOR_TIPO_DOCUMENTO":
                     this.Hash.TipoDocumentoReceptor = valor;
                     this.CDP.CodDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.AdditionalAccountID[0]).Value = valor;
+                    nodoReceptor.AdditionalAccountID[0].Value = valor;
                     break;
                 // Writes to the same slot as RECEPTOR_TIPO_DOCUMENTO and also sets schemeID "1";
                 // the later of the two in the schema wins.
                 case "CODIGO_USUARIO_ZOFRATACNA_VALOR":
                     this.Hash.TipoDocumentoReceptor = valor;
                     this.CDP.CodDocReceptor = valor;
-                    ((IdentifierType)nodoReceptor.AdditionalAccountID[0]).Value = valor;
-                    ((IdentifierType)nodoReceptor.AdditionalAccountID[0]).schemeID = "1";
+                    nodoReceptor.AdditionalAccountID[0].Value = valor;
+                    nodoReceptor.AdditionalAccountID[0].schemeID = "1";
                     break;
                 case "RECEPTOR_RAZON_SOCIAL":
                     this.CDP.RazonSocialReceptor = valor;
-                    ((NameType)nodoReceptor.Party.PartyLegalEntity[0].RegistrationName).Value = valor;
+                    nodoReceptor.Party.PartyLegalEntity[0].RegistrationName.Value = valor;
                     break;
                 case "RECEPTOR_EMAILS":
                     if (!UtilsStrings.IsNullOrEmpty(valor))
@@ -1404,54 +1404,54 @@ namespace Common.Entities.UBL
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     // Replaces the whole AddressLine array with one line.
                     nodoReceptor.Party.PhysicalLocation.Address.AddressLine = new AddressLineType[] { new AddressLineType() { Line = new LineType() } };
-                    ((TextType)nodoReceptor.Party.PhysicalLocation.Address.AddressLine[0].Line).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.AddressLine[0].Line.Value = valor;
                     break;
                 case "DIRECCION_COMPLETA_URBANIZACION":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.CitySubdivisionName = new CitySubdivisionNameType();
-                    ((NameType)nodoReceptor.Party.PhysicalLocation.Address.CitySubdivisionName).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.CitySubdivisionName.Value = valor;
                     break;
                 case "DIRECCION_COMPLETA_PROVINCIA":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.CityName = new CityNameType();
-                    ((NameType)nodoReceptor.Party.PhysicalLocation.Address.CityName).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.CityName.Value = valor;
                     break;
                 case "DIRECCION_COMPLETA_CODIGO_UBIGEO":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.ID = new IDType();
-                    ((IdentifierType)nodoReceptor.Party.PhysicalLocation.Address.ID).Value = valor;
-                    ((IdentifierType)nodoReceptor.Party.PhysicalLocation.Address.ID).schemeAgencyName = "PE:INEI";
-                    ((IdentifierType)nodoReceptor.Party.PhysicalLocation.Address.ID).schemeName = "Ubigeos";
+                    nodoReceptor.Party.PhysicalLocation.Address.ID.Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.ID.schemeAgencyName = "PE:INEI";
+                    nodoReceptor.Party.PhysicalLocation.Address.ID.schemeName = "Ubigeos";
                     break;
                 case "DIRECCION_COMPLETA_DEPARTAMENTO":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.CountrySubentity = new CountrySubentityType();
-                    ((TextType)nodoReceptor.Party.PhysicalLocation.Address.CountrySubentity).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.CountrySubentity.Value = valor;
                     break;
                 case "DIRECCION_COMPLETA_DISTRITO":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.District = new DistrictType();
-                    ((TextType)nodoReceptor.Party.PhysicalLocation.Address.District).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.District.Value = valor;
                     break;
                 case "DIRECCION_COMPLETA_CODIGO_PAIS":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Address = nodoReceptor.Party.PhysicalLocation.Address ?? new AddressType();
                     nodoReceptor.Party.PhysicalLocation.Address.Country = new CountryType();
                     nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode = new IdentificationCodeType();
-                    ((CodeType)nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode).Value = valor;
-                    ((CodeType)nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode).listID = "ISO 3166-1";
-                    ((CodeType)nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode).listAgencyName = "United Nations Economic Commission for Europe";
-                    ((CodeType)nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode).listName = "Country";
+                    nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode.Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode.listID = "ISO 3166-1";
+                    nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode.listAgencyName = "United Nations Economic Commission for Europe";
+                    nodoReceptor.Party.PhysicalLocation.Address.Country.IdentificationCode.listName = "Country";
                     break;
                 case "RECEPTOR_DIRECCION":
                     if (nodoReceptor.Party.PhysicalLocation == null) nodoReceptor.Party.PhysicalLocation = new LocationType1();
                     nodoReceptor.Party.PhysicalLocation.Description = new DescriptionType();
-                    ((TextType)nodoReceptor.Party.PhysicalLocation.Description).Value = valor;
+                    nodoReceptor.Party.PhysicalLocation.Description.Value = valor;
                     break;
                 /* Direccion completa del receptor */
                 case "CODIGO_UBIGEO_RECEPTOR":
@@ -1590,75 +1590,75 @@ namespace Common.Entities.UBL
         {
             // The tests match parts of the field name: "GENERAL" matches both TOTAL_GENERAL and
             // TOTAL_GENERAL_MONEDA, and "CON_IMPUESTOS" also matches the TOTAL_ACUMULADO_* fields.
-            if (campoSUNAT.IndexOf("CARGO") != -1) if (LegalMonetaryTotal.ChargeTotalAmount == null) { LegalMonetaryTotal.ChargeTotalAmount = new ChargeTotalAmountType(); ((AmountType)LegalMonetaryTotal.ChargeTotalAmount).Value = new decimal(0, 0, 0, false, 2); };
-            if (campoSUNAT.IndexOf("GENERAL") != -1) if (LegalMonetaryTotal.PayableAmount == null) { LegalMonetaryTotal.PayableAmount = new PayableAmountType(); ((AmountType)LegalMonetaryTotal.PayableAmount).Value = new decimal(0, 0, 0, false, 2); };
-            if (campoSUNAT.IndexOf("DESCUENTO_GLOBAL") != -1) if (LegalMonetaryTotal.AllowanceTotalAmount == null) { LegalMonetaryTotal.AllowanceTotalAmount = new AllowanceTotalAmountType(); ((AmountType)LegalMonetaryTotal.AllowanceTotalAmount).Value = new decimal(0, 0, 0, false, 2); };
-            if (campoSUNAT.IndexOf("CON_IMPUESTOS") != -1) if (LegalMonetaryTotal.TaxInclusiveAmount == null) { LegalMonetaryTotal.TaxInclusiveAmount = new TaxInclusiveAmountType(); ((AmountType)LegalMonetaryTotal.TaxInclusiveAmount).Value = new decimal(0, 0, 0, false, 2); };
+            if (campoSUNAT.IndexOf("CARGO") != -1) if (LegalMonetaryTotal.ChargeTotalAmount == null) { LegalMonetaryTotal.ChargeTotalAmount = new ChargeTotalAmountType(); LegalMonetaryTotal.ChargeTotalAmount.Value = new decimal(0, 0, 0, false, 2); };
+            if (campoSUNAT.IndexOf("GENERAL") != -1) if (LegalMonetaryTotal.PayableAmount == null) { LegalMonetaryTotal.PayableAmount = new PayableAmountType(); LegalMonetaryTotal.PayableAmount.Value = new decimal(0, 0, 0, false, 2); };
+            if (campoSUNAT.IndexOf("DESCUENTO_GLOBAL") != -1) if (LegalMonetaryTotal.AllowanceTotalAmount == null) { LegalMonetaryTotal.AllowanceTotalAmount = new AllowanceTotalAmountType(); LegalMonetaryTotal.AllowanceTotalAmount.Value = new decimal(0, 0, 0, false, 2); };
+            if (campoSUNAT.IndexOf("CON_IMPUESTOS") != -1) if (LegalMonetaryTotal.TaxInclusiveAmount == null) { LegalMonetaryTotal.TaxInclusiveAmount = new TaxInclusiveAmountType(); LegalMonetaryTotal.TaxInclusiveAmount.Value = new decimal(0, 0, 0, false, 2); };
 
             switch (campoSUNAT)
             {
                 /* Total de otros cargos */
                 case "TOTAL_OTROS_CARGOS":
-                    ((AmountType)LegalMonetaryTotal.ChargeTotalAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.ChargeTotalAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     this.CDPTotales.TotalCargos = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_OTROS_CARGOS_MONEDA":
-                    ((AmountType)LegalMonetaryTotal.ChargeTotalAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.ChargeTotalAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 /* Total venta o servicio - Monto nominal */
                 case "TOTAL_GENERAL":
                     // Hash total always uses two decimals and a dot separator; for example, 1180
                     // becomes "1180.00".
                     this.Hash.Total = UtilsStrings.ToDecimal(valor, 2).ToString("F02", new System.Globalization.CultureInfo("en-us"));
-                    this.CDP.Total = ((AmountType)LegalMonetaryTotal.PayableAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    this.CDP.Total = LegalMonetaryTotal.PayableAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_GENERAL_MONEDA":
-                    ((AmountType)LegalMonetaryTotal.PayableAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.PayableAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 /* Monto de descuentos globales */
                 case "MONTO_DESCUENTO_GLOBAL":
-                    ((AmountType)LegalMonetaryTotal.AllowanceTotalAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.AllowanceTotalAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "MONEDA_DESCUENTO_GLOBAL":
-                    ((AmountType)LegalMonetaryTotal.AllowanceTotalAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.AllowanceTotalAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 /* Valor Total con impuestos de la venta o servicio prestado */
                 case "TOTAL_CON_IMPUESTOS":
-                    ((AmountType)LegalMonetaryTotal.TaxInclusiveAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.TaxInclusiveAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_CON_IMPUESTOS_MONEDA":
-                    ((AmountType)LegalMonetaryTotal.TaxInclusiveAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.TaxInclusiveAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
 
                 // RES 0000 274-2020
                 case "TOTAL_ACUMULADO_CON_IMPUESTOS":
-                    ((AmountType)LegalMonetaryTotal.TaxInclusiveAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.TaxInclusiveAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_ACUMULADO_CON_IMPUESTOS_MONEDA":
-                    ((AmountType)LegalMonetaryTotal.TaxInclusiveAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.TaxInclusiveAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 case "TOTAL_ANTICIPO":
                     if (UtilsStrings.IsNullOrEmpty(valor)) return;
                     if (LegalMonetaryTotal.PrepaidAmount == null) LegalMonetaryTotal.PrepaidAmount = new PrepaidAmountType();
-                    ((AmountType)LegalMonetaryTotal.PrepaidAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.PrepaidAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_ANTICIPO_MONEDA":
                     if (UtilsStrings.IsNullOrEmpty(valor)) return;
                     // The prepaid currency is applied only when the prepaid amount was created
                     // earlier, so the amount must come first.
                     if (LegalMonetaryTotal.PrepaidAmount == null) return;
-                    ((AmountType)LegalMonetaryTotal.PrepaidAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.PrepaidAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 case "TOTAL_ANTICIPOS":
                     // Debit notes never carry the prepaid total from TOTAL_ANTICIPOS.
                     if (isDebitNote || UtilsStrings.IsNullOrEmpty(valor)) return;
                     if (LegalMonetaryTotal.PrepaidAmount == null) LegalMonetaryTotal.PrepaidAmount = new PrepaidAmountType();
-                    ((AmountType)LegalMonetaryTotal.PrepaidAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    LegalMonetaryTotal.PrepaidAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "TOTAL_ANTICIPOS_MONEDA":
                     if (isDebitNote || UtilsStrings.IsNullOrEmpty(valor)) return;
                     if (LegalMonetaryTotal.PrepaidAmount == null) return;
-                    ((AmountType)LegalMonetaryTotal.PrepaidAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    LegalMonetaryTotal.PrepaidAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
             }
         }
@@ -1689,8 +1689,8 @@ namespace Common.Entities.UBL
                         {
                             // Si la primera letra del nemónico es un dígito, se agrega el prefijo Item.
                             if (Char.IsDigit(char.Parse(valor.Substring(0, 1)))) valor = "Item" + valor;
-                            ((QuantityType)item.InvoicedQuantity).unitCode = (UnitCodeContentType)System.Enum.Parse(typeof(UnitCodeContentType), valor);
-                            ((QuantityType)item.InvoicedQuantity).unitCodeSpecified = true;
+                            item.InvoicedQuantity.unitCode = (UnitCodeContentType)System.Enum.Parse(typeof(UnitCodeContentType), valor);
+                            item.InvoicedQuantity.unitCodeSpecified = true;
                         }
                         catch (Exception)
                         {
@@ -1702,7 +1702,7 @@ namespace Common.Entities.UBL
                         // Quantities and unit prices use the configured number of decimals;
                         // amounts use 2.
                         decimalAmount = GetDecimalAmount();
-                        ((QuantityType)item.InvoicedQuantity).Value = UtilsStrings.ToDecimal(valor, decimalAmount);
+                        item.InvoicedQuantity.Value = UtilsStrings.ToDecimal(valor, decimalAmount);
                     }
 
                     break;
@@ -1710,17 +1710,17 @@ namespace Common.Entities.UBL
                 case "DESCRIPCION":
                     if (item.Item == null) item.Item = new ItemType();
                     item.Item.Description = new List<DescriptionType>() { new DescriptionType() }.ToArray();
-                    ((TextType)item.Item.Description[0]).Value = valor;
+                    item.Item.Description[0].Value = valor;
                     break;
                 case "NUMERO":
                     item.ID = new IDType();
-                    ((IdentifierType)item.ID).Value = valor;
+                    item.ID.Value = valor;
                     break;
                 case "CODIGO":
                     if (item.Item == null) item.Item = new ItemType();
                     item.Item.SellersItemIdentification = new ItemIdentificationType();
                     item.Item.SellersItemIdentification.ID = new IDType();
-                    ((IdentifierType)item.Item.SellersItemIdentification.ID).Value = valor;
+                    item.Item.SellersItemIdentification.ID.Value = valor;
                     break;
                 /* Precio del producto */
                 case "PRECIO_UNITARIO_GRAVADO":
@@ -1732,15 +1732,15 @@ namespace Common.Entities.UBL
                     {
                         case "PRECIO_UNITARIO_GRAVADO":
                             decimalAmount = GetDecimalAmount();
-                            ((AmountType)referencias_precio.AlternativeConditionPrice[CO].PriceAmount).Value = UtilsStrings.ToDecimal(valor, decimalAmount);
+                            referencias_precio.AlternativeConditionPrice[CO].PriceAmount.Value = UtilsStrings.ToDecimal(valor, decimalAmount);
                             // PricingReference is attached only by an amount field, so a code or
                             // currency without an amount does not emit the reference.
                             item.PricingReference = referencias_precio;
                             break;
-                        case "PRECIO_UNITARIO_GRAVADO_MONEDA": ((AmountType)referencias_precio.AlternativeConditionPrice[CO].PriceAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
+                        case "PRECIO_UNITARIO_GRAVADO_MONEDA": referencias_precio.AlternativeConditionPrice[CO].PriceAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
                         case "PRECIO_CODIGO":
                             referencias_precio.AlternativeConditionPrice[CO].PriceTypeCode = new PriceTypeCodeType();
-                            ((CodeType)referencias_precio.AlternativeConditionPrice[CO].PriceTypeCode).Value = valor;
+                            referencias_precio.AlternativeConditionPrice[CO].PriceTypeCode.Value = valor;
                             break;
                     }
                     break;
@@ -1753,13 +1753,13 @@ namespace Common.Entities.UBL
                     switch (campoSUNAT.Campo)
                     {
                         case "VALOR_REFERENCIAL":
-                            ((AmountType)referencias_precio.AlternativeConditionPrice[REF].PriceAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                            referencias_precio.AlternativeConditionPrice[REF].PriceAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                             item.PricingReference = referencias_precio;
                             break;
-                        case "VALOR_REFERENCIAL_MONEDA": ((AmountType)referencias_precio.AlternativeConditionPrice[REF].PriceAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
+                        case "VALOR_REFERENCIAL_MONEDA": referencias_precio.AlternativeConditionPrice[REF].PriceAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor); break;
                         case "VALOR_REFERENCIAL_CODIGO":
                             referencias_precio.AlternativeConditionPrice[REF].PriceTypeCode = new PriceTypeCodeType();
-                            ((CodeType)referencias_precio.AlternativeConditionPrice[REF].PriceTypeCode).Value = valor;
+                            referencias_precio.AlternativeConditionPrice[REF].PriceTypeCode.Value = valor;
                             break;
                     }
                     break;
@@ -1767,30 +1767,30 @@ namespace Common.Entities.UBL
                     if (item.Price == null) item.Price = new PriceType();
                     if (item.Price.PriceAmount == null) item.Price.PriceAmount = new PriceAmountType();
                     decimalAmount = GetDecimalAmount();
-                    ((AmountType)item.Price.PriceAmount).Value = UtilsStrings.ToDecimal(valor, decimalAmount);
+                    item.Price.PriceAmount.Value = UtilsStrings.ToDecimal(valor, decimalAmount);
                     break;
                 case "PRECIO_UNITARIO_NO_GRAVADO_MONEDA":
                     if (item.Price == null) item.Price = new PriceType();
                     if (item.Price.PriceAmount == null) item.Price.PriceAmount = new PriceAmountType();
-                    ((AmountType)item.Price.PriceAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    item.Price.PriceAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 /* Valor total items, precio bruto e impuestos */
                 case "VALOR_VENTA_ITEM":
                 case "PRECIO_BRUTO":
                     if (item.LineExtensionAmount == null) item.LineExtensionAmount = new LineExtensionAmountType();
-                    ((AmountType)item.LineExtensionAmount).Value = UtilsStrings.ToDecimal(valor, 2);
+                    item.LineExtensionAmount.Value = UtilsStrings.ToDecimal(valor, 2);
                     break;
                 case "VALOR_VENTA_ITEM_MONEDA":
                 case "PRECIO_BRUTO_MONEDA":
                     if (item.LineExtensionAmount == null) item.LineExtensionAmount = new LineExtensionAmountType();
-                    ((AmountType)item.LineExtensionAmount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
+                    item.LineExtensionAmount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valor);
                     break;
                 case "NUMERO_PLACA_VEHICULO":
                     if (string.IsNullOrEmpty(valor)) return;
                     if (item.Item == null) item.Item = new ItemType();
                     if (item.Item.AdditionalItemIdentification == null) item.Item.AdditionalItemIdentification = new ItemIdentificationType[] { new ItemIdentificationType() };
                     if (item.Item.AdditionalItemIdentification[0].ID == null) item.Item.AdditionalItemIdentification[0].ID = new IDType();
-                    ((IdentifierType)item.Item.AdditionalItemIdentification[0].ID).Value = valor;
+                    item.Item.AdditionalItemIdentification[0].ID.Value = valor;
                     break;
                 case "CODIGO_PRODUCTO_SUNAT":
                     // Set only when no classification exists; a second product code is ignored.
@@ -2050,7 +2050,7 @@ namespace Common.Entities.UBL
                                 {
                                     sunatCosts.RoadTransport = new RoadTransportType();
                                     sunatCosts.RoadTransport.LicensePlateID = new LicensePlateIDType();
-                                    ((IdentifierType)sunatCosts.RoadTransport.LicensePlateID).Value = valoresCampoSUNAT[r];
+                                    sunatCosts.RoadTransport.LicensePlateID.Value = valoresCampoSUNAT[r];
                                     break;
                                 }
                                 break;
@@ -2142,7 +2142,7 @@ namespace Common.Entities.UBL
                                 {
                                     if (sunatDeductions.SUNATReferenceValue == null) sunatDeductions.SUNATReferenceValue = new SUNATReferenceValueType();
                                     if (sunatDeductions.SUNATReferenceValue.Amount == null) sunatDeductions.SUNATReferenceValue.Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.Amount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.Amount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "MONEDA_MONTO_REFERENCIAL":
@@ -2150,7 +2150,7 @@ namespace Common.Entities.UBL
                                 {
                                     if (sunatDeductions.SUNATReferenceValue == null) sunatDeductions.SUNATReferenceValue = new SUNATReferenceValueType();
                                     if (sunatDeductions.SUNATReferenceValue.Amount == null) sunatDeductions.SUNATReferenceValue.Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.Amount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.Amount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
                                 }
                                 break;
                             case "MONTO_REFERENCIAL_PRELIMINAR_VIAJE":
@@ -2159,7 +2159,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue == null) sunatDeductions.SUNATReferenceValue = new SUNATReferenceValueType();
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "MONEDA_MONTO_REFERENCIAL_PRELIMINAR_VIAJE":
@@ -2168,7 +2168,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue == null) sunatDeductions.SUNATReferenceValue = new SUNATReferenceValueType();
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].Amount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
                                 }
                                 break;
                             case "INDICA_FACTOR_RETORNO_VIAJE":
@@ -2203,7 +2203,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity = new QuantityType1();
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "UNIDAD_MEDIDA_CARGA_EFECTIVA_TN_POR_VEHICULO":
@@ -2213,8 +2213,8 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity = new QuantityType1();
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity).unitCode = CDPSUNAT.GetUnidadMedidaUnitCode(valoresCampoSUNAT[r]);
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity).unitCodeSpecified = true;
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity.unitCode = CDPSUNAT.GetUnidadMedidaUnitCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Quantity.unitCodeSpecified = true;
                                 }
                                 break;
                             case "MONTO_REFERENCIAL_POR_VEHICULO":
@@ -2224,7 +2224,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "MONEDA_MONTO_REFERENCIAL_POR_VEHICULO":
@@ -2234,7 +2234,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel = new SUNATValueTravelType[] { new SUNATValueTravelType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].Amount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
                                 }
                                 break;
                             case "CONFIGURACION_VEHICULAR":
@@ -2255,7 +2255,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport = new SUNATTransportType[] { new SUNATTransportType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity = new QuantityType1();
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "UNIDAD_MEDIDA_CARGA_UTIL_VEHICULO_EN_VIAJE":
@@ -2266,8 +2266,8 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport = new SUNATTransportType[] { new SUNATTransportType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity = new QuantityType1();
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity).unitCode = CDPSUNAT.GetUnidadMedidaUnitCode(valoresCampoSUNAT[r]);
-                                    ((QuantityType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity).unitCodeSpecified = true;
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity.unitCode = CDPSUNAT.GetUnidadMedidaUnitCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Quantity.unitCodeSpecified = true;
                                 }
                                 break;
                             case "MONTO_REFERENCIAL_TM_VIAJE":
@@ -2278,7 +2278,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport = new SUNATTransportType[] { new SUNATTransportType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount).Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount.Value = UtilsStrings.ToDecimal(valoresCampoSUNAT[r], 2);
                                 }
                                 break;
                             case "MONEDA_MONTO_REFERENCIAL_TM_VIAJE":
@@ -2289,7 +2289,7 @@ namespace Common.Entities.UBL
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle = new SUNATValueVehicleType[] { new SUNATValueVehicleType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport = new SUNATTransportType[] { new SUNATTransportType() };
                                     if (sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount == null) sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount = new AmountType1();
-                                    ((AmountType)sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount).currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
+                                    sunatDeductions.SUNATReferenceValue.SUNATValueTravel[0].SUNATValueVehicle[0].SUNATTransport[0].Amount.currencyID = CDPSUNAT.GetMonedaCurrencyCode(valoresCampoSUNAT[r]);
                                 }
                                 break;
                         }

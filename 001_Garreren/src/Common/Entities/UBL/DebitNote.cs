@@ -75,7 +75,7 @@ namespace Common.Entities.UBL
             {
                 // The first header total is kept with ID "2005" only when its payable amount has
                 // text. Otherwise it is removed so the sections that follow start at index 0.
-                if (!string.IsNullOrEmpty(((UBL20.AmountType)listaAdditionalMonetaryTotal[0].PayableAmount).Value.ToString() ?? ""))
+                if (!string.IsNullOrEmpty(listaAdditionalMonetaryTotal[0].PayableAmount.Value.ToString() ?? ""))
                 {
                     listaAdditionalMonetaryTotal[0].ID = listaAdditionalMonetaryTotal[0].ID ?? new UBL20.IDType();
                     listaAdditionalMonetaryTotal[0].ID.Value = "2005";
@@ -123,7 +123,7 @@ namespace Common.Entities.UBL
             // Convert.ToInt32.
             if (debitNote.DiscrepancyResponse != null && debitNote.DiscrepancyResponse[0].ResponseCode != null)
             {
-                responseCode = Convert.ToInt32(((UBL20.CodeType)debitNote.DiscrepancyResponse[0].ResponseCode).Value);
+                responseCode = Convert.ToInt32(debitNote.DiscrepancyResponse[0].ResponseCode.Value);
                 if (responseCode != 3)
                     debitNote.BillingReference = GetDocumentoRelacionado();
             }

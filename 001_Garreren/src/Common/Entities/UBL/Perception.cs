@@ -149,8 +149,8 @@ namespace Common.Entities.UBL
             // The signature uses the issuer's RUC and legal name. PartyLegalEntity comes from the
             // NOMBRE field; without it the name stays empty.
             perception.Signature = GetSignature(
-                                (perception.AgentParty.PartyIdentification[0].ID as IdentifierType).Value,
-                                perception.AgentParty.PartyLegalEntity == null ? null : (perception.AgentParty.PartyLegalEntity[0].RegistrationName as NameType).Value);
+                                perception.AgentParty.PartyIdentification[0].ID.Value,
+                                perception.AgentParty.PartyLegalEntity == null ? null : perception.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
 
             return perception;
         }
@@ -361,7 +361,7 @@ namespace Common.Entities.UBL
                                 CDP.Serie = Hash.Numero_serie;
                                 CDP.Numero = Hash.Numero_correlativo;
                                 perception.ID = new IDType();
-                                ((IdentifierType)perception.ID).Value = valorCampoSUNAT;
+                                perception.ID.Value = valorCampoSUNAT;
                             }
                             break;
                         case "VERSION_UBL":
@@ -446,10 +446,10 @@ namespace Common.Entities.UBL
                             // mapped.
                             Hash.RUCEmisor = valorCampoSUNAT;
                             CDP.RUCemisor = valorCampoSUNAT;
-                            ((IdentifierType)perception.AgentParty.PartyIdentification[0].ID).Value = valorCampoSUNAT;
+                            perception.AgentParty.PartyIdentification[0].ID.Value = valorCampoSUNAT;
                             break;
                         case "TIPO_IDENTIFICACION":
-                            ((IdentifierType)perception.AgentParty.PartyIdentification[0].ID).schemeID = "6";
+                            perception.AgentParty.PartyIdentification[0].ID.schemeID = "6";
                             break;
                         case "NOMBRE":
                             if (valorCampoSUNAT.IsNullOrEmpty()) break;
@@ -473,7 +473,7 @@ namespace Common.Entities.UBL
                             // field arrives.
                             if (perception.AgentParty.PostalAddress == null) perception.AgentParty.PostalAddress = new AddressType();
                             perception.AgentParty.PostalAddress.ID = new IDType();
-                            ((IdentifierType)perception.AgentParty.PostalAddress.ID).Value = valorCampoSUNAT;
+                            perception.AgentParty.PostalAddress.ID.Value = valorCampoSUNAT;
 
                             break;
                         case "DIRECCION":
@@ -549,12 +549,12 @@ namespace Common.Entities.UBL
                         case "DOCUMENTO_IDENTIFICACION":
                             Hash.NumeroDocumentoReceptor = valorCampoSUNAT;
                             CDP.NroDocReceptor = valorCampoSUNAT;
-                            ((IdentifierType)perception.ReceiverParty.PartyIdentification[0].ID).Value = valorCampoSUNAT;
+                            perception.ReceiverParty.PartyIdentification[0].ID.Value = valorCampoSUNAT;
                             break;
                         case "TIPO_IDENTIFICACION":
                             Hash.TipoDocumentoReceptor = valorCampoSUNAT;
                             CDP.CodDocReceptor = valorCampoSUNAT;
-                            ((IdentifierType)perception.ReceiverParty.PartyIdentification[0].ID).schemeID = valorCampoSUNAT;
+                            perception.ReceiverParty.PartyIdentification[0].ID.schemeID = valorCampoSUNAT;
                             break;
                         case "NOMBRE":
                             if (valorCampoSUNAT.IsNullOrEmpty()) break;
@@ -678,7 +678,7 @@ namespace Common.Entities.UBL
                             if (!String.IsNullOrEmpty(valorCampoSUNAT))
                             {
                                 perception.SUNATPerceptionSystemCode = new IDType();
-                                ((IdentifierType)perception.SUNATPerceptionSystemCode).Value = valorCampoSUNAT;
+                                perception.SUNATPerceptionSystemCode.Value = valorCampoSUNAT;
                             }
                             break;
                         case "TASA_PERCEPCION":
@@ -693,32 +693,32 @@ namespace Common.Entities.UBL
                         case "IMPORTE_TOTAL_PERCIBIDO":
                             if (!valorCampoSUNAT.Equals(String.Empty))
                             {
-                                ((AmountType)perception.TotalInvoiceAmount).Value = valorCampoSUNAT.ToDecimal();
+                                perception.TotalInvoiceAmount.Value = valorCampoSUNAT.ToDecimal();
                             }
                             break;
                         case "MONEDA_IMPORTE_TOTAL":
                             if (!valorCampoSUNAT.IsNullOrEmpty())
                             {
-                                ((AmountType)perception.TotalInvoiceAmount).currencyID = CurrencyCodeContentType.PEN;
+                                perception.TotalInvoiceAmount.currencyID = CurrencyCodeContentType.PEN;
                             }
                             break;
                         case "IMPORTE_TOTAL_COBRADO":
                             if (!valorCampoSUNAT.IsNullOrEmpty())
                             {
-                                ((AmountType)perception.SUNATTotalCashed).Value = valorCampoSUNAT.ToDecimal();
+                                perception.SUNATTotalCashed.Value = valorCampoSUNAT.ToDecimal();
                             }
                             break;
                         case "MONEDA_IMPORTE_COBRADO":
                             if (!valorCampoSUNAT.IsNullOrEmpty())
                             {
-                                ((AmountType)perception.SUNATTotalCashed).currencyID = CurrencyCodeContentType.PEN;
+                                perception.SUNATTotalCashed.currencyID = CurrencyCodeContentType.PEN;
                             }
                             break;
                         case "OBSERVACIONES":
                             if (!valorCampoSUNAT.IsNullOrEmpty())
                             {
                                 perception.Note = new NoteType();
-                                ((TextType)perception.Note).Value = valorCampoSUNAT;
+                                perception.Note.Value = valorCampoSUNAT;
                             }
                             break;
                         case "MONTO_REDONDEO_IMPORTE_TOTAL":
@@ -736,7 +736,7 @@ namespace Common.Entities.UBL
                             // field order.
                             if (perception.PayableRoundingAmount != null)
                             {
-                                ((AmountType)perception.PayableRoundingAmount).currencyID = CurrencyCodeContentType.PEN;
+                                perception.PayableRoundingAmount.currencyID = CurrencyCodeContentType.PEN;
                             }
                             break;
                     }
@@ -798,12 +798,12 @@ namespace Common.Entities.UBL
                         if (!String.IsNullOrEmpty(valor))
                         {
                             CDP.IdTipoComprobante = valor;
-                            ((IdentifierType)cre.ID).schemeID = valor;
+                            cre.ID.schemeID = valor;
                         }
                         break;
 
                     case "NUMERO_DOCUMENTO":
-                        if (!String.IsNullOrEmpty(valor)) ((IdentifierType)cre.ID).Value = valor;
+                        if (!String.IsNullOrEmpty(valor)) cre.ID.Value = valor;
                         break;
 
                     case "FECHA_EMISION":
@@ -811,13 +811,13 @@ namespace Common.Entities.UBL
                         break;
 
                     case "IMPORTE_TOTAL":
-                        if (!String.IsNullOrEmpty(valor)) ((AmountType)cre.TotalInvoiceAmount).Value = valor.ToDecimal();
+                        if (!String.IsNullOrEmpty(valor)) cre.TotalInvoiceAmount.Value = valor.ToDecimal();
                         break;
 
                     case "CODIGO_MONEDA":
                         // Enum.Parse needs the exact enum member name, for example "USD". Any
                         // other text throws, and the exception is wrapped below.
-                        if (!String.IsNullOrEmpty(valor)) ((AmountType)cre.TotalInvoiceAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valor);
+                        if (!String.IsNullOrEmpty(valor)) cre.TotalInvoiceAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valor);
                         break;
                 }
             }
@@ -843,15 +843,15 @@ namespace Common.Entities.UBL
                         break;
 
                     case "NUMERO_COBRO":
-                        if (!String.IsNullOrEmpty(valor)) ((IdentifierType)cpe.Payment.ID).Value = valor;
+                        if (!String.IsNullOrEmpty(valor)) cpe.Payment.ID.Value = valor;
                         break;
 
                     case "IMPORTE_COBRO":
-                        if (!valor.Equals(String.Empty)) ((AmountType)cpe.Payment.PaidAmount).Value = valor.ToDecimal();
+                        if (!valor.Equals(String.Empty)) cpe.Payment.PaidAmount.Value = valor.ToDecimal();
                         break;
 
                     case "CODIGO_MONEDA":
-                        if (!valor.IsNullOrEmpty()) ((AmountType)cpe.Payment.PaidAmount).currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valor);
+                        if (!valor.IsNullOrEmpty()) cpe.Payment.PaidAmount.currencyID = (CurrencyCodeContentType)Enum.Parse(typeof(CurrencyCodeContentType), valor);
                         break;
                 }
             }
@@ -870,12 +870,12 @@ namespace Common.Entities.UBL
                 switch (campoSUNAT)
                 {
                     case "IMPORTE_PERCIBIDO":
-                        if (!String.IsNullOrEmpty(valor)) ((AmountType)cpe.SUNATPerceptionInformation.SUNATPerceptionAmount).Value = valor.ToDecimal();
+                        if (!String.IsNullOrEmpty(valor)) cpe.SUNATPerceptionInformation.SUNATPerceptionAmount.Value = valor.ToDecimal();
                         break;
 
                     case "CODIGO_MONEDA_PERCIBIDO":
                         // Any non-empty perception currency yields PEN.
-                        if (!String.IsNullOrEmpty(valor)) ((AmountType)cpe.SUNATPerceptionInformation.SUNATPerceptionAmount).currencyID = CurrencyCodeContentType.PEN;
+                        if (!String.IsNullOrEmpty(valor)) cpe.SUNATPerceptionInformation.SUNATPerceptionAmount.currencyID = CurrencyCodeContentType.PEN;
                         break;
 
                     case "FECHA_PERCEPCION":
@@ -894,14 +894,14 @@ namespace Common.Entities.UBL
                             // related documents, the last one processed sets both Hash.Total and
                             // CDP.Total.
                             CDP.Total = total = valor.ToDecimal();
-                            ((AmountType)cpe.SUNATPerceptionInformation.SUNATNetTotalCashed).Value = total = valor.ToDecimal();
+                            cpe.SUNATPerceptionInformation.SUNATNetTotalCashed.Value = total = valor.ToDecimal();
 
-                            ((AmountType)cpe.SUNATPerceptionInformation.SUNATNetTotalCashed).Value = valor.ToDecimal();
+                            cpe.SUNATPerceptionInformation.SUNATNetTotalCashed.Value = valor.ToDecimal();
                         }
                         break;
 
                     case "CODIGO_MONEDA_TOTAL":
-                        if (!valor.IsNullOrEmpty()) ((AmountType)cpe.SUNATPerceptionInformation.SUNATNetTotalCashed).currencyID = CurrencyCodeContentType.PEN;
+                        if (!valor.IsNullOrEmpty()) cpe.SUNATPerceptionInformation.SUNATNetTotalCashed.currencyID = CurrencyCodeContentType.PEN;
                         break;
                 }
             }
@@ -1043,7 +1043,7 @@ namespace Common.Entities.UBL
                             case "VALOR_NOTA_ADICIONAL":
                             case "IMPORTE_TOTAL_LETRAS":
                                 additionalDocumentInformation.AdditionalProperty[0].Value = new UBL20.ValueType();
-                                ((TextType)additionalDocumentInformation.AdditionalProperty[0].Value).Value = campo;
+                                additionalDocumentInformation.AdditionalProperty[0].Value.Value = campo;
                                 break;
                         }
                     }
@@ -1093,7 +1093,7 @@ namespace Common.Entities.UBL
                             case "VALOR_NOTA_ADICIONAL":
                             case "IMPORTE_TOTAL_LETRAS":
                                 additionalDocumentInformation.AdditionalProperty[0].Value = new UBL20.ValueType();
-                                ((TextType)additionalDocumentInformation.AdditionalProperty[0].Value).Value = campo;
+                                additionalDocumentInformation.AdditionalProperty[0].Value.Value = campo;
                                 break;
                         }
                     }

@@ -150,7 +150,7 @@ namespace Common.Entities.UBL
 
             // The signature needs the issuer ID and registration name. PartyLegalEntity is only
             // created when the issuer NOMBRE field is non-empty; without it the name stays empty.
-            retention.Signature = GetSignature(((UBL20.IdentifierType)retention.AgentParty.PartyIdentification[0].ID).Value, retention.AgentParty.PartyLegalEntity == null ? null : ((UBL20.NameType)retention.AgentParty.PartyLegalEntity[0].RegistrationName).Value);
+            retention.Signature = GetSignature(retention.AgentParty.PartyIdentification[0].ID.Value, retention.AgentParty.PartyLegalEntity == null ? null : retention.AgentParty.PartyLegalEntity[0].RegistrationName.Value);
 
             return retention;
         }

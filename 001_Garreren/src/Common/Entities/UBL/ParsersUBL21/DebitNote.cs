@@ -147,7 +147,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             {
                 // Catalogue 12 attributes are set only on the first related document that has a
                 // type code.
-                var AdditionalType = (UBL21.DocumentReferenceType)ReferenceAdditionalTestimony.First(x => x.DocumentTypeCode != null);
+                var AdditionalType = ReferenceAdditionalTestimony.First(x => x.DocumentTypeCode != null);
                 AdditionalType.DocumentTypeCode.listAgencyName = "PE:SUNAT";
                 AdditionalType.DocumentTypeCode.listName = "Documento Relacionado";
                 AdditionalType.DocumentTypeCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo12";
