@@ -22,7 +22,7 @@ namespace Garreren_dll_dos
                  {
                      throw new ArgumentNullException("Parametros no encontrados");
                  }
-                 if (args[i].ToString() == "-t") { 
+                 if (args[i] == "-t") { 
                      // A flag given as the last argument throws IndexOutOfRangeException here, not
                      // the null check.
                      if(args[i+1] == null)
@@ -32,12 +32,12 @@ namespace Garreren_dll_dos
                      }
                         type = args[i+1];
                  }
-                 if (args[i].ToString() == "-f")
+                 if (args[i] == "-f")
                  {
 
                      file = args[i+1];
                  }
-                 if (args[i].ToString() == "-c")
+                 if (args[i] == "-c")
                  {
 
                      content = args[i+1];
@@ -55,11 +55,11 @@ namespace Garreren_dll_dos
             string typeName = "Garreren.FEPE.PreSC.Core.GeneratorCdp";
             string methodName = null;
 
-            if (type.ToString() == "invoice")
+            if (type == "invoice")
             {
                 methodName = "GetStringQrCodeForInvoiceCdp";
             }
-            if (type.ToString() == "note")
+            if (type == "note")
             {
                 methodName = "GetStringQrCodeForNoteCdp";
             }

@@ -32,7 +32,7 @@ namespace Common.Entities.UBL
             AdditionalAccountIDType adId = new AdditionalAccountIDType();
             // The additional account ID holds the document-type code looked up under the key "RUC"
             // in the shared table, not the RUC itself; a missing key throws here.
-            adId.Value = Constantes.TIPOS_DOCUMENTOS_IDENTIDAD["RUC"].ToString();
+            adId.Value = Constantes.TIPOS_DOCUMENTOS_IDENTIDAD["RUC"];
 
             supplier.AdditionalAccountID = new AdditionalAccountIDType[] { adId };
 

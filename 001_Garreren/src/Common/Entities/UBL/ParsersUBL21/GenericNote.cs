@@ -91,7 +91,7 @@ namespace Common.Entities.UBL.ParsersUBL21
           var strBoleta = ((int)Constantes.CDP_TIPOS.BOLETA).ToString("00");
           var strFactura = ((int)Constantes.CDP_TIPOS.FACTURA).ToString("00");
 
-          if (tipoReferencia == strBoleta.ToString())
+          if (tipoReferencia == strBoleta)
             CDP.EsNotaBoleta = true;
 
           foreach (UBL21.DocumentReferenceType refItem in cuerpoReferencia)

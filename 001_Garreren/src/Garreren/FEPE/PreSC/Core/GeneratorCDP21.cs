@@ -756,7 +756,7 @@ namespace Garreren.FEPE.PreSC.Core
                     var xmlNode = xmlNodeList[0];
                     // The code text is parsed with int.Parse, so non-numeric text throws a
                     // FormatException, not the ValidationException for an invalid type.
-                    result = xmlNode.InnerText != null ? int.Parse(xmlNode.InnerText.ToString()) : -1;
+                    result = xmlNode.InnerText != null ? int.Parse(xmlNode.InnerText) : -1;
                 }
             }
             else

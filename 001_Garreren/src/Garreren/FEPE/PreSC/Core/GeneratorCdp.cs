@@ -615,7 +615,7 @@ namespace Garreren.FEPE.PreSC.Core {
                     var node = xmlNodes[0];
                     // int.Parse throws FormatException on a non-numeric or empty type code, rather
                     // than returning -1. A code such as "01" parses to 1.
-                    cdpType = node.InnerText != null ? int.Parse(node.InnerText.ToString()) : -1;
+                    cdpType = node.InnerText != null ? int.Parse(node.InnerText) : -1;
                 }
             }
             else {
