@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using Common;
@@ -27,8 +26,7 @@ namespace Garreren.FEPE.PreSC.Configuration
 
             var sectionXml = ToXElement(sectionElement);
 
-            var certificateNodes = from certificateElement in sectionXml.Elements("Certificado")
-                                select certificateElement;
+            var certificateNodes = sectionXml.Elements("Certificado");
 
             foreach (var nodeCertificate in certificateNodes)
             {
