@@ -15,9 +15,7 @@ namespace Common
         {
             Assembly a = Assembly.GetExecutingAssembly();
             StreamReader r = new StreamReader(a.GetManifestResourceStream("Common.Resources.UBL.xml"));
-            string finalXML = r.ReadToEnd();
-            CamposSUNAT cs = ClassSerializer.UnSerialize(finalXML, typeof(CamposSUNAT)) as CamposSUNAT;
-            return cs;
+            return ClassSerializer.UnSerialize(r.ReadToEnd(), typeof(CamposSUNAT)) as CamposSUNAT;
             }
     }
 }

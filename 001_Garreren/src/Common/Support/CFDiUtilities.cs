@@ -123,8 +123,7 @@ namespace Common.Support
         public T Peek()
         {
             // Throws ArgumentOutOfRangeException on an empty queue.
-            T elemento = lista[0];
-            return elemento;
+            return lista[0];
         }
 
         public T Dequeue()

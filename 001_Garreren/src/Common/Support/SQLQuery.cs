@@ -322,9 +322,7 @@ namespace Common.Support
             {
                 // The command must use a SqlClient connection, or the cast throws and null is
                 // returned.
-                IDataReader idr = command.ExecuteReader();
-                SqlDataReader dr = (SqlDataReader)idr;
-                return dr;
+                return (SqlDataReader)command.ExecuteReader();
             }
             catch (Exception e)
             {

@@ -151,8 +151,7 @@ namespace Common.Support
 
         public static string GetConnectionStringFromConfig()
         {
-            var cs = ConfigurationManager.ConnectionStrings[Constantes.CONNECTION_STRING_NAME].ConnectionString;
-            return cs;
+            return ConfigurationManager.ConnectionStrings[Constantes.CONNECTION_STRING_NAME].ConnectionString;
         }
     }
 }

@@ -973,8 +973,7 @@ namespace Common.Support
         {
             try
             {
-                string xmlString = Convert.ToBase64String(content); 
-                return xmlString;
+                return Convert.ToBase64String(content);
             }
             catch (Exception ex)
             {
@@ -990,8 +989,7 @@ namespace Common.Support
         {
             try
             {
-                var decodedByteStr = Convert.FromBase64String(content);
-                return decodedByteStr;
+                return Convert.FromBase64String(content);
             }
             catch (Exception ex)
             {

@@ -1074,8 +1074,7 @@ namespace Common.Support
             else
             {
                 IEnumerable<XmlElement> xmlElements = nodes.OfType<XmlElement>();
-                XmlElement[] xmlElementArray = xmlElements.ToArray();
-                return xmlElementArray;
+                return xmlElements.ToArray();
             }
         }
 

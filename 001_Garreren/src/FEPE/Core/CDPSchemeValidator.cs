@@ -87,14 +87,12 @@ namespace FEPE.Core
 
         private string GetSchemaPath(string nameSpace)
         {
-            string schemaPath = System.IO.Path.Combine(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas"), GetSchemaFileNameToNameSpace(nameSpace));
-            return schemaPath;
+            return System.IO.Path.Combine(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas"), GetSchemaFileNameToNameSpace(nameSpace));
         }
 
         private string GetSchemaPath21(string nameSpace)
         {
-            string schemaPath = System.IO.Path.Combine(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas21"), GetSchemaFileNameToNameSpace21(nameSpace));
-            return schemaPath;
+            return System.IO.Path.Combine(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Esquemas21"), GetSchemaFileNameToNameSpace21(nameSpace));
         }
 
         public XmlSchema LoadXmlSchema(string xsdSchemaPath)
@@ -172,8 +170,7 @@ namespace FEPE.Core
             try
             {
                 var strXpathVersion = "//*[local-name()='" + xmlDoc.DocumentElement.LocalName + "']/*[local-name()='UBLVersionID']";
-                string version = XmlUtils.GetValueNode(xmlDoc, strXpathVersion);
-                return version;
+                return XmlUtils.GetValueNode(xmlDoc, strXpathVersion);
             }
             catch (Exception)
             {

@@ -23,9 +23,7 @@ namespace Common.Entities.Esquema
         /// </summary>
         public IEnumerable<CampoSUNAT> SelectByPadre(string padre)
         {
-            var lista = this.Where(h => h.Seccion.ToLower() == padre.ToLower());
-
-            return lista;
+            return this.Where(h => h.Seccion.ToLower() == padre.ToLower());
         }
     }
 }

@@ -19,9 +19,7 @@ namespace Common.Entities.Parser
             // Deep copy through an XML round trip, so every element type in the list must be
             // serializable by ClassSerializer.
             string xml = Support.ClassSerializer.Serialize(this, typeof(ERPFields));
-            ERPFields newR = (ERPFields)Support.ClassSerializer.UnSerialize(xml, typeof(ERPFields));
-
-            return newR;
+            return (ERPFields)Support.ClassSerializer.UnSerialize(xml, typeof(ERPFields));
         }
 
     }

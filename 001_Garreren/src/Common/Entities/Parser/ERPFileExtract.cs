@@ -53,9 +53,7 @@ namespace Common.Entities.Parser
             // fields with the user prefix.
             Registro registroUsuario = new Registro();
             registroUsuario.Campos = CamposUsuario;
-            List<String> valores = Registros.GetValores(inFields, registroUsuario);
-
-            return valores;
+            return Registros.GetValores(inFields, registroUsuario);
         } //GetValueOfSUNATField
 
         /// <summary>

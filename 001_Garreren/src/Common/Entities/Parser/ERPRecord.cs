@@ -133,9 +133,7 @@ namespace Common.Entities.Parser
         internal ERPRecords Clone()
         {
             String xml = Support.ClassSerializer.Serialize(this, typeof(ERPRecords));
-            ERPRecords newR = (ERPRecords)Support.ClassSerializer.UnSerialize(xml, typeof(ERPRecords));
-            
-            return newR;
+            return (ERPRecords)Support.ClassSerializer.UnSerialize(xml, typeof(ERPRecords));
         }
 
         /// <summary>

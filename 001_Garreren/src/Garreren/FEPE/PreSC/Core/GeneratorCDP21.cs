@@ -155,8 +155,7 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetHashForCdp(string content, ESQUEMAS schemeType)
         {
             var generated = this.ProcessFlat(content, schemeType);
-            var digestValueResult = generated.DigestValue;
-            return digestValueResult;
+            return generated.DigestValue;
         }
 
         public string GetHashForInvoiceCdp(XmlDocument xmlDocument)
@@ -185,8 +184,7 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetHashForCdp(XmlDocument xmlDocument)
         {
             var processResult = ProcessXml(xmlDocument);
-            var digestValueResult = processResult.Hash.DigestValue;
-            return digestValueResult;
+            return processResult.Hash.DigestValue;
         }
 
         /// <summary>
@@ -469,8 +467,7 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetStringBarCodeForCdp(string content, ESQUEMAS schemeType)
         {
             var generated = this.ProcessFlat(content, schemeType);
-            var barcodeText = generated.GetPipeSeparated();
-            return barcodeText;
+            return generated.GetPipeSeparated();
         }
 
         /// <summary>
@@ -479,8 +476,7 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetStringQrCodeForCdp(string content, ESQUEMAS schemeType)
         {
             var generated = this.ProcessFlat(content, schemeType);
-            var qrText = generated.GetQrCodeTextPipeSeparated();
-            return qrText;
+            return generated.GetQrCodeTextPipeSeparated();
         }
 
         public string GetStringBarCodeForInvoiceCdp(XmlDocument xmlDocument)
@@ -525,15 +521,13 @@ namespace Garreren.FEPE.PreSC.Core
         private string GetStringBarCodeForCdp(XmlDocument xmlDocument)
         {
             var processResult = ProcessXml(xmlDocument);
-            var barcodeResult = processResult.Hash.GetPipeSeparated();
-            return barcodeResult;
+            return processResult.Hash.GetPipeSeparated();
         }
 
         private string GetStringQrCodeForCdp(XmlDocument xmlDocument)
         {
             var processResult = ProcessXml(xmlDocument);
-            var barcodeResult = processResult.Hash.GetQrCodeTextPipeSeparated();
-            return barcodeResult;
+            return processResult.Hash.GetQrCodeTextPipeSeparated();
         }
 
         #endregion

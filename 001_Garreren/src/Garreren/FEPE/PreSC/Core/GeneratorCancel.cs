@@ -98,8 +98,7 @@ namespace Garreren.FEPE.PreSC.Core
         {
             try
             {
-                var bytes = Encoding.UTF8.GetBytes(xmlCancel);
-                File.WriteAllBytes(pathFile, bytes);
+                File.WriteAllBytes(pathFile, Encoding.UTF8.GetBytes(xmlCancel));
             }
             catch (Exception)
             {

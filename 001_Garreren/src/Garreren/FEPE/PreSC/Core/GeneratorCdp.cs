@@ -109,8 +109,7 @@ namespace Garreren.FEPE.PreSC.Core {
         /// </summary>
         private string GetHashForCdp(string content, Common.Constantes.ESQUEMAS schemeType) {
             var hashObject = ProcessFlat(content, schemeType);
-            var hash = hashObject.DigestValue;
-            return hash;
+            return hashObject.DigestValue;
         }
 
         public string GetHashForInvoiceCdp(XmlDocument xmlDocument) {
@@ -135,8 +134,7 @@ namespace Garreren.FEPE.PreSC.Core {
         /// </summary>
         private string GetHashForCdp(XmlDocument xmlDocument) {
             var processingResult = ProcessXml(xmlDocument);
-            var hash = processingResult.Hash.DigestValue;
-            return hash;
+            return processingResult.Hash.DigestValue;
         }
 
         private ProcessingResultCDP InvoiceParser(XmlDocument xmlDocument) {
@@ -366,14 +364,12 @@ namespace Garreren.FEPE.PreSC.Core {
 
         private string GetStringBarCodeForCdp(string content, Common.Constantes.ESQUEMAS schemeType) {
             var hashObject = ProcessFlat(content, schemeType);
-            var barCode = hashObject.GetPipeSeparated();
-            return barCode;
+            return hashObject.GetPipeSeparated();
         }
 
         private string GetStringQrCodeForCdp(string content, Common.Constantes.ESQUEMAS schemeType) {
             var hashObject = ProcessFlat(content, schemeType);
-            var qrCode = hashObject.GetQrCodeTextPipeSeparated();
-            return qrCode;
+            return hashObject.GetQrCodeTextPipeSeparated();
         }
         
         public string GetStringBarCodeForInvoiceCdp(XmlDocument xmlDocument) {
@@ -410,14 +406,12 @@ namespace Garreren.FEPE.PreSC.Core {
         
         private string GetStringBarCodeForCdp(XmlDocument xmlDocument) {
             var processingResult = ProcessXml(xmlDocument);
-            var barCode = processingResult.Hash.GetPipeSeparated();
-            return barCode;
+            return processingResult.Hash.GetPipeSeparated();
         }
 
         private string GetStringQrCodeForCdp(XmlDocument xmlDocument) {
             var processingResult = ProcessXml(xmlDocument);
-            var qrCode = processingResult.Hash.GetQrCodeTextPipeSeparated();
-            return qrCode;
+            return processingResult.Hash.GetQrCodeTextPipeSeparated();
         }
         
         #region Image
@@ -514,11 +508,10 @@ namespace Garreren.FEPE.PreSC.Core {
         }
         
         public byte[] GetImageQrCodeFromString(string codeBar) {
-            var qrStr = codeBar;
             // Error correction level Q is used, drawn at 5 pixels per module with a two-module
             // quiet zone, and returned as PNG bytes.
             var qrEncoder = new QrEncoder(ErrorCorrectionLevel.Q);
-            var qrCode = qrEncoder.Encode(qrStr);
+            var qrCode = qrEncoder.Encode(codeBar);
             var renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), System.Drawing.Brushes.Black, System.Drawing.Brushes.White);
             using (var ms = new MemoryStream()) {
                 renderer.WriteToStream(qrCode.Matrix, ImageFormat.Png, ms);

@@ -16,8 +16,7 @@ namespace Garreren.FEPE.TemplateEngine.PDF417Lib
             pd.Options = 146;
             pd.ErrorLevel = 5;
             pd.paintCode();
-            var pdfimg = DrawBarcodeImage(pd, 3, 6);
-            return pdfimg;
+            return DrawBarcodeImage(pd, 3, 6);
         }
 
         private static System.Drawing.Image DrawBarcodeImage(PDF417Lib pd, int scale_x, int scale_y)
