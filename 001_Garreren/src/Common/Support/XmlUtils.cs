@@ -253,7 +253,7 @@ namespace Common.Support
                             if (!Regex.IsMatch(item.Value, regex))
                             {
                                 MustThrowValidationException = true;
-                                ApplicationExceptionMessage = ApplicationExceptionMessage + errorMessage + "\r\n";
+                                ApplicationExceptionMessage = ApplicationExceptionMessage + errorMessage + Constantes.CSCRLF;
                             }
                         }
                     }

@@ -804,7 +804,7 @@ namespace FEPE.Core
             hashsunat.RUCEmisor = cdp.RUCemisor;
             hashsunat.NumeroDocumentoReceptor = cdp.NroDocReceptor;
             hashsunat.TipoDocumentoReceptor = cdp.CodDocReceptor;
-            hashsunat.FechaEmision = cdp.FechaComprobante.ToString("yyyy-MM-dd");
+            hashsunat.FechaEmision = cdp.FechaComprobante.ToString(Constantes.DATE_YYYY_MM_DD);
             hashsunat.Numero_serie = cdp.Serie;
             hashsunat.Numero_correlativo = cdp.Numero.ToString();
             hashsunat.Total = cdp.Total.ToString("F02", new CultureInfo("en-us"));

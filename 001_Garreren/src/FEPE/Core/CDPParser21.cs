@@ -886,7 +886,7 @@ namespace FEPE.Core
             hashSUNAT.RUCEmisor = cdp.RUCemisor;
             hashSUNAT.NumeroDocumentoReceptor = cdp.NroDocReceptor;
             hashSUNAT.TipoDocumentoReceptor = cdp.CodDocReceptor;
-            hashSUNAT.FechaEmision = cdp.FechaComprobante.ToString("yyyy-MM-dd");
+            hashSUNAT.FechaEmision = cdp.FechaComprobante.ToString(Constantes.DATE_YYYY_MM_DD);
             hashSUNAT.Numero_serie = cdp.Serie;
             hashSUNAT.Numero_correlativo = cdp.Numero.ToString();
             hashSUNAT.Total = cdp.Total.ToString("F02", new System.Globalization.CultureInfo("en-us"));

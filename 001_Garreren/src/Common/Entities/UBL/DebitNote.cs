@@ -124,7 +124,7 @@ namespace Common.Entities.UBL
             if (debitNote.DiscrepancyResponse != null && debitNote.DiscrepancyResponse[0].ResponseCode != null)
             {
                 responseCode = Convert.ToInt32(debitNote.DiscrepancyResponse[0].ResponseCode.Value);
-                if (responseCode != 3)
+                if (responseCode != (int)Constantes.TiposNotaDebito.PENALIDADES)
                     debitNote.BillingReference = GetDocumentoRelacionado();
             }
 

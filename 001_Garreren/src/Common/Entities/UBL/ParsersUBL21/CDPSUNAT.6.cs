@@ -356,7 +356,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 // Tribute codes 2000 and 9999 may leave out the affectation code;
                                 // every other code needs SUBTOTAL_TIPO_AFECTACION to be filled
                                 // first, or the whole section stops with this exception.
-                                if (!valoresCampo[ind].Equals("2000") && !valoresCampo[ind].Equals("9999") &&
+                                if (!valoresCampo[ind].Equals(Constantes.IMPUESTOS_SUNAT_ID_ISC) && !valoresCampo[ind].Equals(Constantes.IMPUESTOS_SUNAT_ID_OTH) &&
                                     itemsImpuesto[index].TaxSubtotal[i].TaxCategory?.TaxExemptionReasonCode?.Value == null) throw new Exception("El campo 5: SUBTOTAL_TIPO_AFECTACION del segemento TRA es obligatorio, cuando el campo 7: SUBTOTAL_ID_TRIBUTO es diferente de 2000 y 9999");
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.TaxScheme = new TaxSchemeType();
                                 itemsImpuesto[index].TaxSubtotal[i].TaxCategory.TaxScheme.ID = new IDType();

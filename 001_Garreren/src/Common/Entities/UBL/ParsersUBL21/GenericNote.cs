@@ -33,7 +33,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         case "TIPO_NOTA":
           // "07" takes the credit-note reason list (catalogo09) and "08" the debit-note list
           // (catalogo10); any other type leaves ResponseCode unset.
-          if (tipoComprobante == "07")
+          if (tipoComprobante == ((int)Constantes.CDP_TIPOS.NOTA_DE_CREDITO).ToString("00"))
           {
             discrepancyResponse.ResponseCode = new UBL21.ResponseCodeType();
             discrepancyResponse.ResponseCode.Value = valor;
@@ -41,7 +41,7 @@ namespace Common.Entities.UBL.ParsersUBL21
             discrepancyResponse.ResponseCode.listName = "Tipo de nota de credito";
             discrepancyResponse.ResponseCode.listURI = "urn:pe:gob:sunat:cpe:see:gem:catalogos:catalogo09";
           }
-          if (tipoComprobante == "08")
+          if (tipoComprobante == ((int)Constantes.CDP_TIPOS.NOTA_DE_DEBITO).ToString("00"))
           {
             discrepancyResponse.ResponseCode = new UBL21.ResponseCodeType();
             discrepancyResponse.ResponseCode.Value = valor;

@@ -28,7 +28,7 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Elements
             // position.
             if (Value == DateTime.MinValue)
                 return "";
-            return Value.ToString("yyyy-MM-dd");
+            return Value.ToString(Common.Constantes.DATE_YYYY_MM_DD);
         }
     }
 }
