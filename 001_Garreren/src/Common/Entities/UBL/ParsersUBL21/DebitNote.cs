@@ -511,7 +511,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
-                    List<UBL21.AllowanceChargeType> itemAllowanceCharges = new List<UBL21.AllowanceChargeType>();
                     AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 
@@ -829,7 +828,6 @@ namespace Common.Entities.UBL.ParsersUBL21
                 {
                     List<UBL21.TaxTotalType> itemTaxSubTotal = new List<UBL21.TaxTotalType> { };
                     List<AdditionalDocumentInformationItemDiscountCharge> itemDiscountCharges = new List<AdditionalDocumentInformationItemDiscountCharge>();
-                    List<UBL21.AllowanceChargeType> itemAllowanceCharges = new List<UBL21.AllowanceChargeType>();
                     AdditionalDocumentInformationItem garrerenAdditionalDocumentInformationItem = new AdditionalDocumentInformationItem();
                     List<UBL21.ItemPropertyType> itemAdditionalItemProperty = new List<UBL21.ItemPropertyType> { };
 
