@@ -1,5 +1,5 @@
 // Stand-in for the interfaces of Microsoft.Vsa (part of .NET Framework, absent from Mono and from the
-// net48 reference pack): IVsaSite as ScriptableBlock in Common/Support/CFDiUtilities.cs implements it,
+// net48 reference pack): IVsaSite as ScriptableBlock in Common/Support/EvalJS.cs implements it,
 // and IVsaError, which it only names as a parameter type.
 namespace Microsoft.Vsa
 {
