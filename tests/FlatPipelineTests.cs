@@ -211,8 +211,8 @@ namespace Garreren.Tests
                 foreach (var file in Directory.GetFiles(Bin, "*.dll").Concat(new[] { Path.Combine(Bin, "Garreren_dll.exe") }))
                     File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
                 File.WriteAllText(Path.Combine(dir, "Garreren_dll.exe.config"), File.ReadAllText(Path.Combine(Bin, "Garreren_dll.exe.config"))
-                    .Replace("001_Garreren/Data/", Path.Combine(Bin, "Data") + "/").Replace("tests/Data/", Path.Combine(Bin, "Data") + "/")
-                    .Replace("002_Garrerendlldos/Salida", Path.Combine(dir, "salida")));
+                    .Replace("Garreren.FEPE.PreSC/Data/", Path.Combine(Bin, "Data") + "/").Replace("tests/Data/", Path.Combine(Bin, "Data") + "/")
+                    .Replace("Garreren_dll/Salida", Path.Combine(dir, "salida")));
             }
             var psi = new ProcessStartInfo("mono", "Garreren_dll.exe " + string.Join(" ", args))
             { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
