@@ -382,10 +382,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             {
                                 // Creates the delivery for this record unless an earlier field
                                 // already did.
-                                if (deliveries[i] == null) deliveries[i] = new global::UBL21.DeliveryType();
-                                if (deliveries[i].Shipment == null) deliveries[i].Shipment = new UBL21.ShipmentType();
-                                if (deliveries[i].Shipment.Delivery == null) deliveries[i].Shipment.Delivery = new UBL21.DeliveryType();
-                                if (deliveries[i].Shipment.Delivery.DeliveryAddress == null) deliveries[i].Shipment.Delivery.DeliveryAddress = new UBL21.AddressType();
+                                EnsureDeliveryAddressBGR(deliveries, i);
 
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.ID = new UBL21.IDType();
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.ID.Value = valores[pos];
@@ -408,10 +405,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             if (!string.IsNullOrEmpty(valores[pos]))
                             {
                                 // Builds the delivery chain if no earlier field created it.
-                                if (deliveries[i] == null) deliveries[i] = new UBL21.DeliveryType();
-                                if (deliveries[i].Shipment == null) deliveries[i].Shipment = new UBL21.ShipmentType();
-                                if (deliveries[i].Shipment.Delivery == null) deliveries[i].Shipment.Delivery = new UBL21.DeliveryType();
-                                if (deliveries[i].Shipment.Delivery.DeliveryAddress == null) deliveries[i].Shipment.Delivery.DeliveryAddress = new UBL21.AddressType();
+                                EnsureDeliveryAddressBGR(deliveries, i);
 
                                 deliveries[i].Shipment.Delivery.DeliveryAddress.CitySubdivisionName = new UBL21.CitySubdivisionNameType() { Value = valores[pos] };
                             }
