@@ -150,10 +150,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                             // after CATEGORIA_TRIBUTO_IMP would discard the TaxScheme set there.
                             case "MONTO_UNITARIO":
                                 {
-                                    if (TaxTotal[posicionArrayGeneral].TaxSubtotal == null)
-                                        TaxTotal[posicionArrayGeneral].TaxSubtotal = new UBL.TaxSubtotalType[cantRegistros];
-                                    if (TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal] == null)
-                                        TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal] = new UBL.TaxSubtotalType();
+                                    GetOrCreateTaxSubtotal(TaxTotal[posicionArrayGeneral], cantidadTaxSubTotal, cantRegistros);
 
                                     TaxTotal[posicionArrayGeneral].TaxSubtotal[cantidadTaxSubTotal]
                                         .TaxCategory = new UBL.TaxCategoryType();
@@ -402,10 +399,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                         // category or scheme there is lost.
                         case "MONTO_UNITARIO":
                             {
-                                if (TaxTotal[posicionArrayGeneral].TaxSubtotal == null)
-                                    TaxTotal[posicionArrayGeneral].TaxSubtotal = new UBL.TaxSubtotalType[cantRegistros];
-                                if (TaxTotal[posicionArrayGeneral].TaxSubtotal[0] == null)
-                                    TaxTotal[posicionArrayGeneral].TaxSubtotal[0] = new UBL.TaxSubtotalType();
+                                GetOrCreateTaxSubtotal(TaxTotal[posicionArrayGeneral], 0, cantRegistros);
 
                                 TaxTotal[posicionArrayGeneral].TaxSubtotal[0]
                                     .TaxCategory = new UBL.TaxCategoryType();
