@@ -218,10 +218,12 @@ namespace Garreren.Tests
             { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
             using (var p = Process.Start(psi))
             {
-                p.StandardInput.Close();
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
+                // The input stays open, as a calling program may leave it: the program must not wait on it.
+                var output = p.StandardOutput.ReadToEndAsync();
+                bool exited = p.WaitForExit(60000);
+                if (!exited) p.Kill();
+                Assert.True(exited, "the program waits on its input");
+                return output.Result;
             }
         }
 

@@ -86,8 +86,9 @@ namespace Garreren_dll_dos
 
                 // The result and error text are escaped before being inserted into the JSON reply.
                 Console.WriteLine("{\"Code\":\"200\",\"data\":\""+ JsonEscape("" + qrText) + "\"}");
-                // Waits for one character of input before exiting.
-                Console.Read();
+                // Waits for one character of input before exiting, when run from a console; a
+                // caller that redirects the input gets the reply without waiting.
+                if (!Console.IsInputRedirected) Console.Read();
 
             }
             catch (Exception e)
@@ -99,7 +100,7 @@ namespace Garreren_dll_dos
                     String msg = e.InnerException.Message;
 
                     Console.WriteLine("{\"Code\":\"400\",\"data\":\"" + JsonEscape(msg) + "\"}");
-                    Console.Read();
+                    if (!Console.IsInputRedirected) Console.Read();
                 }
             }
         }
