@@ -77,6 +77,14 @@ namespace Garreren.Tests
             {
                 var xml = Unsigned(g, kind, sample, ubl21);
                 AssertSignedProofs(g, kind, xml, ubl21, fields);
+                if (kind == "Note")
+                {
+                    // A note without the document information extension has no template and is still read.
+                    var bare = Regex.Replace(xml, "<cts:AdditionalDocumentInformation .*?</cts:AdditionalDocumentInformation>",
+                        "<Otra xmlns=\"urn:ejemplo\" />");
+                    Assert.NotEqual(xml, bare);
+                    AssertSignedProofs(g, kind, bare, ubl21, fields);
+                }
                 if (kind == "Retention" || kind == "Perception")
                 {
                     // GeneratorCdp21 takes UBL 2.0 retentions and perceptions, and refuses them as UBL 2.1.

@@ -319,6 +319,7 @@ namespace FEPE.Core
                         }
                     }
 
+                    cdp.CodPlantillaPDF = string.Empty;
                     // Runs after the references are read, and may set CodPlantillaPDF from the
                     // extension header. A PXP note below overrides it.
                     ParserCDPExtensions(cdp, creditNote.UBLExtensions);
@@ -331,8 +332,7 @@ namespace FEPE.Core
                         if (notesToPrint.Length > 0) cdp.CodPlantillaPDF = notesToPrint[0].Value;
                     }
 
-                    // If no extension template or note set CodPlantillaPDF, it is null here and
-                    // Contains throws. The outer catch then reports "Falta información".
+                    // If no extension template or note set CodPlantillaPDF, it is still empty here.
                     if (cdp.CodPlantillaPDF.Contains("PXP-")) cdp.CodPlantillaPDF = cdp.CodPlantillaPDF.Replace("PXP-", "");
 
                     return cdp;
@@ -403,6 +403,7 @@ namespace FEPE.Core
                         }
                     }
 
+                    cdp.CodPlantillaPDF = string.Empty;
                     ParserCDPExtensions(cdp, debitNote.UBLExtensions);
 
                     if (debitNote.Note != null && debitNote.Note.Length > 0)
@@ -414,8 +415,7 @@ namespace FEPE.Core
                             cdp.CodPlantillaPDF = notesToPrint[0].Value;
                     }
 
-                    // CodPlantillaPDF is only ever set by ParserCDPExtensions or a note. If
-                    // neither sets it, it is null and this line throws.
+                    // CodPlantillaPDF starts empty and is set by ParserCDPExtensions or a note.
                     if (cdp.CodPlantillaPDF.Contains("PXP-")) cdp.CodPlantillaPDF = cdp.CodPlantillaPDF.Replace("PXP-", "");
 
                     return cdp;

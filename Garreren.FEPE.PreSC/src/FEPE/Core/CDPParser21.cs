@@ -334,6 +334,7 @@ namespace FEPE.Core
                         }
                     }
 
+                    cdp.CodPlantillaPDF = string.Empty;
                     ParserCDPExtensions(cdp, creditNote.UBLExtensions);
 
                     if (creditNote.Note != null && creditNote.Note.Length > 0)
@@ -343,8 +344,8 @@ namespace FEPE.Core
                             cdp.CodPlantillaPDF = notes[0].Value;
                     }
 
-                    // The "PXP-" prefix is removed as for invoices. The template must be non-null
-                    // at this point; it is set by ParserCDPExtensions or by a note.
+                    // The "PXP-" prefix is removed as for invoices. The template starts empty, as
+                    // for invoices, when neither ParserCDPExtensions nor a note sets it.
                     if (cdp.CodPlantillaPDF.Contains("PXP-"))
                         cdp.CodPlantillaPDF = cdp.CodPlantillaPDF.Replace("PXP-", "");
 
@@ -409,6 +410,7 @@ namespace FEPE.Core
                         }
                     }
 
+                    cdp.CodPlantillaPDF = string.Empty;
                     ParserCDPExtensions(cdp, debitNote.UBLExtensions);
 
                     if (debitNote.Note != null && debitNote.Note.Length > 0)
