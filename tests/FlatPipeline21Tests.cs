@@ -21,10 +21,10 @@ namespace Garreren.Tests
         static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         static string Sample(string name) => File.ReadAllText(Path.Combine(Bin, "Data", "Samples", name));
 
-        internal static FlatPipelineTests.Generator Generator21() => new FlatPipelineTests.Generator(
+        internal static FlatPipelineTests.Generator Generator21(params string[] settings) => new FlatPipelineTests.Generator(
             XDocument.Load(Path.Combine(Bin, "Data", "GeneratorCdp21.config")).Root.Elements("add")
                 .Where(a => (string)a.Attribute("key") != "Directorio_XML_Salida")
-                .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).ToArray());
+                .Select(a => a.Attribute("key").Value + "=" + a.Attribute("value").Value).Concat(settings).ToArray());
 
         /// <summary>FlatPipelineTests.Host for GeneratorCdp21: arg is the flat text or a builder of the typed document.</summary>
         public sealed class Host21 : FlatPipelineTests.Host
@@ -192,12 +192,52 @@ namespace Garreren.Tests
                     .Replace("|1|150.00|PEN", "|1||PEN").Replace(dtv, dtv + "\n" + dtv.Replace("T3S3", "C2")), "TransportEquipment/SizeTypeCode=C2"),
                 (f.Replace("BGR|040101|", "BGR||").Replace("TTR|150101|", "TTR||").Replace("compras@cliente.pe|||", "compras@cliente.pe|||JUAN PEREZ")
                     .Replace("|03|30.00||", "|03|30.00||\nOTR|150101|AV. LIMA 123|040101|AV. EJERCITO 710|CARGA GENERAL|01|300.00|02|150.00|03|30.00|20111111111|6"),
-                    "DeliveryAddress/CitySubdivisionName=URB. SAN LAZARO") })
+                    "DeliveryAddress/CitySubdivisionName=URB. SAN LAZARO"),
+                // The subcontracting indicator with the recipient, and the recipient's name alone.
+                (f.Replace("AV. LIMA 123|||||V001", "AV. LIMA 123|true|44556677|1|JUAN PEREZ|V001"),
+                    "DeliveryParty/MarkAttentionIndicator=true;DeliveryParty/PartyIdentification/ID=44556677;DeliveryParty//RegistrationName=JUAN PEREZ"),
+                (f.Replace("AV. LIMA 123|||||V001", "AV. LIMA 123||||JUAN PEREZ|V001"), "DeliveryParty//RegistrationName=JUAN PEREZ") })
                 using (var g = Generator21())
                 {
                     g.Create<Host21>().Call("GetHashForInvoiceCdp", text);
-                    FlatPipelineTests.AssertMapped(VerifiedFile(g, "20100000001-01-F001-00000123", "2.1"), new[] { mapped });
+                    FlatPipelineTests.AssertMapped(VerifiedFile(g, "20100000001-01-F001-00000123", "2.1"), mapped.Split(';'));
                 }
+        }
+
+        [Fact]
+        public void EachWithholdingAndPaymentRecordKeepsItsOwnValues()
+        {
+            // A map that takes two withholding records, and the currency of the payment records from the header.
+            string map = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(map, File.ReadAllText(Path.Combine(Bin, "Data", "Mapas", "Mapa_Factura_Boleta21.xml"))
+                .Replace("Prefijo=\"DTR\" Nombre=\"Detraccion\" Separador=\"|\" MinOccurs=\"0\" MaxOccurs=\"1\"", "Prefijo=\"DTR\" Nombre=\"Detraccion\" Separador=\"|\" MinOccurs=\"0\" MaxOccurs=\"2\"")
+                .Replace("<CampoID Prefijo=\"FDP\" Nombre=\"MONEDA\" />", "<CampoID Prefijo=\"CAB\" Nombre=\"TIPO_MONEDA\" />"));
+            XmlNodeList Nodes(XmlDocument doc, string path) => doc.SelectNodes("//*[local-name()='" + path.Replace("/", "']/*[local-name()='") + "']");
+            try
+            {
+                using (var g = Generator21("Mapa_Factura=" + map))
+                {
+                    var host = g.Create<Host21>();
+                    const string dtr = "DTR|037|00-000-123456|4.72|4.00|Detraccion|001";
+                    host.Call("GetHashForInvoiceCdp", Sample("factura21.txt").Replace(dtr, dtr + "\nDTR|037|00-000-654321|2.00|4.00|Detraccion|001"));
+                    var doc = VerifiedFile(g, "20100000001-01-F001-00000123", "2.1");
+                    FlatPipelineTests.AssertMapped(doc, new[] { "PayeeFinancialAccount/ID=00-000-123456", "PayeeFinancialAccount/ID=00-000-654321", "PaymentTerms/Amount=2.00" });
+                    Assert.Equal(new[] { "PEN", "PEN", "PEN", "PEN" }, Nodes(doc, "PaymentTerms/Amount").Cast<XmlElement>().Select(a => a.GetAttribute("currencyID")));
+
+                    // A withholding record without its service code adds no payment term.
+                    foreach (var (method, sample, file) in new[] { ("GetHashForInvoiceCdp", "factura21.txt", "20100000001-01-F001-00000123"),
+                        ("GetHashForNoteCdp", "nota_debito21.txt", "20100000001-08-FD01-00000046") })
+                    {
+                        host.Call(method, Sample(sample).Replace("DTR|037|", "DTR||"));
+                        doc = VerifiedFile(g, file, "2.1");
+                        Assert.Equal((0, 1), (Nodes(doc, "PaymentTerms/PaymentPercent").Count, Nodes(doc, "PayeeFinancialAccount/ID").Count));
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(map);
+            }
         }
 
         [Fact]

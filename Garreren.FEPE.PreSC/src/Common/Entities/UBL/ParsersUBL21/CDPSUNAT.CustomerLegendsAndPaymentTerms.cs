@@ -586,36 +586,35 @@ namespace Common.Entities.UBL.ParsersUBL21
                 while (i < cantidadRegistros)
                 {
                     var pos = i;
-                    // A single value is written to slot 0 only, once for each record, so the other
-                    // slots stay null unless another field fills them.
+                    // A single value fills every record's entry, as in the other sections.
                     if (valores.Count < cantidadRegistros) pos = 0;
                     // An empty value leaves this record alone and does not create its entry.
                     if (valores[pos].IsNullOrEmpty()) { i++; continue; }
-                    if (paymentTermsArr[pos] == null) paymentTermsArr[pos] = new UBL21.PaymentTermsType();
+                    if (paymentTermsArr[i] == null) paymentTermsArr[i] = new UBL21.PaymentTermsType();
                     switch (campoSUNAT.Campo)
                     {
                         case "INDICADOR":
-                            paymentTermsArr[pos].ID = new UBL21.IDType() { Value = valores[pos] };
+                            paymentTermsArr[i].ID = new UBL21.IDType() { Value = valores[pos] };
                             break;
                         case "TIPO":
-                            paymentTermsArr[pos].PaymentMeansID = new UBL21.PaymentMeansIDType() { Value = valores[pos] };
+                            paymentTermsArr[i].PaymentMeansID = new UBL21.PaymentMeansIDType() { Value = valores[pos] };
                             break;
                         case "MONTO_NETO_PENDIENTE":
                             // Already guarded by the empty check above.
                             if (string.IsNullOrEmpty(valores[pos])) break;
-                            if (paymentTermsArr[pos].Amount == null) paymentTermsArr[pos].Amount = new UBL21.AmountType1();
-                            paymentTermsArr[pos].Amount.Value = valores[pos].ToDecimal();
+                            if (paymentTermsArr[i].Amount == null) paymentTermsArr[i].Amount = new UBL21.AmountType1();
+                            paymentTermsArr[i].Amount.Value = valores[pos].ToDecimal();
                             break;
                         case "TIPO_DE_MONEDA":
                             // The currency applies only if an amount exists, so the net amount
                             // field must come before the currency field.
-                            if (paymentTermsArr[pos].Amount == null) break;
-                            paymentTermsArr[pos].Amount.currencyID = GetMonedaCurrencyCode(valores[pos]);
+                            if (paymentTermsArr[i].Amount == null) break;
+                            paymentTermsArr[i].Amount.currencyID = GetMonedaCurrencyCode(valores[pos]);
                             break;
                         case "FECHA_DE_PAGO":
                             // The date string is parsed in the SUNAT date format by
                             // SUNATDateToDateTime.
-                            paymentTermsArr[pos].PaymentDueDate = new UBL21.PaymentDueDateType() { Value = valores[pos].SUNATDateToDateTime() };
+                            paymentTermsArr[i].PaymentDueDate = new UBL21.PaymentDueDateType() { Value = valores[pos].SUNATDateToDateTime() };
                             break;
                         case "CANTIDAD_CUOTAS":
                                 // One FDPC property is added per record handled, so a single value

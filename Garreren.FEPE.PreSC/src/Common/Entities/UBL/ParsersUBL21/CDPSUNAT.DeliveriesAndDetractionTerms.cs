@@ -368,10 +368,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 {
                                     if (deliverys[i].Shipment == null) deliverys[i].Shipment = new ShipmentType();
                                     if (deliverys[i].Shipment.Delivery == null) deliverys[i].Shipment.Delivery = new DeliveryType();
-                                    // This replaces DeliveryParty. The recipient case right below
-                                    // also replaces it, so the indicator and the recipient ID
-                                    // overwrite each other, and whichever comes later wins.
-                                    deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
+                                    // The indicator and the recipient cases below share one
+                                    // DeliveryParty, created by whichever comes first.
+                                    if (deliverys[i].Shipment.Delivery.DeliveryParty == null) deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
                                     deliverys[i].Shipment.Delivery.DeliveryParty.MarkAttentionIndicator = new MarkAttentionIndicatorType();
                                     // Boolean.Parse takes only "true" or "false", in any case. Any
                                     // other text throws.
@@ -384,7 +383,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 {
                                     if (deliverys[i].Shipment == null) deliverys[i].Shipment = new ShipmentType();
                                     if (deliverys[i].Shipment.Delivery == null) deliverys[i].Shipment.Delivery = new DeliveryType();
-                                    deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
+                                    if (deliverys[i].Shipment.Delivery.DeliveryParty == null) deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
                                     // The recipient always sits in a single-element array at index
                                     // 0, unlike the carrier and driver arrays sized by the record
                                     // count.
@@ -398,7 +397,9 @@ namespace Common.Entities.UBL.ParsersUBL21
                             case "DESTINATARIO_TIPO_DOCUMENTO_IDENTIDAD":
                                 if (!string.IsNullOrEmpty(valores[indice]))
                                 {
-                                    // Needs Shipment, Delivery and DeliveryParty to exist already.
+                                    if (deliverys[i].Shipment == null) deliverys[i].Shipment = new ShipmentType();
+                                    if (deliverys[i].Shipment.Delivery == null) deliverys[i].Shipment.Delivery = new DeliveryType();
+                                    if (deliverys[i].Shipment.Delivery.DeliveryParty == null) deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
                                     // It only creates the identification when the number field did
                                     // not.
                                     if (deliverys[i].Shipment.Delivery.DeliveryParty.PartyIdentification == null)
@@ -416,9 +417,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 {
                                     if (deliverys[i].Shipment == null) deliverys[i].Shipment = new ShipmentType();
                                     if (deliverys[i].Shipment.Delivery == null) deliverys[i].Shipment.Delivery = new DeliveryType();
-                                    // Needs DeliveryParty from one of the recipient or indicator
-                                    // cases above. Shipment and Delivery are created here, but
-                                    // DeliveryParty is not.
+                                    if (deliverys[i].Shipment.Delivery.DeliveryParty == null) deliverys[i].Shipment.Delivery.DeliveryParty = new PartyType();
                                     deliverys[i].Shipment.Delivery.DeliveryParty.PartyLegalEntity = new PartyLegalEntityType[1];
                                     deliverys[i].Shipment.Delivery.DeliveryParty.PartyLegalEntity[0] = new PartyLegalEntityType();
                                     deliverys[i].Shipment.Delivery.DeliveryParty.PartyLegalEntity[0].RegistrationName = new RegistrationNameType();
@@ -446,8 +445,9 @@ namespace Common.Entities.UBL.ParsersUBL21
             // pt holds the payment term built by the latest service-code value. The amount and
             // percentage cases write into paymentTerms[i] and only touch pt in their null checks.
             PaymentTermsType pt = new PaymentTermsType();
-            // The returned list only holds empty placeholder terms, one per record. The filled
-            // terms go into the paymentTerms argument and then into invoice.PaymentTerms.
+            // The returned list holds one term per record: the term that a record's service code
+            // adds to the paymentTerms argument, which then goes into invoice.PaymentTerms, or an
+            // unlisted empty term for a record without a code.
             List<PaymentTermsType> PaymentTerms = new List<PaymentTermsType>();
 
             //2018-09-03 Se añade para corregir que el sistema genera error cuando no se indica datos de detracciones en el mapeo
@@ -519,28 +519,28 @@ namespace Common.Entities.UBL.ParsersUBL21
                                             paymentTerms.Clear();
                                         }
                                     }
-                                    // Each record with a service code appends one term.
-                                    // MONTO_DETRACCION_DTR and PORCENTAJE_DTR later index
-                                    // paymentTerms[i], so they assume the terms line up with the
-                                    // records from index 0.
+                                    // Each record with a service code appends one term, which
+                                    // MONTO_DETRACCION_DTR and PORCENTAJE_DTR later find as the
+                                    // record's term.
                                     paymentTerms.Add(pt);
+                                    PaymentTerms[i] = pt;
                                 }
                                 break;
 
                             case "NUMETO_CTA_DTR":
                                 if (!string.IsNullOrEmpty(valores[indice]))
                                 {
-                                    // This always resets PaymentMeans to a single element and
-                                    // drops the slots added above. It only works for i == 0,
-                                    // because any higher index goes past the end of the array.
-                                    invoice.PaymentMeans = new PaymentMeansType[1];
-                                    invoice.PaymentMeans[i] = new PaymentMeansType();
+                                    // PaymentMeans grows to hold slot i and keeps the entries
+                                    // it already has, among them the slots added above.
+                                    var means = invoice.PaymentMeans;
+                                    Array.Resize(ref means, Math.Max(i + 1, means == null ? 0 : means.Length));
+                                    invoice.PaymentMeans = means;
                                     invoice.PaymentMeans[i] = invoice.PaymentMeans[i] ?? new PaymentMeansType();
                                     invoice.PaymentMeans[i].PayeeFinancialAccount = invoice.PaymentMeans[i].PayeeFinancialAccount ?? new FinancialAccountType();
                                     invoice.PaymentMeans[i].PayeeFinancialAccount.ID = invoice.PaymentMeans[i].PayeeFinancialAccount.ID ?? new IDType();
                                     invoice.PaymentMeans[i].PayeeFinancialAccount.ID.Value = valores[indice];
                                     // Copies the payment means code from slot 0. For i == 0 this
-                                    // is the fresh entry, so the value stays null unless
+                                    // is the entry itself, so a new entry keeps no code unless
                                     // FORMA_PAGO_DTR runs later and sets it.
                                     invoice.PaymentMeans[i].PaymentMeansCode = invoice.PaymentMeans[0].PaymentMeansCode;
                                 }
@@ -550,16 +550,16 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 if (!string.IsNullOrEmpty(valores[indice]))
                                 {
                                     if (pt == null) pt = new PaymentTermsType();
-                                    // The null check looks at pt, but the object written is
-                                    // paymentTerms[i], so the amount is created even when the term
-                                    // in the list already has one.
-                                    if (pt.Amount == null) paymentTerms[i].Amount = new AmountType1();
-                                    paymentTerms[i].Amount.Value = UtilsStrings.ToDecimal(valores[indice]);
+                                    // The amount goes to the record's term. A record without a
+                                    // service code has no term in the list, so its amount is
+                                    // left out with it.
+                                    if (PaymentTerms[i].Amount == null) PaymentTerms[i].Amount = new AmountType1();
+                                    PaymentTerms[i].Amount.Value = UtilsStrings.ToDecimal(valores[indice]);
                                     // The currency is set to PEN when the existing currencyID
                                     // renders as non-empty text. An enum's ToString() is never
                                     // empty, so this always happens.
-                                    if (paymentTerms[i].Amount.currencyID.ToString() != string.Empty)
-                                        paymentTerms[i].Amount.currencyID = CurrencyCodeContentType.PEN;
+                                    if (PaymentTerms[i].Amount.currencyID.ToString() != string.Empty)
+                                        PaymentTerms[i].Amount.currencyID = CurrencyCodeContentType.PEN;
                                 }
                                 break;
 
@@ -567,11 +567,10 @@ namespace Common.Entities.UBL.ParsersUBL21
                                 if (!string.IsNullOrEmpty(valores[indice]))
                                 {
                                     if (pt == null) pt = new PaymentTermsType();
-                                    // As with the amount, the check is on pt while the write goes
-                                    // to paymentTerms[i]. The percentage replaces any earlier
-                                    // value.
-                                    if (pt.PaymentPercent == null) paymentTerms[i].PaymentPercent = new PaymentPercentType();
-                                    paymentTerms[i].PaymentPercent.Value = UtilsStrings.ToDecimal(valores[indice]);
+                                    // As with the amount, the percentage goes to the record's
+                                    // term and replaces any earlier value.
+                                    if (PaymentTerms[i].PaymentPercent == null) PaymentTerms[i].PaymentPercent = new PaymentPercentType();
+                                    PaymentTerms[i].PaymentPercent.Value = UtilsStrings.ToDecimal(valores[indice]);
                                 }
                                 break;
 

@@ -126,7 +126,8 @@ namespace Common.Entities.UBL.ParsersUBL21
     /// <summary>
     /// Fills withholding (detraccion) payment terms and payment means on the debit note for each
     /// record of the section. The terms go into the shared paymentTerms list, which replaces
-    /// debitNote.PaymentTerms at the end; the returned list only holds one empty term per record.
+    /// debitNote.PaymentTerms at the end; the returned list holds one term per record, the one
+    /// its service code listed or an unlisted empty term.
     /// </summary>
     protected List<UBL21.PaymentTermsType> FillRegistrosDetraccionesDebitNote(Constantes.SECCIONES_SUNAT seccion, ref UBL21.DebitNoteType debitNote, List<UBL21.PaymentTermsType> paymentTerms)
     {
@@ -187,6 +188,7 @@ namespace Common.Entities.UBL.ParsersUBL21
                   paymentTerms.Clear();
                 }
                 paymentTerms.Add(paymentTerm);
+                result[i] = paymentTerm;
                 break;
               case "NUMETO_CTA_DTR":
                 if (!string.IsNullOrEmpty(valores[j]))
@@ -211,20 +213,20 @@ namespace Common.Entities.UBL.ParsersUBL21
                 if (!string.IsNullOrEmpty(valores[j]))
                 {
                   if (paymentTerm == null) paymentTerm = new UBL21.PaymentTermsType();
-                  // Amount and PaymentPercent are written through paymentTerms[i], so a term must
-                  // already have been added for that index by the code field.
-                  if (paymentTerm.Amount == null) paymentTerms[i].Amount = new UBL21.AmountType1();
-                  paymentTerms[i].Amount.Value = Support.UtilsStrings.ToDecimal(valores[j]);
-                  if (paymentTerms[i].Amount.currencyID.ToString() != string.Empty)
-                    paymentTerms[i].Amount.currencyID = UBL21.CurrencyCodeContentType.PEN;
+                  // Amount and PaymentPercent go to the record's term; a record without a code
+                  // has none in the list, so they are left out with it.
+                  if (result[i].Amount == null) result[i].Amount = new UBL21.AmountType1();
+                  result[i].Amount.Value = Support.UtilsStrings.ToDecimal(valores[j]);
+                  if (result[i].Amount.currencyID.ToString() != string.Empty)
+                    result[i].Amount.currencyID = UBL21.CurrencyCodeContentType.PEN;
                 }
                 break;
               case "PORCENTAJE_DTR":
                 if (!string.IsNullOrEmpty(valores[j]))
                 {
                   if (paymentTerm == null) paymentTerm = new UBL21.PaymentTermsType();
-                  if (paymentTerm.PaymentPercent == null) paymentTerms[i].PaymentPercent = new UBL21.PaymentPercentType();
-                  paymentTerms[i].PaymentPercent.Value = Support.UtilsStrings.ToDecimal(valores[j]);
+                  if (result[i].PaymentPercent == null) result[i].PaymentPercent = new UBL21.PaymentPercentType();
+                  result[i].PaymentPercent.Value = Support.UtilsStrings.ToDecimal(valores[j]);
                 }
                 break;
               case "INDICADOR_DTR":
