@@ -290,6 +290,10 @@ namespace Garreren.Tests
                 + "El campo no es válido, debe ser numérico y/o excede el tamaño permitido. ", Assert.Throws<EntityMappingException>(() => f.GetText()).Message);
             // A required section left empty: the guía's items (its unset NOT and REF come first).
             Assert.Equal("La sección ITE es obligatoria.", Assert.Throws<EntityMappingException>(() => Guia(false).GetText()).Message);
+            // An import transfer without its DAM entries.
+            var g = Guia(true);
+            g.DEA.MotivoTraslado.Value = "08";
+            Assert.Equal("La sección DAM es obligatoria", Assert.Throws<EntityMappingException>(() => g.GetText()).Message);
         }
     }
 }

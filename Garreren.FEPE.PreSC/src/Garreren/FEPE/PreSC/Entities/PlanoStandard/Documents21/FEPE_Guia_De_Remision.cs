@@ -35,8 +35,7 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21
         public FEPE_Guia_De_Remision()
         {
             CAB = new CAB(1, SEPARATOR, true);
-            // DAM is created here, so the null check in the rules below does not fail unless DAM
-            // is replaced with null.
+            // DAM is created here, empty, so the rules below look at its count.
             DAM = new FEPE_Standard_BaseList<DAM>(4, SEPARATOR, false);
             REM = new REM(5, SEPARATOR, true);
             DES = new DES(6, SEPARATOR, true);
@@ -82,7 +81,7 @@ namespace Garreren.FEPE.PreSC.Entities.PlanoStandard.Documents21
 
         private void ValidateDocumentRulesByData()
         {
-            if (DEA.MotivoTraslado.Value == MOTIVO_TRASLADO_IMPORTACION && DAM == null)
+            if (DEA.MotivoTraslado.Value == MOTIVO_TRASLADO_IMPORTACION && DAM.Count == 0)
             {
                 throw new Exceptions.EntityMappingException("La sección DAM es obligatoria");
             }
