@@ -422,9 +422,10 @@ namespace Common.Entities.UBL.ParsersUBL21
                         {
                             if (US.IsNullOrEmpty(valorCampoSUNAT))
                             {
-                                // This break is outside the switch, so it ends the foreach. Every
-                                // issuer field after an empty, erroring NOMBRE is skipped.
-                                break;
+                                // An empty NOMBRE stores nothing; its errors are recorded and the
+                                // remaining issuer fields are still read.
+                                this.Errores.AddRange(errores);
+                                continue;
                             }
                             perception.AgentParty.PartyLegalEntity = new PartyLegalEntityType[1];
                             perception.AgentParty.PartyLegalEntity[0] = new PartyLegalEntityType();
