@@ -443,7 +443,7 @@ namespace Common.Entities.UBL.ParsersUBL21
         protected List<PaymentTermsType> FillRegistrosDetraccionesInvoice(SECCIONES_SUNAT seccion, ref InvoiceType invoice, List<PaymentTermsType> paymentTerms)
         {
             // pt holds the payment term built by the latest service-code value. The amount and
-            // percentage cases write into paymentTerms[i] and only touch pt in their null checks.
+            // percentage cases write into the record's term in PaymentTerms.
             PaymentTermsType pt = new PaymentTermsType();
             // The returned list holds one term per record: the term that a record's service code
             // adds to the paymentTerms argument, which then goes into invoice.PaymentTerms, or an
