@@ -212,7 +212,6 @@ namespace Garreren.Tests
             File.WriteAllText(map, File.ReadAllText(Path.Combine(Bin, "Data", "Mapas", "Mapa_Factura_Boleta21.xml"))
                 .Replace("Prefijo=\"DTR\" Nombre=\"Detraccion\" Separador=\"|\" MinOccurs=\"0\" MaxOccurs=\"1\"", "Prefijo=\"DTR\" Nombre=\"Detraccion\" Separador=\"|\" MinOccurs=\"0\" MaxOccurs=\"2\"")
                 .Replace("<CampoID Prefijo=\"FDP\" Nombre=\"MONEDA\" />", "<CampoID Prefijo=\"CAB\" Nombre=\"TIPO_MONEDA\" />"));
-            XmlNodeList Nodes(XmlDocument doc, string path) => doc.SelectNodes("//*[local-name()='" + path.Replace("/", "']/*[local-name()='") + "']");
             try
             {
                 using (var g = Generator21("Mapa_Factura=" + map))
@@ -222,7 +221,7 @@ namespace Garreren.Tests
                     host.Call("GetHashForInvoiceCdp", Sample("factura21.txt").Replace(dtr, dtr + "\nDTR|037|00-000-654321|2.00|4.00|Detraccion|001"));
                     var doc = VerifiedFile(g, "20100000001-01-F001-00000123", "2.1");
                     FlatPipelineTests.AssertMapped(doc, new[] { "PayeeFinancialAccount/ID=00-000-123456", "PayeeFinancialAccount/ID=00-000-654321", "PaymentTerms/Amount=2.00" });
-                    Assert.Equal(new[] { "PEN", "PEN", "PEN", "PEN" }, Nodes(doc, "PaymentTerms/Amount").Cast<XmlElement>().Select(a => a.GetAttribute("currencyID")));
+                    Assert.Equal(new[] { "PEN", "PEN", "PEN", "PEN" }, doc.GetElementsByTagName("cac:PaymentTerms").Cast<XmlElement>().Select(t => t["cbc:Amount"].GetAttribute("currencyID")));
 
                     // A withholding record without its service code adds no payment term.
                     foreach (var (method, sample, file) in new[] { ("GetHashForInvoiceCdp", "factura21.txt", "20100000001-01-F001-00000123"),
@@ -230,7 +229,7 @@ namespace Garreren.Tests
                     {
                         host.Call(method, Sample(sample).Replace("DTR|037|", "DTR||"));
                         doc = VerifiedFile(g, file, "2.1");
-                        Assert.Equal((0, 1), (Nodes(doc, "PaymentTerms/PaymentPercent").Count, Nodes(doc, "PayeeFinancialAccount/ID").Count));
+                        Assert.Equal((0, 1), (doc.GetElementsByTagName("cbc:PaymentPercent").Count, doc.GetElementsByTagName("cac:PayeeFinancialAccount").Count));
                     }
                 }
             }
